@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class BtnFaceBook : MonoBehaviour {
+
+	private void transitURL(){
+		Application.OpenURL("http://www.facebook.com/nekonattoroom");
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class BtnGachaTop : MonoBehaviour {
+
+	private void OnClicBackButton(){
+		NGUIFadeInAndOut.FadeOutApplicationLoadLevel (22);
+	}
+
+}

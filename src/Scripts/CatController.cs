@@ -1,0 +1,39 @@
+using UnityEngine;
+
+using SmoothMoves;
+
+public class CatController : BasePetController {
+
+	private const string SePetTap = "se.u16.mp3";
+
+	// Use this for initialization
+	void Awake() {
+		base.Awake();
+	}
+
+	// Use this for initialization
+	void Start() {
+		base.Start();
+	}
+
+	// Update is called once per frame
+	void Update() {
+		base.Update();
+
+		// ネコの場合だけ、初期座標をX座標反転する
+		if (this.moveFlag) {
+			if (!this.reverseFlag) {
+				// WalkAnimation + 移動
+				this.gameObject.transform.localScale = new Vector3(this.PetScale.x * -1, this.PetScale.y, this.PetScale.z);
+			} else {
+				this.gameObject.transform.localScale = this.PetScale;
+			}
+		}
+	}
+
+	protected override void OnTouched() {
+		this.petSoundPlayer.Play(SePetTap, SoundPlayer.UseType.ExclusiveSE);
+
+		base.OnTouched();
+	}
+}

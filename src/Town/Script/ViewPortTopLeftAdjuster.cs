@@ -1,0 +1,58 @@
+using System;
+using UnityEngine;
+
+/// <summary>指定のオブジェクトを左上隅に配置します。</summary>
+/// <remarks>アンカー位置を崩さずに位置の微調整を行いたい場合に使用</remarks>
+public class ViewPortTopLeftAdjuster : MonoBehaviour
+{
+    /// <summary>小数点第3位を切り捨てるための係数</summary>
+    private double dCoef;
+    /// <summary>解像度とビューポートサイズの縦横比の結果</summary>
+    private double rate;
+    /// <summary>新しいポジション</summary>
+    private Vector3 newPosition;
+    /// <summary>デバイスの解像度 iPhone4 Xアジャスト値</summary>
+    public int iPhone4X = -360;
+    /// <summary>デバイスの解像度 iPhone5 Xアジャスト値</summary>
+    public int iPhone5X = -427;
+    /// <summary>デバイスの解像度 iPhone4 Yアジャスト値</summary>
+    public int iPhone4Y = 160;
+    private void Awake()
+    {
+        dCoef = Math.Pow(10, 2);
+        calcScaleRate();
+    }
+
+    private void Update()
+    {
+        calcScaleRate();
+    }
+
+	/// <summary>ビューポートサイズと解像度の縦横比の比率計測。</summary>
+    private void calcScaleRate()
+    {
+        // {float(幅)/float(高さ)} x coef / coef で小数点3位で切り捨てする
+        rate = Math.Floor(((float)Screen.width / (float)Screen.height) * dCoef) / dCoef;
+        newPosition = gameObject.transform.localPosition;
+
+        if (rate <= 1.3300000429153442)
+        {
+            newPosition = new Vector3(iPhone5X, gameObject.transform.localPosition.y, gameObject.transform.localPosition.z);
+        }
+        else if (rate <= 1.5)
+        {
+            // 比率が1.5以下だったら(1.33:3:4,1.5:2:3,3:2:1.5,4:3:2)
+            newPosition = new Vector3(iPhone4X, iPhone4Y, gameObject.transform.localPosition.z);
+        }
+        else if (rate > 1.5 && rate < 1.77f)
+        {
+            newPosition = new Vector3(iPhone5X, iPhone4Y, gameObject.transform.localPosition.z);
+        }
+        else
+        {
+            // その他の場合
+            newPosition = new Vector3(iPhone5X, gameObject.transform.localPosition.y, gameObject.transform.localPosition.z);
+        }
+        gameObject.transform.localPosition = newPosition;
+    }
+}
