@@ -21,7 +21,7 @@ namespace UnityEngine
 		/// <summary>Application.streamingAssetsPath; Reset sets it to DEVICE/StreamingAssets.</summary>
 		public static string StreamingAssetsPath = "";
 
-		/// <summary>A new world: every object gone, time and frame 0, the device's folder at deviceDir.</summary>
+		/// <summary>A new world: every object gone, time and frame 0, the device's folder (persistentDataPath, PlayerPrefs) at deviceDir.</summary>
 		public static void Reset(string deviceDir)
 		{
 			World.Clear();
@@ -29,6 +29,7 @@ namespace UnityEngine
 			Application.loadedLevel = -1;
 			Application.persistentDataPath = Path.GetFullPath(deviceDir);
 			Directory.CreateDirectory(Application.persistentDataPath);
+			PlayerPrefs.Reload();
 			StreamingAssetsPath = Path.Combine(Application.persistentDataPath, "StreamingAssets");
 		}
 

@@ -29,7 +29,7 @@ namespace UnityEngine
 		public override bool Equals(object o)
 		{
 			Object other = o as Object;
-			if (o != null && other == null) return false;
+			if (o != null && (object)other == null) return false;
 			return this == other;
 		}
 

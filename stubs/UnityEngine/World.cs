@@ -98,7 +98,7 @@ namespace UnityEngine
 
 		static void Fail(Component target, string name, Exception e)
 		{
-			Debug.LogError(e.GetType().FullName + " in " + target.GetType().Name + "." + name + " (" + Path(target.gameObject) + "): " + e);
+			Debug.LogError(target.GetType().Name + "." + name + " (" + Path(target.gameObject) + "): " + e);
 		}
 
 		internal static string Path(GameObject go)
