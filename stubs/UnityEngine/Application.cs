@@ -24,15 +24,9 @@ namespace UnityEngine
 
 		public static string persistentDataPath { get; internal set; } = "";
 
-		public static string temporaryCachePath { get { return System.IO.Path.Combine(persistentDataPath, "cache"); } }
-
-		public static string dataPath { get { return persistentDataPath; } }
-
 		public static string streamingAssetsPath { get { return Host.StreamingAssetsPath; } }
 
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-
-		public static bool isEditor { get { return false; } }
 
 		public static void OpenURL(string url)
 		{

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): what a coroutine may yield (YieldInstruction, Coroutine, WaitForSeconds, AsyncOperation, ...).
+// Stand-in for the Unity engine (UnityEngine): what a coroutine may yield (YieldInstruction, Coroutine, WaitForSeconds, AsyncOperation, CustomYieldInstruction).
 using System.Collections;
 
 namespace UnityEngine
@@ -24,17 +24,9 @@ namespace UnityEngine
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
 
-	public sealed class WaitForEndOfFrame : YieldInstruction
-	{
-	}
-
 	public class AsyncOperation : YieldInstruction
 	{
-		internal bool done = true;
-
-		public bool isDone { get { return done; } }
-
-		public float progress { get { return done ? 1f : 0f; } }
+		public bool isDone { get { return true; } }
 	}
 
 	public abstract class CustomYieldInstruction : IEnumerator

@@ -11,19 +11,15 @@ namespace UnityEngine
 
 		public static int frameCount { get; private set; }
 
-		public static float realtimeSinceStartup { get; private set; }
-
 		internal static void Advance()
 		{
 			time += deltaTime;
-			realtimeSinceStartup += Host.FrameTime;
 			frameCount++;
 		}
 
 		internal static void Reset()
 		{
 			time = 0f;
-			realtimeSinceStartup = 0f;
 			frameCount = 0;
 			timeScale = 1f;
 		}

@@ -249,7 +249,6 @@ namespace UnityEngine
 		{
 			object w = c.wait;
 			if (w is Coroutine) return ((Coroutine)w).done;
-			if (w is WaitForEndOfFrame) return false;
 			if (w is WaitForSeconds) return Time.frameCount > c.frame && Time.time >= c.due;
 			if (w is CustomYieldInstruction) return !((CustomYieldInstruction)w).keepWaiting;
 			if (w is AsyncOperation) return ((AsyncOperation)w).isDone;
@@ -262,7 +261,7 @@ namespace UnityEngine
 				if (c.owner == owner) { c.done = true; coroutines.Remove(c); }
 		}
 
-		static void RunCoroutines(bool endOfFrame)
+		static void RunCoroutines()
 		{
 			foreach (Coroutine c in coroutines.ToArray())
 			{
@@ -273,7 +272,7 @@ namespace UnityEngine
 					coroutines.Remove(c);
 					continue;
 				}
-				if (endOfFrame ? c.wait is WaitForEndOfFrame : Ready(c)) Step(c);
+				if (Ready(c)) Step(c);
 			}
 		}
 
@@ -324,7 +323,7 @@ namespace UnityEngine
 				}
 			Update("FixedUpdate");
 			Update("Update");
-			RunCoroutines(false);
+			RunCoroutines();
 			foreach (Pending p in invokes.ToArray())
 				if (p.due <= Time.time)
 				{
@@ -332,7 +331,6 @@ namespace UnityEngine
 					if (!p.owner.destroyed) Send(p.owner, p.method, null, false);
 				}
 			Update("LateUpdate");
-			RunCoroutines(true);
 			while (destroyQueue.Count > 0)
 			{
 				Object o = destroyQueue[0];
