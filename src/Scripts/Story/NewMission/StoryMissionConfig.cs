@@ -704,6 +704,17 @@ namespace Dalsanix.Story.Mission
 		}
 
 		/// <summary>
+		/// サーバーから来るミッションのタイプ(story_mission_type)
+		/// </summary>
+		public enum MissionStoryType
+		{
+			Avatar				= (int)Dalsanix.Story.Common.StoryCommonConfig.EMissionType.Avatar,			//アバター
+			TownFarm			= (int)Dalsanix.Story.Common.StoryCommonConfig.EMissionType.FarmPoint,			//収穫pt
+			End					= (int)Dalsanix.Story.Common.StoryCommonConfig.EMissionType.Dia,				//結末(ダイヤ)
+			SpecialFarmPoint	= (int)Dalsanix.Story.Common.StoryCommonConfig.EMissionType.SpecialFarmPoint,	//Sp収穫pt
+		}
+
+		/// <summary>
 		/// 支払方法タイプ
 		/// </summary>
 		public enum PaymentType

@@ -79,20 +79,20 @@ namespace Dalsanix.Story
                         case (int)MissionStoryType.Avatar:
                             IDictionary avatarItem = (IDictionary)missionList["m_self_item_id"];
                             MissionData avatarMd = new MissionData(
-                                missionType: MissionType.Avatar, 
-                                isClear: System.Convert.ToBoolean(avatarItem["is_clear"]), 
-                                clearCount: System.Convert.ToInt32(avatarItem["condition"]), 
-                                clearID: System.Convert.ToInt32(avatarItem["user"]), 
-                                avatarItemPath: avatarItem["avatar_item_path"].ToString(), 
-                                avatarItemName: avatarItem["avatar_item_name"].ToString(), 
-                                isHaving: System.Convert.ToBoolean(avatarItem["is_having"]),
-                                isPuton: System.Convert.ToBoolean(avatarItem["is_puton"]),
-                                isStock: System.Convert.ToBoolean(avatarItem["is_stock"]),
-                                useAppliPoint: System.Convert.ToInt32(avatarItem["use_appli_point"]),
-                                useExchangeCoin: System.Convert.ToInt32(avatarItem["use_exchange_coin"]),
-                                charm: System.Convert.ToInt32(avatarItem["charm"]),
-                                imgBandPath: System.Convert.ToString(avatarItem["img_band_path"]),
-                                bandCharaId: System.Convert.ToInt32(avatarItem["band_chara_id"]));
+                                MissionType.Avatar, 
+                                System.Convert.ToBoolean(avatarItem["is_clear"]), 
+                                System.Convert.ToInt32(avatarItem["condition"]), 
+                                System.Convert.ToInt32(avatarItem["user"]), 
+                                avatarItem["avatar_item_path"].ToString(), 
+                                avatarItem["avatar_item_name"].ToString(), 
+                                System.Convert.ToBoolean(avatarItem["is_having"]),
+                                System.Convert.ToBoolean(avatarItem["is_puton"]),
+                                System.Convert.ToBoolean(avatarItem["is_stock"]),
+                                System.Convert.ToInt32(avatarItem["use_appli_point"]),
+                                System.Convert.ToInt32(avatarItem["use_exchange_coin"]),
+                                System.Convert.ToInt32(avatarItem["charm"]),
+                                System.Convert.ToString(avatarItem["img_band_path"]),
+                                System.Convert.ToInt32(avatarItem["band_chara_id"]));
 
                             ml.missionData.Add(avatarMd);
 
@@ -164,20 +164,20 @@ namespace Dalsanix.Story
                             case (int)MissionStoryType.Avatar:
                                 IDictionary avatarItem = (IDictionary)missionList["m_self_item_id"];
                                 MissionData avatarMd = new MissionData(
-                                    missionType: MissionType.Avatar, 
-                                    isClear: System.Convert.ToBoolean(avatarItem["is_clear"]), 
-                                    clearCount: System.Convert.ToInt32(avatarItem["condition"]), 
-                                    clearID: System.Convert.ToInt32(avatarItem["user"]), 
-                                    avatarItemPath: avatarItem["avatar_item_path"].ToString(), 
-                                    avatarItemName: avatarItem["avatar_item_name"].ToString(), 
-                                    isHaving: System.Convert.ToBoolean(avatarItem["is_having"]),
-                                    isPuton: System.Convert.ToBoolean(avatarItem["is_puton"]),
-                                    isStock: System.Convert.ToBoolean(avatarItem["is_stock"]),
-                                    useAppliPoint: System.Convert.ToInt32(avatarItem["use_appli_point"]),
-                                    useExchangeCoin: System.Convert.ToInt32(avatarItem["use_exchange_coin"]),
-                                    charm: System.Convert.ToInt32(avatarItem["charm"]),
-                                    imgBandPath: System.Convert.ToString(missionList["img_band_path"]),
-                                    bandCharaId: System.Convert.ToInt32(missionList["band_chara_id"]));
+                                    MissionType.Avatar, 
+                                    System.Convert.ToBoolean(avatarItem["is_clear"]), 
+                                    System.Convert.ToInt32(avatarItem["condition"]), 
+                                    System.Convert.ToInt32(avatarItem["user"]), 
+                                    avatarItem["avatar_item_path"].ToString(), 
+                                    avatarItem["avatar_item_name"].ToString(), 
+                                    System.Convert.ToBoolean(avatarItem["is_having"]),
+                                    System.Convert.ToBoolean(avatarItem["is_puton"]),
+                                    System.Convert.ToBoolean(avatarItem["is_stock"]),
+                                    System.Convert.ToInt32(avatarItem["use_appli_point"]),
+                                    System.Convert.ToInt32(avatarItem["use_exchange_coin"]),
+                                    System.Convert.ToInt32(avatarItem["charm"]),
+                                    System.Convert.ToString(missionList["img_band_path"]),
+                                    System.Convert.ToInt32(missionList["band_chara_id"]));
 
                                 ml.missionData.Add(avatarMd);
 
@@ -188,19 +188,19 @@ namespace Dalsanix.Story
                             case (int)MissionStoryType.End:
                                 IDictionary avatarDiaItem = (IDictionary)missionList["m_coin_exchange_item_id"];
                                 MissionData diaMd = new MissionData(
-                                    missionType: MissionType.Dia, 
-                                    isClear: System.Convert.ToBoolean(avatarDiaItem["is_clear"]),
-                                    isEndClear: System.Convert.ToBoolean(avatarDiaItem["is_end_clear"]),
-                                    clearCount: System.Convert.ToInt32(avatarDiaItem["condition"]), 
-                                    clearID: System.Convert.ToInt32(avatarDiaItem["user"]), 
-                                    avatarItemPath: (string)avatarDiaItem["avatar_item_path"], 
-                                    avatarItemName: (string)avatarDiaItem["avatar_item_name"], 
-                                    houseItemPath: (string)avatarDiaItem["house_item_path"], 
-                                    houseItemName: (string)avatarDiaItem["house_item_name"], 
-                                    itemPath: (string)avatarDiaItem["item_path"], 
-                                    itemName: (string)avatarDiaItem["item_name"], 
-                                    imgBandPath: System.Convert.ToString(missionList["img_band_path"]),
-                                    bandCharaId: System.Convert.ToInt32(missionList["band_chara_id"]));
+                                    MissionType.Dia, 
+                                    System.Convert.ToBoolean(avatarDiaItem["is_clear"]),
+                                    System.Convert.ToBoolean(avatarDiaItem["is_end_clear"]),
+                                    System.Convert.ToInt32(avatarDiaItem["condition"]), 
+                                    System.Convert.ToInt32(avatarDiaItem["user"]), 
+                                    (string)avatarDiaItem["avatar_item_path"], 
+                                    (string)avatarDiaItem["avatar_item_name"], 
+                                    (string)avatarDiaItem["house_item_path"], 
+                                    (string)avatarDiaItem["house_item_name"], 
+                                    (string)avatarDiaItem["item_path"], 
+                                    (string)avatarDiaItem["item_name"], 
+                                    System.Convert.ToString(missionList["img_band_path"]),
+                                    System.Convert.ToInt32(missionList["band_chara_id"]));
                                 
                                 ml.missionData.Add(diaMd);
                                 
