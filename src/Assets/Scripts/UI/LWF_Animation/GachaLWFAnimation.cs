@@ -81,7 +81,7 @@ public class GachaLWFAnimation : UILWFObject
                 AppData.StoryFilePath = filePath;
                 AppData.StoryFileID = System.Convert.ToInt32(storyId);
                 AppData.StoryPlayMode = Config.StoryPlayMode.Gacha;
-                PlayerPrefs.SetInt(Config.StoryPlayStatus, 0);
+                PlayerPrefs.SetInt(Config.PREFSKEYS_STORY_PLAY_STATUS, 0);
                 Application.LoadLevel((int)Scenes.STORY_DIALOG);
             }
             else
