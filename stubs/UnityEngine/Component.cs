@@ -8,7 +8,7 @@ namespace UnityEngine
 		internal GameObject _gameObject;
 		internal bool awoken;
 
-		internal override Object Named { get { return _gameObject; } }
+		internal override Object Named { get { return (Object)_gameObject ?? this; } }
 
 		public GameObject gameObject
 		{

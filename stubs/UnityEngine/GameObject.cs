@@ -83,7 +83,7 @@ namespace UnityEngine
 			c.gameObject = this;
 			components.Add(c);
 			if (placeholder) World.FillFields(c);
-			if (activeInHierarchy) World.Awaken(c);
+			if (activeInHierarchy && !(World.building && World.depth == 0)) World.Awaken(c);
 			return c;
 		}
 

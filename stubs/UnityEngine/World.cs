@@ -350,12 +350,17 @@ namespace UnityEngine
 		{
 			foreach (GameObject go in objects.ToArray())
 				if (!go.destroyed && go.transform.parentT == null && !go.asset && !go.keep) DestroyNow(go);
+			bool first = Application.loadedLevel < 0;
 			Application.loadedLevel = index;
+			int made = objects.Count;
 			building = true;
 			try { if (Host.BuildScene != null) Host.BuildScene(index); }
 			finally { building = false; }
-			foreach (MonoBehaviour b in Behaviours())
-				if (!b.destroyed) Send(b, "OnLevelWasLoaded", index, false);
+			foreach (GameObject go in objects.GetRange(made, objects.Count - made))
+				if (go.transform.parentT == null) Activated(go);
+			if (!first)
+				foreach (MonoBehaviour b in Behaviours())
+					if (!b.destroyed) Send(b, "OnLevelWasLoaded", index, false);
 		}
 
 		internal static bool Waiting()
