@@ -10,6 +10,9 @@ namespace Dalsanix.FarmMate
 		public string ItemFileName { get; set; }
 		public int EventPoint { get; set; }
 		public float PickTime { get; set; }
+		public int Odds { get; set; }
+		public int RankCoin { get; set; }
+		public int SpecialEventPoint { get; set; }
 		
 		public FarmItem()
 		: this(0)

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using FarmItem = Dalsanix.FarmMate.FarmItem;
 using Dalsanix.Story.Mission;
 
 namespace Town.Farm

@@ -3,6 +3,7 @@ using Config;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using FarmItem = Dalsanix.FarmMate.FarmItem;
 using Dalsanix.Story.Mission;
 
 namespace Town.Farm

@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using FarmItem = Dalsanix.FarmMate.FarmItem;
 using Town.Farm;
 using Town.Main;
 
