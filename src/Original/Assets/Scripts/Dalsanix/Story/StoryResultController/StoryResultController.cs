@@ -50,6 +50,17 @@ namespace Dalsanix.Story
         }
 
         /// <summary>
+        /// ストーリー開始APIのストーリー状態
+        /// </summary>
+        public enum startStoryStatusNumber
+        {
+            NORMAL = 0,         // 有料登録OK&&既読
+            ASK = 1,            // ラブパス補充要求
+            MISSIONCLEAR = 2,   // 有料ミッション受託Mode
+            FREE = 3,           // 無料と交換登録&&未読||無料プレゼント
+        }
+
+        /// <summary>
         /// イメージパスのキー値
         /// </summary>
         private const string ApiReceiveDataKeyItemPath = "path";
