@@ -1,0 +1,212 @@
+// Stand-in for the Unity player: starts the game's server stand-in on a data folder, points the game at it, builds
+// each scene from its line in scenes.txt (one root object holding the scene's root scripts), runs the frames, plays
+// the typed commands (click, send, text, wait, load, show, quit) and prints the screen after each.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+
+namespace Stubs
+{
+	public sealed class Player : IDisposable
+	{
+		/// <summary>Game time that one command may run while something waits.</summary>
+		public const float IdleSeconds = 30f;
+
+		readonly Dictionary<int, string[]> scenes = new Dictionary<int, string[]>();
+
+		/// <summary>The server stand-in that the game talks to.</summary>
+		public GameServer Server { get; private set; }
+
+		/// <summary>The repository's root: the folder holding scenes.txt.</summary>
+		public static string Root
+		{
+			get
+			{
+				foreach (string start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
+					for (DirectoryInfo d = new DirectoryInfo(start); d != null; d = d.Parent)
+						if (File.Exists(Path.Combine(d.FullName, "scenes.txt"))) return d.FullName;
+				throw new FileNotFoundException("scenes.txt not found above " + Directory.GetCurrentDirectory());
+			}
+		}
+
+		/// <summary>A new world on the device folder (default ROOT/.device), the game pointed at a server stand-in on dataDir.</summary>
+		public Player(string dataDir, string deviceDir = null)
+		{
+			string root = Root;
+			var names = new List<string>();
+			foreach (string raw in File.ReadAllLines(Path.Combine(root, "scenes.txt")))
+			{
+				string line = raw.Split('#')[0].Trim();
+				if (line.Length == 0) continue;
+				string[] parts = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+				int index = int.Parse(parts[0]);
+				scenes[index] = parts.Skip(1).ToArray();
+				while (names.Count <= index) names.Add("");
+				names[index] = parts.Length > 1 ? parts[1] : "";
+			}
+			Server = new GameServer(dataDir);
+			ApiConfig.ServerUrl = Server.BaseUrl;
+			Host.Reset(deviceDir ?? Path.Combine(root, ".device"));
+			Host.SceneNames = names.ToArray();
+			Host.BuildScene = Build;
+		}
+
+		void Build(int index)
+		{
+			string[] line;
+			if (!scenes.TryGetValue(index, out line) || line.Length == 0) return;
+			GameObject go = new GameObject(line[0]);
+			foreach (string script in line.Skip(1))
+			{
+				Type type = Script(script);
+				if (type == null) Console.Error.WriteLine("scenes.txt: scene " + index + ": no script " + script);
+				else go.AddComponent(type);
+			}
+		}
+
+		static Type Script(string name)
+		{
+			Assembly game = typeof(ApiConfig).Assembly;
+			Type type = game.GetType(name);
+			if (type == null)
+			{
+				Type[] all;
+				try { all = game.GetTypes(); }
+				catch (ReflectionTypeLoadException e) { all = e.Types.Where(t => t != null).ToArray(); }
+				type = all.FirstOrDefault(t => t.Name == name);
+			}
+			return type != null && typeof(Component).IsAssignableFrom(type) ? type : null;
+		}
+
+		/// <summary>Plays one command line and returns the screen after it (null for quit).</summary>
+		public string Run(string command)
+		{
+			string rest = command.Trim();
+			string verb = Next(ref rest);
+			switch (verb)
+			{
+				case "click":
+					GameObject target = GameObject.Find(Last(rest));
+					UIButton button = target.GetComponents<UIButton>().FirstOrDefault();
+					if (button == null || button.isEnabled) target.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+					break;
+				case "send":
+					string path = Next(ref rest), method = Next(ref rest), arg = Last(rest);
+					int number;
+					object value = arg.Length == 0 ? null : int.TryParse(arg, out number) ? (object)number : arg;
+					GameObject.Find(path).SendMessage(method, value, SendMessageOptions.DontRequireReceiver);
+					break;
+				case "text":
+					string at = Next(ref rest);
+					GameObject.Find(at).GetComponent<UIInput>().text = Last(rest);
+					break;
+				case "wait":
+					float seconds = float.Parse(Last(rest), System.Globalization.CultureInfo.InvariantCulture);
+					for (float t = 0; t < seconds; t += Host.FrameTime) Host.Frame();
+					break;
+				case "load":
+					Host.LoadScene(int.Parse(Last(rest)));
+					break;
+				case "show":
+				case "":
+					break;
+				case "quit":
+					return null;
+				default:
+					Console.Error.WriteLine("unknown command: " + verb + " (click, send, text, wait, load, show, quit)");
+					break;
+			}
+			Host.RunUntilIdle(IdleSeconds);
+			return Screen();
+		}
+
+		static string Next(ref string rest)
+		{
+			rest = rest.TrimStart();
+			int end;
+			string word;
+			if (rest.StartsWith("\""))
+			{
+				end = rest.IndexOf('"', 1);
+				if (end < 0) end = rest.Length;
+				word = rest.Substring(1, Math.Max(end - 1, 0));
+				end = Math.Min(end + 1, rest.Length);
+			}
+			else
+			{
+				end = rest.IndexOfAny(new[] { ' ', '\t' });
+				if (end < 0) end = rest.Length;
+				word = rest.Substring(0, end);
+			}
+			rest = rest.Substring(end);
+			return word;
+		}
+
+		static string Last(string rest)
+		{
+			rest = rest.Trim();
+			return rest.Length > 1 && rest.StartsWith("\"") && rest.EndsWith("\"") ? rest.Substring(1, rest.Length - 2) : rest;
+		}
+
+		/// <summary>The screen: the scene, then every active object with a label, sprite, texture or button, by path.</summary>
+		public string Screen()
+		{
+			var s = new StringBuilder();
+			s.Append("scene ").Append(Application.loadedLevel).Append(' ').Append(Application.loadedLevelName).Append('\n');
+			foreach (GameObject go in Host.Roots) Print(go, go.name, s);
+			return s.ToString();
+		}
+
+		static void Print(GameObject go, string path, StringBuilder s)
+		{
+			if (!go.activeInHierarchy) return;
+			string line = "";
+			foreach (UILabel label in go.GetComponents<UILabel>()) line += " label \"" + (label.text ?? "").Replace("\n", "\\n") + "\"";
+			foreach (UISprite sprite in go.GetComponents<UISprite>()) line += " sprite " + sprite.spriteName;
+			if (go.GetComponents<UITexture>().Length > 0) line += " texture";
+			foreach (UIButton button in go.GetComponents<UIButton>()) line += button.isEnabled ? " button" : " button (disabled)";
+			if (line.Length > 0) s.Append(path).Append(':').Append(line).Append('\n');
+			foreach (Transform child in go.transform) Print(child.gameObject, path + "/" + child.name, s);
+		}
+
+		public void Dispose()
+		{
+			Server.Dispose();
+		}
+
+		/// <summary>dotnet run --project stubs/Player -- --data DIR [--device DIR] [--scene N]</summary>
+		public static int Main(string[] args)
+		{
+			string data = null, device = null;
+			int scene = 1;
+			for (int i = 0; i + 1 < args.Length; i += 2)
+			{
+				if (args[i] == "--data") data = args[i + 1];
+				else if (args[i] == "--device") device = args[i + 1];
+				else if (args[i] == "--scene") scene = int.Parse(args[i + 1]);
+			}
+			if (data == null)
+			{
+				Console.Error.WriteLine("usage: dotnet run --project stubs/Player -- --data DIR [--device DIR] [--scene N]");
+				return 2;
+			}
+			using (var player = new Player(data, device))
+			{
+				string screen = player.Run("load " + scene);
+				while (screen != null)
+				{
+					Console.Write(screen);
+					Console.Out.Flush();
+					string line = Console.ReadLine();
+					if (line == null) break;
+					screen = player.Run(line);
+				}
+			}
+			return 0;
+		}
+	}
+}
