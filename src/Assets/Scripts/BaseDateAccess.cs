@@ -53,15 +53,19 @@ public abstract class BaseDataAccess : MonoBehaviour
 		{
 			sendData = value;
 		}
+		get
+		{
+			return sendData;
+		}
 	}
 
 	/// <summary>
 	/// データ送受信実行
 	/// </summary>
-	public void ApiBegin(bool flag = false)
+	public void ApiBegin(bool isHide = false)
 	{
 		Debug.Log("ApiBegin");
-		StartCoroutine(ApiCore(flag));
+		StartCoroutine(ApiCore(isHide));
 	}
 
 	/// <summary>
