@@ -4,7 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Story;
 using Story.Mission;
-using Config;
+using static Config;
 
 /// <summary>
 /// StoryMissionController

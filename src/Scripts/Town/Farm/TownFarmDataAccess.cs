@@ -1,5 +1,5 @@
 using UnityEngine;
-using Config;
+using static Config;
 using System;
 using System.Collections;
 using System.Collections.Generic;

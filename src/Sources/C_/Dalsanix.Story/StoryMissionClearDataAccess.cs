@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System;
-using Config;
+using static Config;
 
 namespace Dalsanix.Story
 {

@@ -7,7 +7,7 @@ using System;
 using System.Net;
 using System.Text.RegularExpressions;
 using CommonDefine;
-using Config;
+using static Config;
 public class TopDownload : MonoBehaviour
 {
 		public GameObject DataTranceiverPref;

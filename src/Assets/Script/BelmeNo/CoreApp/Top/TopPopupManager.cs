@@ -2,7 +2,7 @@ using UnityEngine;
 using System.IO;
 using CommonDefine;
 
-using Config;
+using static Config;
 namespace Top{
 public class TopPopupManager : MonoBehaviour {
 

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections;
-using TownMainConfig;
+using static Town.TownMainConfig;
 using MiniJSON;
 using System;
 using System.Collections.Generic;
