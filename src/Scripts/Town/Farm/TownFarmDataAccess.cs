@@ -181,7 +181,7 @@ namespace Town.Farm
 			
 			// 作物(設定定数)を作る
 			IDictionary farmItems = (IDictionary)receiveData["farm_item_info"]; 	
-			AotSafe.ForEach(farmItems.Keys, itemId => {
+			AotSafe.ForEach(farmItems.Keys, (string itemId) => {
 				IDictionary farm = (IDictionary)farmItems[itemId];
 				FarmItem item = new FarmItem();
 				item.ItemId = Convert.ToInt32(itemId);
@@ -198,7 +198,7 @@ namespace Town.Farm
 			// 取得したユーザ情報をもとに作る。
 			IDictionary<string, bool> areaActiveLists = new Dictionary<string, bool>();
 			bool isExtensionArea = true;
-			AotSafe.ForEach(areaAcitiveInfo.Keys, areaId => {
+			AotSafe.ForEach(areaAcitiveInfo.Keys, (string areaId) => {
 				
 				Area.AreaOpenState areaOpenState = Area.AreaOpenState.Open;
 				bool isActive = Convert.ToBoolean(areaAcitiveInfo[areaId]);
@@ -341,7 +341,7 @@ namespace Town.Farm
 			
 			IDictionary farmItems = (IDictionary)receiveData["farm_item_info"]; 
 			if (farmItems != null) {
-				AotSafe.ForEach(farmItems.Keys, itemId => {
+				AotSafe.ForEach(farmItems.Keys, (string itemId) => {
 					IDictionary farm = (IDictionary)farmItems[itemId];
 					
 					FarmItem item = new FarmItem();
@@ -366,7 +366,7 @@ namespace Town.Farm
 			bool isExtensionArea = true;
 			if (areaAcitiveInfo != null) {
 				areaController.SetActiveEventFarm(true);
-				AotSafe.ForEach(areaAcitiveInfo.Keys, areaId => {
+				AotSafe.ForEach(areaAcitiveInfo.Keys, (string areaId) => {
 					
 					Area.AreaOpenState areaOpenState = Area.AreaOpenState.Open;
 					bool isActive = Convert.ToBoolean(areaAcitiveInfo[areaId]);

@@ -49,6 +49,15 @@ namespace Town.Main
 			}
 		}
 		
+		/// <summary>
+		/// ミッションチェックを生成する(タップゲームAPI受信後に呼ばれる)
+		/// </summary>
+		private void makeMissionCheck() {
+			if (GameObject.Find("MissionCheckController(Clone)") == null) {
+				Instantiate(MissionCheckController);
+			}
+		}
+		
 		private void NextSetTime() {
 			dtNow = DateTime.Now;
 			dtTapGameDate = dtNow.AddSeconds(TownMainData.TapGameAppearCycles);

@@ -69,7 +69,7 @@ public class GradeUpGrayIcon : MonoBehaviour {
 	//グレードアップ条件未達成
 	void OnGradeUpUnAchieve()
 	{
-        if (townMainController.GetUpdateMode() == TownMainController.UpdateMode.Normal)
+        if (townMainController.GetUpdateMode() == TownMainConfig.UpdateMode.Normal)
         {
             townMainInterior.instantiateGradeUpPopUpWindow();
 

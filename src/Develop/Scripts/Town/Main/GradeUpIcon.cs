@@ -71,7 +71,7 @@ public class GradeUpIcon : MonoBehaviour {
 	//グレードアップ条件クリア時発火
 	void OnGradeUpAchieve()
 	{
-        if (townMainController.GetUpdateMode() == TownMainController.UpdateMode.Normal)
+        if (townMainController.GetUpdateMode() == TownMainConfig.UpdateMode.Normal)
         
         {
 		    TownMainInterior.instantiateGradeUpPopUpWindow();

@@ -8,7 +8,7 @@ using System.Data;
 
 namespace Town.Main
 {
-	public class TownMainPopUp : Town.Main.BaseDataAccess
+	public class TownMainPopUp : BaseDataAccess
 	{
 		public string CallApiTownMainExpansion;
 		private GameObject PopUpWindowClone;			
