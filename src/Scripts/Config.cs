@@ -577,7 +577,7 @@ public static class Config
 	/// </summary>
 	public enum ChoiceType
 	{
-		NotProgress = 0,	// 選択肢で進行しない（1:通常 2:イベント）
+		NotProgress = 1,	// 通常の選択肢：進行に影響しない（2:イベント）
 	}
 
 	/// <summary>

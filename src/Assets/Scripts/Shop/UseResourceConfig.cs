@@ -1,0 +1,13 @@
+/// <summary>
+/// リソースを使うシーンの設定
+/// </summary>
+public class UseResourceConfig
+{
+	/// <summary>
+	/// シーン番号（scenes.txt の番号と合わせること）
+	/// </summary>
+	public enum SCENE
+	{
+		SHOP = -1,	// 別バージョンのショップ画面（このゲームのショップはシーンではない）
+	}
+}
