@@ -10,7 +10,7 @@ namespace Town
 	using MiniJSON;
 
 	using Title;
-	using Gacha;
+	using static Gacha;
 
 	public class TownKeepDataAccess : BaseDataAccess
 	{
