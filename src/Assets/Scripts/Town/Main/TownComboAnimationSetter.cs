@@ -124,26 +124,22 @@ public class TownComboAnimationSetter : MonoBehaviour
 	}
 
 	/// <summary>
-	/// コンテナのパーツ一覧(仲間のタウンなら仲間のデータ)
+	/// コンテナのパーツ一覧
+	/// (自分のタウン(Town.Main)・仲間のタウン(Town.MateMain)のTownMainDataは、同じ名前の取得メソッドを持つ)
 	/// </summary>
 	private Dictionary<int, stTownPartsList> GetPartsList(string containerName)
 	{
-		Town.MateMain.TownMainData mateData = (Town.MateMain.TownMainData)FindObjectOfType(typeof(Town.MateMain.TownMainData));
-		if (mateData != null) {
-			if (containerName == "TownContainer") {
-				return mateData.GetTownPartsList();
-			} else if (containerName == "GardenContainer") {
-				return mateData.GetGardenPartsList();
-			}
-			return mateData.GetRoomPartsList(Convert.ToInt32(containerName.Substring(14)));
-		}
-		Town.Main.TownMainData mainData = new Town.Main.TownMainData();
+		Component townMainData = GameObject.Find("TownMainData").GetComponent(typeof(BaseDataAccess));
+		string methodName = "GetRoomPartsList";
+		object[] args = null;
 		if (containerName == "TownContainer") {
-			return mainData.GetTownPartsList();
+			methodName = "GetTownPartsList";
 		} else if (containerName == "GardenContainer") {
-			return mainData.GetGardenPartsList();
+			methodName = "GetGardenPartsList";
+		} else {
+			args = new object[] { Convert.ToInt32(containerName.Substring(14)) };
 		}
-		return mainData.GetRoomPartsList(Convert.ToInt32(containerName.Substring(14)));
+		return (Dictionary<int, stTownPartsList>)townMainData.GetType().GetMethod(methodName).Invoke(townMainData, args);
 	}
 
 	private Dictionary<int, string> GetComboAreaKey(string containerName)

@@ -230,15 +230,13 @@ namespace Town.Main
 			saveFreeAreaInfo();
 			ChangeMode(null);
 
-			// ショップ・ストックボックス・アイテムから選んだインテリアや壁紙があれば配置する
-			ShopItemSelectInterior shopItemSelectInterior = gameObject.GetComponent<ShopItemSelectInterior>();
-			StockItemSelectInterior stockItemSelectInterior = gameObject.GetComponent<StockItemSelectInterior>();
-			shopItemSelectInterior.CheckShopItemData();
-			if (!shopItemSelectInterior.IsDataResult) {
-				stockItemSelectInterior.CheckStockItemData();
-				if (!stockItemSelectInterior.IsDataResult) {
-					gameObject.GetComponent<ItemSelectInterior>().CheckItemData();
-				}
+			// ショップ・ストックボックス・アイテムから選んだインテリアや壁紙があれば配置する(配置したらモードが変わる)
+			gameObject.SendMessage("CheckShopItemData");
+			if (updateMode == TownMainConfig.UpdateMode.Normal) {
+				gameObject.SendMessage("CheckStockItemData");
+			}
+			if (updateMode == TownMainConfig.UpdateMode.Normal) {
+				gameObject.SendMessage("CheckItemData");
 			}
 		}
 
@@ -544,7 +542,7 @@ namespace Town.Main
 				TownSkySetter.SetSky(mHouseItemId);
 				break;
 			}
-			gameObject.GetComponent<ItemSelectInterior>().CheckItemData();
+			gameObject.SendMessage("CheckItemData");
 		}
 
 		/// <summary>
