@@ -16,6 +16,9 @@ namespace Stubs
 		/// <summary>Game time that one command may run while something waits.</summary>
 		public const float IdleSeconds = 30f;
 
+		/// <summary>Game time that passes after each command, besides the waiting: fades and other Update-driven moves finish.</summary>
+		public const float SettleSeconds = 1f;
+
 		readonly Dictionary<int, string[]> scenes = new Dictionary<int, string[]>();
 
 		/// <summary>The server stand-in that the game talks to.</summary>
@@ -105,8 +108,7 @@ namespace Stubs
 					GameObject.Find(at).GetComponent<UIInput>().text = Last(rest);
 					break;
 				case "wait":
-					float seconds = float.Parse(Last(rest), System.Globalization.CultureInfo.InvariantCulture);
-					for (float t = 0; t < seconds; t += Host.FrameTime) Host.Frame();
+					Wait(float.Parse(Last(rest), System.Globalization.CultureInfo.InvariantCulture));
 					break;
 				case "load":
 					Host.LoadScene(int.Parse(Last(rest)));
@@ -121,7 +123,14 @@ namespace Stubs
 					break;
 			}
 			Host.RunUntilIdle(IdleSeconds);
+			Wait(SettleSeconds);
+			Host.RunUntilIdle(IdleSeconds);
 			return Screen();
+		}
+
+		static void Wait(float seconds)
+		{
+			for (float t = 0; t < seconds; t += Host.FrameTime) Host.Frame();
 		}
 
 		static string Next(ref string rest)
