@@ -429,10 +429,6 @@ namespace Town.Main
 					if (size == 2 && Enum.GetName(areaSet.areaType, areaKey + 1).StartsWith("s") != isSmall) {
 						continue;
 					}
-					// 街より後は庭・部屋の両方にあるエリア名のみ
-					if (areaSet != townSet && !Enum.IsDefined(typeof(TownMainConfig.TownArea), areaName)) {
-						continue;
-					}
 					if (!setInfo[areaKey] && (size == 1 || !setInfo[areaKey + 1])) {
 						return areaName;
 					}
