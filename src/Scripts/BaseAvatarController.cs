@@ -7,9 +7,6 @@ using System.Collections;
 /// </summary>
 public class BaseAvatarController : MonoBehaviour {
 
-	// 瞬きアニメーション(派生クラスが表情の差し替えを登録する)
-	public delegate IEnumerator BlinkAnimationDelegate();
-
 	// 歩く範囲(初期位置から左へ)
 	private const float WALK_RANGE = 200.0f;
 	// 次の抽選までの秒数
@@ -59,6 +56,7 @@ public class BaseAvatarController : MonoBehaviour {
 	// アバター画像の取得
 	public WWW PicGetter { get; set; }
 
+	// 瞬きアニメーション(派生クラスが表情の差し替えを登録する)
 	public BlinkAnimationDelegate BlinkAnimation { get; set; }
 
 	// ミッション依頼中のキャラか
