@@ -5,6 +5,7 @@ using System;
 
 using Dalsanix.Mate;
 
+namespace Dalsanix.Mate {
 public class DalsanixMateListDataAccess : BaseDataAccess
 {
 	#region const
@@ -1389,4 +1390,5 @@ public class DalsanixMateListDataAccess : BaseDataAccess
 		trialVisitData.SetSortType(sortType);
 	}
 	#endregion
+}
 }

@@ -110,6 +110,27 @@ public class MateListDataAccess : BaseDataAccess
 	private int sortType = 1;
 	public int InviteSuccess { get; set; }
 
+	/// <summary>
+	/// 表示中のタブ（MateListManager.DisplayType の値）
+	/// </summary>
+	public enum ApiDisplayType
+	{
+		MateList = 1,
+		Search,
+		ApplyRequest,
+		ApproveRequest,
+		Invite
+	}
+
+	/// <summary>
+	/// 招待コード入力の結果（invite_success）
+	/// </summary>
+	public enum InviteResult
+	{
+		Success = 1,
+		AlreadySuccess
+	}
+
 	private MateListManager mateListManager = null;
 	private GameObject mateListController = null;
 	private GameObject mateListPanel = null;

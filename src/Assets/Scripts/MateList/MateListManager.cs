@@ -7,6 +7,16 @@ public class MateListManager : MonoBehaviour
 	public int    TutorialStatus;
 	
 	public int DisplayType { get; set; }
+	/// <summary>
+	/// 仲間オブジェクトから見た DisplayType の値
+	/// </summary>
+	public enum MateDisplayType
+	{
+		MateList = 1,		// 仲間リスト
+		RecommendList,		// 推薦リスト
+		SearchList,			// 申請中（取り下げ）
+		ApplyForMateList	// 仲間申請リスト
+	}
 	private const string FunctionNameUpdateTutorialStatus  = "UpdateTutorialStatus";
 	private const string FunctionNameClosePopUpWindow      = "ClosePopUpWindow";
 	private const string FunctionNameDemandMate            = "DemandMate";

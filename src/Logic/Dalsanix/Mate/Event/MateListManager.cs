@@ -229,6 +229,31 @@ public class MateListManager : MonoBehaviour
         }
 
     /// <summary>
+    /// 表示中のタブ（DisplayType の値）
+    /// </summary>
+    public static class ListDisplayType
+    {
+        public const int Mate           = (int)MateCommonConfig.EMateTabButton.DalsanixMate;
+        public const int MateSearch     = (int)MateCommonConfig.EMateTabButton.Search;
+        public const int MateApply      = (int)MateCommonConfig.EMateTabButton.Apply;
+        public const int MateApprove    = (int)MateCommonConfig.EMateTabButton.Approve;
+        public const int MainMate       = (int)MateCommonConfig.EMateTabButton.MainMate;
+        public const int AssistHistory  = (int)MateCommonConfig.EMateTabButton.AssistHistory;
+    }
+
+    /// <summary>
+    /// 仲間オブジェクトから見たタブ（DisplayType の値）
+    /// </summary>
+    public static class ListType
+    {
+        public const int PublicMate              = ListDisplayType.Mate;          // 仲間
+        public const int OtherPublicInDemandMate = ListDisplayType.MateSearch;    // 検索結果
+        public const int MyPublicInDemandMate    = ListDisplayType.MateApply;     // 申請中
+        public const int PublicInRequestMate     = ListDisplayType.MateApprove;   // 承認待ち
+        public const int OtherMate               = ListDisplayType.MainMate;      // 本編仲間
+    }
+
+    /// <summary>
     /// 画面右上の通常の仲間画面に遷移できるボタンを押下した際の処理
     /// </summary>
     public void OnMateTabButton()

@@ -42,6 +42,55 @@ public class MateUpdateAccess : BaseDataAccess
    /// </summary>
    private const string ApiRecieveDataKeyMateWaitCount = "mate_wait_count";
 
+   /// <summary>
+   /// 要請の結果（demand_status）
+   /// </summary>
+   public enum MateRequestDemandResult
+   {
+      Success = 1,
+      AlreadyMate
+   }
+
+   /// <summary>
+   /// 取下げの結果（drop_status）
+   /// </summary>
+   public enum MateRequestDropResult
+   {
+      Success = 1,
+      NotExits
+   }
+
+   /// <summary>
+   /// 承認の結果（accept_status）
+   /// </summary>
+   public enum MateRequestAcceptResult
+   {
+      Success = 1,
+      NotExits,
+      Error,
+      OverOwn,
+      OverTarget,
+      AlreadyMate
+   }
+
+   /// <summary>
+   /// 拒否の結果（refuse_status）
+   /// </summary>
+   public enum MateRequestRefuseResult
+   {
+      Success = 1,
+      NotExits
+   }
+
+   /// <summary>
+   /// 解除の結果（reject_status）
+   /// </summary>
+   public enum MateRequestRejectResult
+   {
+      Success = 1,
+      NotExits
+   }
+
    //  管理オブジェクトへの参照
    private MateListManager mateListManager;
 
