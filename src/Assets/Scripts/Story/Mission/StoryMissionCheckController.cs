@@ -10,6 +10,42 @@ namespace Story.Mission
     {
         public const string CreateAvatarName = "RequestMissionPopupAvatar";
 
+        /// <summary>
+        /// 依頼ミッションのカテゴリー
+        /// </summary>
+        public enum MissionType
+        {
+            MainMission = (int)DefinitionModel.RequestMissionCategoryType.NORMAL,
+            TutorialMission = (int)DefinitionModel.RequestMissionCategoryType.TUTORIAL,
+            DailyMission = (int)DefinitionModel.RequestMissionCategoryType.DAILY,
+            HuntMission = (int)DefinitionModel.RequestMissionCategoryType.HUNT,
+        }
+
+        /// <summary>
+        /// 依頼中フラグ（is_request_mission 系の PlayerPrefs）
+        /// </summary>
+        public enum RequestMissionFlag
+        {
+            NotRequest = 0,
+            Request = 1,
+        }
+
+        /// <summary>
+        /// is_tutorial_mission の値（1:チュートリアル）
+        /// </summary>
+        public enum MissionMode
+        {
+            NormalMission = 0,
+        }
+
+        /// <summary>
+        /// 依頼ミッション完了APIの is_mission_clear（1:クリア）
+        /// </summary>
+        public enum MissionClearFlag
+        {
+            Timeover = 0,
+        }
+
         public GameObject AnchorParent;
         public GameObject CharaAvatarObject;
         GameObject popUpWindow;
