@@ -86,11 +86,11 @@ namespace Information {
 			Bug		= 2
 		}
 
-		public enum LinkType {
-			NONE	= 0,
-			TOP		= 1,
-			LOWER	= 2,
-			DETAIL	= 3
+		public enum DetailLinkMode {
+			NO_LINK		= 0,
+			TOP_LINK	= 1,
+			LAST_LINK	= 2,
+			BUTTON		= 3
 		}
 
 		public enum DetailType {
