@@ -287,7 +287,7 @@ public class HuntEarlyBonusController : MonoBehaviour
             collectionObj.name     						    = _objCollectionStoryManagerRemainName;
 	        collectionManager.mCharaId 					    = charaId;
 		    collectionManager.charaName 			        = CollectionConfig.charaNameList[charaId];
-			collectionManager.startSelectTab				= CollectionStoryManager.TabType.Roomate;
+			collectionManager.startSelectTab				= (int)CollectionStoryListController.TabState.Point;
 			DontDestroyOnLoad(collectionObj);
 			
 			NGUIFadeInAndOut.FadeOutApplicationLoadLevel((int)APPLICATION_SCENE.COLLECTION_ALBUM);

@@ -99,7 +99,7 @@ namespace Town.Party
 				}
 				partyCnt ++;
 				arrData.Add("condition",partyCnt);
-				arrData.Add("panel_type",(int)AppData.BingoPanelType.PARTY_END);
+				arrData.Add("panel_type",(int)BingoConfig.MissionType.Party);
 			}
 			this.SendData = arrData;
 			this.ApiBegin( false );

@@ -202,7 +202,7 @@ public class HuntPopUpController : MonoBehaviour
         collectionManagerObj.name = "CollectionStoryManager_Remain";
         collectionManager.mCharaId = this.charaId;
         collectionManager.charaName = Collection.Common.CollectionConfig.charaNameList[collectionManager.mCharaId];
-        collectionManager.startSelectTab = (int)Collection.Common.CollectionConfig.Tab.STORY;
+        collectionManager.startSelectTab = (int)CollectionStoryListController.TabState.Point;
         DontDestroyOnLoad(collectionManagerObj);
 
         NGUIFadeInAndOut.FadeOutApplicationLoadLevel((int)ApplicationLoadLevel.scene_story_collection); // ローディングパネルを挟む
