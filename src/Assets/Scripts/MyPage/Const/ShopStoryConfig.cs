@@ -105,6 +105,7 @@ namespace Shop.Story
             Dia, //コイン
             Pero, //ポイント
             None, //なし
+            FesEpilogue = 3, //フェスのエピローグ（epilogue_sell_flag）
         }
         #endregion
 
