@@ -102,7 +102,7 @@ public static class LocalNotificationUtility
 			if (!area.Value) {
 				continue;
 			}
-			double remainTime = areaTables[string.Format(areaFormat, Convert.ToInt32(area.Key))].GetComponent<AreaManager>().GetRemainingHarvestTime();
+			double remainTime = areaTables[string.Format(areaFormat, Convert.ToInt32(area.Key))].GetComponent<Town.Farm.AreaManager>().GetRemainingHarvestTime();
 			if (remainTime > 0 && DateTime.Now.AddSeconds(remainTime) > latest) {
 				latest = DateTime.Now.AddSeconds(remainTime);
 			}
