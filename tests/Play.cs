@@ -1,0 +1,51 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Runtime.CompilerServices;
+using Stubs;
+using Xunit;
+
+// The engine stand-in is one world per process: the tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// A player on a copy of example/ (with some replies replaced or removed) and a new device folder.
+/// </summary>
+public sealed class Play : IDisposable
+{
+	public readonly Player Player;
+	public readonly string Data, Device;
+
+	/// <param name="replies">file name → its new text; null removes the file</param>
+	public Play(IDictionary<string, string> replies = null, string device = null)
+	{
+		Directory.SetCurrentDirectory(Path.GetDirectoryName(Path.GetDirectoryName(Here())));
+		Data = Directory.CreateTempSubdirectory("data-").FullName;
+		foreach (string file in Directory.GetFiles(Path.Combine(Player.Root, "example")))
+			File.Copy(file, Path.Combine(Data, Path.GetFileName(file)));
+		if (replies != null)
+			foreach (var reply in replies)
+				if (reply.Value == null) File.Delete(Path.Combine(Data, reply.Key));
+				else File.WriteAllText(Path.Combine(Data, reply.Key), reply.Value);
+		Device = device ?? Directory.CreateTempSubdirectory("device-").FullName;
+		Player = new Player(Data, Device);
+	}
+
+	/// <summary>Plays the commands one after another; the screen after the last.</summary>
+	public string Run(params string[] commands)
+	{
+		string screen = null;
+		foreach (string command in commands) screen = Player.Run(command);
+		return screen;
+	}
+
+	static string Here([CallerFilePath] string path = null)
+	{
+		return path;
+	}
+
+	public void Dispose()
+	{
+		Player.Dispose();
+	}
+}
