@@ -1,5 +1,6 @@
 // Stand-in for the game's server: a small HTTP server on 127.0.0.1 that answers a request for .../<name> with the
-// file <name>.json (or the file <name> itself, for downloads) from the folder it is given, 404 where there is none.
+// file <name>.json (or the file <name> itself, for downloads) from the folder it is given, 404 where there is none;
+// links in a reply to the game's default address (a download's URL) are answered with this server's address.
 // Each request's path and body go to stderr; the requests are kept (path and decoded form fields) for the tests.
 using System;
 using System.Collections.Generic;
@@ -24,6 +25,9 @@ namespace Stubs
 		readonly string dataDir;
 		readonly HttpListener listener = new HttpListener();
 		readonly List<Request> requests = new List<Request>();
+
+		/// <summary>The game's default server address (ApiConfig.ServerUrl): a reply's link to it (a download) points at this server.</summary>
+		public const string DefaultUrl = "http://127.0.0.1:8080/";
 
 		/// <summary>The server's address, ending in '/': the game's API names are appended to it.</summary>
 		public string BaseUrl { get; private set; }
@@ -81,6 +85,8 @@ namespace Stubs
 			response.StatusCode = file != null ? 200 : 404;
 			Console.Error.WriteLine("GameServer: " + context.Request.HttpMethod + " " + path + " " + body + " -> " + response.StatusCode);
 			byte[] data = file != null ? File.ReadAllBytes(file) : Encoding.UTF8.GetBytes("Not Found");
+			if (file != null && file.EndsWith(".json"))
+				data = Encoding.UTF8.GetBytes(Encoding.UTF8.GetString(data).Replace(DefaultUrl, BaseUrl));
 			response.ContentType = file != null && file.EndsWith(".json") ? "application/json" : "application/octet-stream";
 			response.ContentLength64 = data.Length;
 			response.OutputStream.Write(data, 0, data.Length);
