@@ -1,5 +1,5 @@
 // Stand-in for the Unity player: starts the game's server stand-in on a data folder, points the game at it, builds
-// each scene from its line in scenes.txt (one root object holding the scene's root scripts), runs the frames, plays
+// each scene from its lines in scenes.txt (a root object a line, holding its scripts), runs the frames, plays
 // the typed commands (click, send, text, wait, load, show, quit) and prints the screen after each.
 using System;
 using System.Collections.Generic;
@@ -19,7 +19,7 @@ namespace Stubs
 		/// <summary>Game time that passes after each command, besides the waiting: fades and other Update-driven moves finish.</summary>
 		public const float SettleSeconds = 1f;
 
-		readonly Dictionary<int, string[]> scenes = new Dictionary<int, string[]>();
+		readonly Dictionary<int, List<string[]>> scenes = new Dictionary<int, List<string[]>>();
 
 		/// <summary>The server stand-in that the game talks to.</summary>
 		public GameServer Server { get; private set; }
@@ -47,9 +47,10 @@ namespace Stubs
 				if (line.Length == 0) continue;
 				string[] parts = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
 				int index = int.Parse(parts[0]);
-				scenes[index] = parts.Skip(1).ToArray();
+				if (!scenes.ContainsKey(index)) scenes[index] = new List<string[]>();
+				scenes[index].Add(parts.Skip(1).ToArray());
 				while (names.Count <= index) names.Add("");
-				names[index] = parts.Length > 1 ? parts[1] : "";
+				if (scenes[index].Count == 1) names[index] = parts.Length > 1 ? parts[1] : "";
 			}
 			Server = new GameServer(dataDir);
 			ApiConfig.ServerUrl = Server.BaseUrl;
@@ -60,14 +61,17 @@ namespace Stubs
 
 		void Build(int index)
 		{
-			string[] line;
-			if (!scenes.TryGetValue(index, out line) || line.Length == 0) return;
-			GameObject go = new GameObject(line[0]);
-			foreach (string script in line.Skip(1))
+			List<string[]> lines;
+			if (!scenes.TryGetValue(index, out lines)) return;
+			foreach (string[] line in lines.Where(l => l.Length > 0))
 			{
-				Type type = Script(script);
-				if (type == null) Console.Error.WriteLine("scenes.txt: scene " + index + ": no script " + script);
-				else go.AddComponent(type);
+				GameObject go = new GameObject(line[0]);
+				foreach (string script in line.Skip(1))
+				{
+					Type type = Script(script);
+					if (type == null) Console.Error.WriteLine("scenes.txt: scene " + index + ": no script " + script);
+					else go.AddComponent(type);
+				}
 			}
 		}
 
