@@ -81,7 +81,7 @@ public class CollectionIllustListController : MonoBehaviour
 
 	public GameObject DataTranceiverPref;
 
-	public string callApi;
+	public string callApi = "illust_collection_list_api";
 
 	private GameObject DataTranceiverPrefClone;
 

@@ -93,7 +93,7 @@ public class StockBoxController : MonoBehaviour
 
 	public GameObject DataTranceiverPref;
 	//! API名
-	public string callApi;
+	public string callApi = "stock_list_api";
 	//! データトランシーバークローンクラス
 	private GameObject DataTranceiverPrefClone;
 	//! ポップアップウィンドウクローン情報

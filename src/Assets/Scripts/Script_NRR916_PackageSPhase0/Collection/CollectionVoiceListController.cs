@@ -14,7 +14,7 @@ public class CollectionVoiceListController : MonoBehaviour
 	private const string PATH_POPUPWINDOW ="Prefab/PopUpWindowDNGUI";
 
 	public GameObject DataTranceiverPref;
-	public string callApi;
+	public string callApi = "voice_collection_list_api";
 	private GameObject DataTranceiverPrefClone;
 	private bool start_tranceiving_flag;
 	private bool end_tranceiving_flag;
