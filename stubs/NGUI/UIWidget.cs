@@ -54,6 +54,12 @@ public class UISprite : UIWidget
 {
 	public string spriteName = "";
 
+	/// A sprite that the scene would have named (a placeholder's) bears its object's name.
+	void Awake()
+	{
+		if (spriteName.Length == 0 && gameObject.placeholder) spriteName = name;
+	}
+
 	UIAtlas mAtlas;
 	/// The sprite's atlas; a sprite that was given none has the blank one (there is no art).
 	public UIAtlas atlas

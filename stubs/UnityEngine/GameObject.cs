@@ -11,6 +11,8 @@ namespace UnityEngine
 		internal bool placeholder;
 		internal bool asset;
 		internal bool keep;
+		/// <summary>Made by GameObject.Find and not used yet (Object's null rule).</summary>
+		internal bool tentative;
 		Transform _transform;
 
 		public GameObject() : this("New Game Object") { }
@@ -32,7 +34,7 @@ namespace UnityEngine
 
 		public Transform transform { get { return _transform; } }
 
-		public GameObject gameObject { get { return this; } }
+		public GameObject gameObject { get { tentative = false; return this; } }
 
 		public string tag { get; set; } = "Untagged";
 
@@ -60,6 +62,7 @@ namespace UnityEngine
 
 		public void SetActive(bool value)
 		{
+			tentative = false;
 			if (activeFlag == value) return;
 			bool was = activeInHierarchy;
 			activeFlag = value;
@@ -79,6 +82,7 @@ namespace UnityEngine
 
 		public Component AddComponent(Type type)
 		{
+			tentative = false;
 			Component c = (Component)Activator.CreateInstance(type, true);
 			c.gameObject = this;
 			components.Add(c);
@@ -90,6 +94,7 @@ namespace UnityEngine
 		internal Component Lookup(Type type, bool add)
 		{
 			if (type == null) return null;
+			tentative = false;
 			foreach (Component c in components)
 				if (!c.destroyed && type.IsInstanceOfType(c)) return c;
 			if (add && placeholder && World.Addable(type)) return AddComponent(type);
@@ -140,6 +145,7 @@ namespace UnityEngine
 
 		void Collect<T>(List<T> list, bool includeInactive)
 		{
+			tentative = false;
 			if (destroyed || (!includeInactive && !activeInHierarchy)) return;
 			foreach (Component c in components)
 				if (!c.destroyed && c is T) list.Add((T)(object)c);
@@ -164,6 +170,7 @@ namespace UnityEngine
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
 			bool received = false;
+			tentative = false;
 			if (activeInHierarchy)
 				foreach (Component c in components.ToArray())
 				{

@@ -37,15 +37,36 @@ namespace UnityEngine
 
 		static bool IsNull(Object o) { return (object)o == null || o.destroyed; }
 
+		/// <summary>A placeholder that GameObject.Find made and the game tests before using it is not there: it goes.</summary>
+		static void Tested(Object a, Object b, Assembly caller)
+		{
+			foreach (GameObject go in new[] { a as GameObject, b as GameObject })
+				if ((object)go != null && go.tentative && caller != typeof(Object).Assembly) World.DestroyNow(go);
+		}
+
+		static bool Tentative(Object o) { GameObject go = o as GameObject; return (object)go != null && go.tentative; }
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static bool operator ==(Object a, Object b)
 		{
+			if (Tentative(a) || Tentative(b)) Tested(a, b, Assembly.GetCallingAssembly());
 			if (IsNull(a) || IsNull(b)) return IsNull(a) && IsNull(b);
 			return ReferenceEquals(a, b);
 		}
 
-		public static bool operator !=(Object a, Object b) { return !(a == b); }
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public static bool operator !=(Object a, Object b)
+		{
+			if (Tentative(a) || Tentative(b)) Tested(a, b, Assembly.GetCallingAssembly());
+			return !(IsNull(a) || IsNull(b) ? IsNull(a) && IsNull(b) : ReferenceEquals(a, b));
+		}
 
-		public static implicit operator bool(Object o) { return !IsNull(o); }
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public static implicit operator bool(Object o)
+		{
+			if (Tentative(o)) Tested(o, null, Assembly.GetCallingAssembly());
+			return !IsNull(o);
+		}
 
 		public static Object Instantiate(Object original)
 		{

@@ -26,7 +26,7 @@ namespace UnityEngine
 				bool was = gameObject.activeInHierarchy;
 				if (parentT != null) parentT.children.Remove(this);
 				parentT = value;
-				if (value != null) value.children.Add(this);
+				if (value != null) { value.children.Add(this); value._gameObject.tentative = false; }
 				position = pos;
 				rotation = rot;
 				Vector3 ps = value == null ? Vector3.one : value.lossyScale;
@@ -51,6 +51,7 @@ namespace UnityEngine
 		public Transform Find(string name)
 		{
 			Transform t = this;
+			_gameObject.tentative = false;
 			foreach (string part in name.Split('/'))
 			{
 				Transform next = null;

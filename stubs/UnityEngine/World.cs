@@ -408,15 +408,18 @@ namespace UnityEngine
 			Transform t = null;
 			foreach (GameObject go in objects)
 				if (!go.destroyed && go._name == parts[0] && go.activeInHierarchy && (!rooted || go.transform.parentT == null)) { t = go.transform; break; }
-			if (t == null) t = MakePlaceholder(parts[0], null);
+			bool made = t == null;
+			if (made) t = MakePlaceholder(parts[0], null);
 			for (int i = 1; i < parts.Length; i++)
 			{
 				Transform next = null;
 				foreach (Transform c in t.children)
 					if (!c.destroyed && c.name == parts[i]) { next = c; break; }
+				made = next == null;
 				t = next ?? MakePlaceholder(parts[i], t);
 			}
-			return t.gameObject;
+			if (made) t._gameObject.tentative = true;
+			return t._gameObject;
 		}
 
 		static bool InScene(GameObject go)
@@ -439,7 +442,7 @@ namespace UnityEngine
 			return t == null ? null : t.gameObject;
 		}
 
-		/// <summary>Null public/[SerializeField] engine-object fields of a scene's or placeholder's component get placeholders named after the field.</summary>
+		/// <summary>Null public/[SerializeField] engine-object fields (and null elements of such arrays) of a scene's or placeholder's component get placeholders named after the field.</summary>
 		internal static void FillFields(Component c)
 		{
 			if (filling >= 4) return;
@@ -450,7 +453,12 @@ namespace UnityEngine
 					foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 					{
 						if (f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false))) continue;
-						if (f.GetValue(c) != null) continue;
+						object have = f.GetValue(c);
+						Array array = have as Array;
+						if (array != null && typeof(Object).IsAssignableFrom(f.FieldType.GetElementType()))
+							for (int i = 0; i < array.Length; i++)
+								if (array.GetValue(i) == null) array.SetValue(Placeholder(f.FieldType.GetElementType(), f.Name + i, c.gameObject), i);
+						if (have != null) continue;
 						object v = Placeholder(f.FieldType, f.Name, c.gameObject);
 						if (v != null) f.SetValue(c, v);
 					}

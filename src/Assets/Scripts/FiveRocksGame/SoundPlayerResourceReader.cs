@@ -22,6 +22,7 @@ public class SoundPlayerResourceReader : MonoBehaviour
 		string FilePath = string.Format("{0}/{1}/{2}", SwitchPersistentDataPath.GetPersistentDataPath(), "Audio", FileName);
 		if (!File.Exists(FilePath))
 		{
+			this.CallbackSoundPlayer.SetLoadFlag(false, UseType);
 			this.ReadFinish();
 			yield break;
 		}
