@@ -104,7 +104,10 @@ namespace Stubs
 				case "send":
 					string path = Next(ref rest), method = Next(ref rest), arg = Last(rest);
 					int number;
-					object value = arg.Length == 0 ? null : int.TryParse(arg, out number) ? (object)number : arg;
+					float real;
+					object value = arg.Length == 0 ? null : int.TryParse(arg, out number) ? (object)number
+						: float.TryParse(arg, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out real) ? (object)real : arg;
+					if (arg.StartsWith("@")) value = GameObject.Find(arg.Substring(1));
 					GameObject.Find(path).SendMessage(method, value, SendMessageOptions.DontRequireReceiver);
 					break;
 				case "text":

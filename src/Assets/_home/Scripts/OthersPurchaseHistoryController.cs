@@ -12,7 +12,7 @@ public class OthersPurchaseHistoryController : MonoBehaviour
     private const string PAYMENT_SETTLE_DATE = "決済日時";
 
     // API命名
-    public string callApi;
+    public string callApi = "payment_history_api";
 
     // API共通化
     public GameObject DataTranceiverPref;
