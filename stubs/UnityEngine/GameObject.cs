@@ -189,7 +189,10 @@ namespace UnityEngine
 		public static GameObject FindWithTag(string tag)
 		{
 			GameObject[] all = FindGameObjectsWithTag(tag);
-			return all.Length > 0 ? all[0] : null;
+			if (all.Length > 0) return all[0];
+			GameObject made = World.MakePlaceholder(tag, null).gameObject;
+			made.tag = tag;
+			return made;
 		}
 
 		public static GameObject FindGameObjectWithTag(string tag)
