@@ -11,7 +11,7 @@ using static Config;
 public class TopDownload : MonoBehaviour
 {
 		public GameObject DataTranceiverPref;
-		public string callApi;
+		public string callApi = "top_api";
 	private const int AKIOS_TIPS_IMG_MAX	= 2;
 	private const int TIPS_IMG_MAX	= 6;
 	private const int TUTORIAL_TIPS_IMG_MAX	= 2;
@@ -225,7 +225,7 @@ public class TopDownload : MonoBehaviour
 	}
 		private void DownLoadexcecute_sub(){
 		string filename = _DownloadFileList_sub[0];
-		string URL = "http://files.example/" + filename;
+		string URL = ApiConfig.ServerUrl + filename;
 		string temp_save_path = GetSavePath( filename );
 		
 		using (WebClient client = new WebClient ()) {
@@ -335,7 +335,7 @@ public class TopDownload : MonoBehaviour
 
 private IEnumerator DownLoadexcecute(string filename ){
 	dl_file = filename;
-		string URL = "http://files.example/" + filename;
+		string URL = ApiConfig.ServerUrl + filename;
 		string save_path = GetSavePath( filename );
 		HttpWebRequest request = null;
 
@@ -346,7 +346,7 @@ private IEnumerator DownLoadexcecute(string filename ){
 
 			System.Net.HttpWebResponse response = (System.Net.HttpWebResponse)request.GetResponse();
 			Stream strm = response.GetResponseStream();
-			strm.ReadTimeout = 1000*10;
+			if( strm.CanTimeout ) strm.ReadTimeout = 1000*10;
 			FileStream fs = new FileStream(save_path,FileMode.Create,FileAccess.Write);
 
 			byte[] readData = new byte[1024];
