@@ -1,5 +1,6 @@
 // Stand-in for the Unity player: starts the game's server stand-in on a data folder, points the game at it, builds
-// each scene from its lines in scenes.txt (a root object a line, holding its scripts), runs the frames, plays
+// each scene from its lines in scenes.txt (a root object a line, holding its scripts; a prefab's line gives its
+// placeholder its scripts), runs the frames, plays
 // the typed commands (click, send, text, wait, load, show, quit) and prints the screen after each.
 using System;
 using System.Collections.Generic;
@@ -20,6 +21,9 @@ namespace Stubs
 		public const float SettleSeconds = 1f;
 
 		readonly Dictionary<int, List<string[]>> scenes = new Dictionary<int, List<string[]>>();
+
+		/// <summary>The prefabs that hold scripts (a line "Resources/path Script..." in scenes.txt): their placeholders get them.</summary>
+		readonly List<string[]> prefabs = new List<string[]>();
 
 		/// <summary>The server stand-in that the game talks to.</summary>
 		public GameServer Server { get; private set; }
@@ -46,7 +50,12 @@ namespace Stubs
 				string line = raw.Split('#')[0].Trim();
 				if (line.Length == 0) continue;
 				string[] parts = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
-				int index = int.Parse(parts[0]);
+				int index;
+				if (!int.TryParse(parts[0], out index))
+				{
+					prefabs.Add(parts);
+					continue;
+				}
 				if (!scenes.ContainsKey(index)) scenes[index] = new List<string[]>();
 				scenes[index].Add(parts.Skip(1).ToArray());
 				while (names.Count <= index) names.Add("");
@@ -61,6 +70,9 @@ namespace Stubs
 
 		void Build(int index)
 		{
+			foreach (string[] prefab in prefabs)
+				foreach (string script in prefab.Skip(1))
+					((GameObject)Resources.Load(prefab[0])).GetComponent(Script(script));
 			List<string[]> lines;
 			if (!scenes.TryGetValue(index, out lines)) return;
 			foreach (string[] line in lines.Where(l => l.Length > 0))

@@ -39,7 +39,11 @@ namespace UnityEngine
 
 		public int childCount { get { return children.Count; } }
 
-		public Transform GetChild(int index) { return children[index]; }
+		public Transform GetChild(int index)
+		{
+			while (index >= children.Count && _gameObject.placeholder) World.MakePlaceholder("Child" + children.Count, this);
+			return children[index];
+		}
 
 		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
