@@ -459,7 +459,9 @@ namespace UnityEngine
 							for (int i = 0; i < array.Length; i++)
 								if (array.GetValue(i) == null) array.SetValue(Placeholder(f.FieldType.GetElementType(), f.Name + i, c.gameObject), i);
 						if (have != null) continue;
-						object v = Placeholder(f.FieldType, f.Name, c.gameObject);
+						GameObject prefab;
+						object v = f.FieldType == typeof(GameObject) && prefabs.TryGetValue(t.FullName + "." + f.Name, out prefab) && !prefab.destroyed
+							? prefab : Placeholder(f.FieldType, f.Name, c.gameObject);
 						if (v != null) f.SetValue(c, v);
 					}
 			}

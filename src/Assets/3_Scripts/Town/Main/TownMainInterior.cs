@@ -7,7 +7,7 @@ namespace Town.Main
 {
     public class TownMainInterior : BaseDataAccess
     {
-        public string CallApiTownPartsGradeUpStart;
+        public string CallApiTownPartsGradeUpStart = "town_parts_grade_up_start_api";
 
         private bool cleanFlg;
         private bool moveFlg;

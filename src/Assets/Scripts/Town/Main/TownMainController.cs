@@ -16,11 +16,14 @@ namespace Town.Main
 		private const int ROOM_WIDTH = 854;
 
 		// 移動・入れ替え・配置中のインテリア
+		[NonSerialized]
 		public GameObject ActionObject;
 		// 増築部屋の数
 		public int extendNum = 0;
 
+		[NonSerialized]
 		public GameObject townContainerObj;
+		[NonSerialized]
 		public GameObject gardenContainerObj;
 		public List<GameObject> roomContainerObj = new List<GameObject>();
 

@@ -8,15 +8,15 @@ namespace Town.Main
 {
 	public class TownMainData : BaseDataAccess
 	{
-		public string CallApiTownMainTop;
-		public string CallApiTownMainTouchDust;
-		public string CallApiTownPartsChange;
-		public string CallApiTownPartsSet;
-		public string CallApiTownPartsDelete;
-		public string CallApiTownMainTapGame;
-		public string CallApiTownMainTapButterfly;
-		public string CallApiTownMainAvatar;
-		public string CallApiTownPartsCombo;
+		public string CallApiTownMainTop = "town_main_top_api";
+		public string CallApiTownMainTouchDust = "town_main_touch_dust_api";
+		public string CallApiTownPartsChange = "town_parts_change_api";
+		public string CallApiTownPartsSet = "town_parts_set_api";
+		public string CallApiTownPartsDelete = "town_parts_delete_api";
+		public string CallApiTownMainTapGame = "town_main_tap_game_api";
+		public string CallApiTownMainTapButterfly = "town_main_tap_butterfly_api";
+		public string CallApiTownMainAvatar = "town_main_avatar_api";
+		public string CallApiTownPartsCombo = "town_parts_combo_api";
 		
 		private GameObject clonePopUpTimeAgreement;
 		private GameObject dataTranceiverPrefClone;
