@@ -15,7 +15,8 @@ public class UIInput : MonoBehaviour
 		{
 			mText = value ?? "";
 			UILabel[] labels = GetComponentsInChildren<UILabel>(true);
-			if (labels.Length > 0) labels[0].text = mText;
+			UILabel label = labels.Length > 0 ? labels[0] : GetComponent<UILabel>();
+			if (label != null) label.text = mText;
 		}
 	}
 }
