@@ -442,7 +442,7 @@ namespace UnityEngine
 			return t == null ? null : t.gameObject;
 		}
 
-		/// <summary>Null public/[SerializeField] engine-object fields (and null elements of such arrays) of a scene's or placeholder's component get placeholders named after the field.</summary>
+		/// <summary>Null public/[SerializeField] engine-object fields (and null elements of such arrays) of a scene's or placeholder's component get placeholders named after the field; a field of a game script's type takes the owner's own script of that type when it has one.</summary>
 		internal static void FillFields(Component c)
 		{
 			if (filling >= 4) return;
@@ -478,6 +478,8 @@ namespace UnityEngine
 			if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
 			{
 				if (type != typeof(GameObject) && type != typeof(Transform) && !Addable(type)) return null;
+				if (typeof(Component).IsAssignableFrom(type) && type.Assembly != typeof(World).Assembly && owner.Lookup(type, false) != null)
+					return owner.Lookup(type, false);
 				Transform child = null;
 				foreach (Transform t in owner.transform.children)
 					if (!t.destroyed && t.name == name) { child = t; break; }
