@@ -54,7 +54,7 @@ public class WebBaseSceneCreater : MonoBehaviour
 
     private IEnumerator _SetImage_core (string path, GameObject go, bool isSetColliderSize, bool isMachScale)
     {
-        WWW www = new WWW ("http://img.game-host.example/" + path);
+        WWW www = new WWW (ApiConfig.ServerUrl + path);
         yield return www;
         if (www.error == null) {
             Debug.Log(go.name);
