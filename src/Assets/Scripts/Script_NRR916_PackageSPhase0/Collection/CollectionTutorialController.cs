@@ -6,8 +6,8 @@ using UnityEngine;
 public class CollectionTutorialController : MonoBehaviour
 {
 	/** チュートリアルを表示するためのパラメータ */
-	public string tutorialStatusId;
-	public int tutorialStatus;
+	public string tutorialStatusId = "14";
+	public int tutorialStatus = 1;
 
 	private const string TextPopUpWindow = "ここではあなたが恋を進めたカレとの\n思い出が保存されるよ！\n\n保存されたストーリーやイラストは\nいつでもアルバムで読み返せるからね♪";
 

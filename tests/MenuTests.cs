@@ -1,0 +1,154 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The menu and its screens, the bars, the tutorial popups and the sound.</summary>
+public class MenuTests
+{
+	const string Bar = "Anchor/StatusBarAndMenuBar(Clone)";
+
+	static string TopReply(string extra)
+	{
+		string top = System.IO.File.ReadAllText(System.IO.Path.Combine(Stubs.Player.Root, "example", "top_api.json"));
+		return top.Substring(0, top.LastIndexOf('}')) + ", " + extra + " }";
+	}
+
+	[Fact]
+	public void MenuOpensFromTheBarAndEachScreenReturnsToIt()
+	{
+		using (var play = new Play())
+		{
+			UserData.IsBtnAlbumEnable = false;
+			Assert.StartsWith("scene 26", play.Run("load 4", "send " + Bar + " OnMenuBtn"));
+			Assert.Contains("10_CollectionButton: label \"\" sprite BtnMenuMediumG button (disabled)", play.Run("click 10_CollectionButton"));
+			Assert.StartsWith("scene 26", play.Run("send OthersTop OptionButton", "send OthersOption BtnBack"));
+			Assert.StartsWith("scene 26", play.Run("send OthersTop SupportButton", "send OthersSupport BtnBack"));
+			Assert.StartsWith("scene 26", play.Run("send OthersTop AgreementButton", "send OthersAgreement BtnBack"));
+			Assert.StartsWith("scene 30", play.Run("send OthersTop PurchaseHistoryButton"));
+			Assert.StartsWith("scene 4", play.Run("send OthersPurchaseHistory BtnBack", "send OthersTop OnButtonReturn"));
+		}
+	}
+
+	[Fact]
+	public void OptionsKeepThePushSettingAndVolumes()
+	{
+		using (var play = new Play())
+		{
+			PlayerPrefs.SetFloat("bgm_bolume", 0.4f);
+			PlayerPrefs.SetFloat("se_bolume", 0.8f);
+			PlayerPrefs.SetInt("is_push_notification", 1);
+			Assert.Contains("OnButton: button (disabled)", play.Run("load 27"));
+			Assert.StartsWith("scene 26", play.Run("send OthersOption PushOffButton", "send OthersOption BtnBack"));
+			Assert.Equal(0, PlayerPrefs.GetInt("is_push_notification"));
+			Assert.Equal(0.4f, PlayerPrefs.GetFloat("bgm_bolume"));
+			Assert.Equal(0.8f, PlayerPrefs.GetFloat("se_bolume"));
+			Assert.Contains("OnButton: button\n", play.Run("load 27"));
+		}
+	}
+
+	[Fact]
+	public void SupportKeepsTheInviteCodeOnlyFromASuccessfulReply()
+	{
+		using (var play = new Play())
+		{
+			play.Run("load 28");
+			Assert.Equal("AB12-CD34", PlayerPrefs.GetString("invite_code_display"));
+			Assert.Equal("player@example.com", GameObject.Find("OthersSupport").GetComponent<OthersSupportController>().GetMailStatus()["mail_address"]);
+		}
+		using (var play = new Play(new Dictionary<string, string> { { "support_top_api.json", "{\"result\": false, \"ERROR_CODE\": 1}" } }))
+		{
+			play.Run("load 28");
+			Assert.False(PlayerPrefs.HasKey("invite_code_display"));
+		}
+	}
+
+	[Fact]
+	public void PurchaseHistoryListsThePaymentsAndTheCoinStatus()
+	{
+		using (var play = new Play())
+		{
+			string screen = play.Run("load 30");
+			Assert.Contains("List_000/item_name: label \"ラブダイヤ×100\"", screen);
+			Assert.Contains("List_001/buy_price: label \"100円\"", screen);
+			Assert.Contains("Pager/CurrentPage: label \"1/1\"", screen);
+			Assert.Contains("[f7398e]150[424e4c]個", screen);
+			Assert.False(GameObject.Find("NoItemMessage").GetComponent<UILabel>().enabled);
+			Assert.Equal("page=0", play.Player.Server.Requests.First(r => r.Path.EndsWith("payment_history_api")).Body);
+		}
+		using (var play = new Play(new Dictionary<string, string> { { "payment_history_api.json", "{\"result\": true, \"page\": 0, \"page_max\": 0, \"payment_history_list\": []}" } }))
+		{
+			Assert.DoesNotContain("List_000", play.Run("load 30"));
+			Assert.True(GameObject.Find("NoItemMessage").GetComponent<UILabel>().enabled);
+		}
+	}
+
+	[Fact]
+	public void EventSupportSwitchesTheStoryTutorial()
+	{
+		using (var play = new Play())
+		{
+			Assert.Contains("OnButton/Background: sprite BtnOptionPush\n", play.Run("load 54"));
+			Assert.Equal(1, PlayerPrefs.GetInt("dalsanix_story_tutorial_type"));
+			Assert.Contains("OffButton/Background: sprite BtnOptionPush\n", play.Run("send DalsanixOthersSupport OnClickOffButton"));
+			Assert.Equal(2, PlayerPrefs.GetInt("dalsanix_story_tutorial_type"));
+			Assert.StartsWith("scene 52", play.Run("send DalsanixOthersSupport BtnBack"));
+		}
+	}
+
+	[Fact]
+	public void BarShowsThePlayersStatusAndGraysLockedButtons()
+	{
+		using (var play = new Play())
+		{
+			UserData.IsBtnMapMenuBarEnable = false;
+			string screen = play.Run("load 1", "send Top StartButton");
+			Assert.StartsWith("scene 4", screen);
+			Assert.Contains("UserNameLabel: label \"花子\"", screen);
+			Assert.Contains("StatusBar/JewelLabel: label \"300\"", screen);
+			Assert.Contains("StatusBar/TicketLabel: label \"5/5\"", screen);
+			Assert.Matches("MapButton/Background: sprite \\w*Gray", screen);
+		}
+	}
+
+	[Fact]
+	public void AlbumTutorialSendsItsStepAndEndsOnlyWhenTheServerAgrees()
+	{
+		var replies = new Dictionary<string, string> { { "top_api.json", TopReply("\"is_first_album_flag\": true") } };
+		using (var play = new Play(replies))
+		{
+			play.Run("load 1", "send Top StartButton", "load 6");
+			Assert.True(UserData.IsFirstAlbum);
+			play.Run("send TutorialUtility UpdateTutorialStatus");
+			Assert.Equal("tutorial_status_id=14&tutorial_status=1", play.Player.Server.Requests.Last().Body);
+			Assert.False(UserData.IsFirstAlbum);
+		}
+		replies["tutorial_status_update_api.json"] = "{\"result\": false, \"ERROR_CODE\": 1}";
+		using (var play = new Play(replies))
+		{
+			play.Run("load 1", "send Top StartButton", "load 6", "send TutorialUtility UpdateTutorialStatus");
+			Assert.True(UserData.IsFirstAlbum);
+		}
+		UserData.IsFirstAlbum = false;
+	}
+
+	[Fact]
+	public void EachScenePlaysItsBgmAtTheStoredVolume()
+	{
+		using (var play = new Play())
+		{
+			PlayerPrefs.SetString("device_uid", "returning player");
+			PlayerPrefs.SetFloat("bgm_bolume", 0.4f);
+			play.Run("load 1");
+			AudioSource bgm = GameObject.Find("sceneBGMObject/BGMPlayer").GetComponent<AudioSource>();
+			Assert.Equal("bgm06", bgm.clip.name);
+			Assert.Equal(0.4f, bgm.volume);
+			play.Run("load 27");
+			Assert.Equal("bgm02", bgm.clip.name);
+			play.Run("send OthersOption OnSliderChangeBGM 0.25");
+			Assert.Equal(0.25f, bgm.volume);
+			play.Run("load 31");
+			Assert.False(bgm.isPlaying);
+		}
+	}
+}
