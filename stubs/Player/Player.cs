@@ -59,7 +59,7 @@ namespace Stubs
 				if (!scenes.ContainsKey(index)) scenes[index] = new List<string[]>();
 				scenes[index].Add(parts.Skip(1).ToArray());
 				while (names.Count <= index) names.Add("");
-				if (scenes[index].Count == 1) names[index] = parts.Length > 1 ? parts[1] : "";
+				if (scenes[index].Count == 1) names[index] = parts.Length > 1 ? parts[1].Substring(parts[1].LastIndexOf('/') + 1) : "";
 			}
 			Server = new GameServer(dataDir);
 			ApiConfig.ServerUrl = Server.BaseUrl;
@@ -77,7 +77,9 @@ namespace Stubs
 			if (!scenes.TryGetValue(index, out lines)) return;
 			foreach (string[] line in lines.Where(l => l.Length > 0))
 			{
-				GameObject go = new GameObject(line[0]);
+				int slash = line[0].LastIndexOf('/');
+				GameObject go = new GameObject(line[0].Substring(slash + 1));
+				if (slash > 0) go.transform.parent = GameObject.Find(line[0].Substring(0, slash)).transform;
 				foreach (string script in line.Skip(1))
 				{
 					Type type = Script(script);

@@ -69,14 +69,14 @@ namespace UnityEngine
 			return methods[key] = list.ToArray();
 		}
 
-		/// <summary>Calls the named method (0 or 1 parameter, any access level); found tells whether there was one.</summary>
+		/// <summary>Calls the named method (0 or 1 parameter, any access level; a number widens to the parameter's number type); found tells whether there was one.</summary>
 		internal static object Invoke(Component target, string name, object value, out bool found)
 		{
 			MethodInfo pick = null;
 			foreach (MethodInfo m in Methods(target.GetType(), name))
 			{
 				ParameterInfo[] ps = m.GetParameters();
-				if (value != null && ps.Length == 1 && ps[0].ParameterType.IsInstanceOfType(value)) { pick = m; break; }
+				if (value != null && ps.Length == 1 && (ps[0].ParameterType.IsInstanceOfType(value) || (ps[0].ParameterType.IsPrimitive && value.GetType().IsPrimitive))) { pick = m; break; }
 				if (ps.Length == 0 && (pick == null || value == null)) { pick = m; if (value == null) break; }
 				if (ps.Length == 1 && pick == null && value == null) pick = m;
 			}

@@ -12,7 +12,7 @@ public class AvatarCreateController : MonoBehaviour
     public GameObject DataTranceiverPref;
 
     private GameObject DataTranceiverPrefClone;
-    public string callApi;
+    public string callApi = "user_avatar_create_api";
 
     // パーティクル.
     public GameObject LightEffectParticle;
@@ -438,7 +438,7 @@ public class AvatarCreateController : MonoBehaviour
 
         string self_avatar_normal = string.Format("{0}{1}", "self_normal", ".png");
 
-        string get_self_normal_url = string.Format("{0}{1}{2}", "http://avatar-room.example/public_api/self_image/9/",sns_id , ".png");
+        string get_self_normal_url = string.Format("{0}{1}{2}", ApiConfig.ServerUrl + "public_api/self_image/9/",sns_id , ".png");
         IDictionary download_lists = new Dictionary<string, string>
         {
             {self_avatar_normal, get_self_normal_url },
