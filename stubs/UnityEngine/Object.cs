@@ -37,7 +37,7 @@ namespace UnityEngine
 
 		static bool IsNull(Object o) { return (object)o == null || o.destroyed; }
 
-		/// <summary>A placeholder that GameObject.Find made and the game tests before using it is not there: it goes.</summary>
+		/// <summary>A root placeholder that GameObject.Find made for a bare name and the game tests before using it is not there: it goes (kept-data objects are made by the game).</summary>
 		static void Tested(Object a, Object b, Assembly caller)
 		{
 			foreach (GameObject go in new[] { a as GameObject, b as GameObject })

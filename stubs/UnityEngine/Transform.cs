@@ -41,6 +41,7 @@ namespace UnityEngine
 
 		public Transform GetChild(int index)
 		{
+			_gameObject.tentative = false;
 			while (index >= children.Count && _gameObject.placeholder) World.MakePlaceholder("Child" + children.Count, this);
 			return children[index];
 		}

@@ -418,7 +418,7 @@ namespace UnityEngine
 				made = next == null;
 				t = next ?? MakePlaceholder(parts[i], t);
 			}
-			if (made) t._gameObject.tentative = true;
+			if (made && parts.Length == 1) t._gameObject.tentative = true;
 			return t._gameObject;
 		}
 
