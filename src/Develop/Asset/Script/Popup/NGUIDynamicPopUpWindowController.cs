@@ -64,6 +64,7 @@ public class NGUIDynamicPopUpWindowController : MonoBehaviour {
 	bool isFullScreen = false;
 	
 	//カスタマイズ可能スロット.
+	[NonSerialized]
 	public GameObject puGameObject  = null;
 	
 	protected GameObject CloseButton = null;
