@@ -1,0 +1,153 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The story: character list and route select, download, play, result, ticket refill and the event's story screens.
+/// </summary>
+public class StoryTests
+{
+	const string Named = "\"first_name\":\"花子\",\"last_name\":\"山田\"";
+	const string Refill = "Anchor/PopUpWindowDNGUI(Clone)/FillupStoryTicket(Clone)";
+
+	/// <summary>A device folder with these PlayerPrefs (JSON "ints" and "strings" bodies) and, if asked, the downloaded story.</summary>
+	static string Device(string ints, string strings, bool story = false)
+	{
+		string dir = Directory.CreateTempSubdirectory("device-").FullName;
+		File.WriteAllText(Path.Combine(dir, "PlayerPrefs.json"), "{\"ints\":{" + ints + "},\"floats\":{},\"strings\":{" + strings + "}}");
+		if (story)
+		{
+			Directory.CreateDirectory(Path.Combine(dir, "MainStory"));
+			File.Copy(Path.Combine(Stubs.Player.Root, "example", "story_1001.dat"), Path.Combine(dir, "MainStory", "tmp.dat"));
+		}
+		return dir;
+	}
+
+	static string[] Sent(Play play, string api)
+	{
+		return play.Player.Server.Requests.Where(r => r.Path.EndsWith("/" + api)).Select(r => r.Body).ToArray();
+	}
+
+	[Fact]
+	public void CharaListDetailThenRouteSelectGoesToMypage()
+	{
+		using (var play = new Play())
+		{
+			string detail = play.Run("load 15", "click StoryCharaList/CharaDetail_1(Clone)/BtnDetail");
+			Assert.Contains("StoryCharaDetail_1(Clone)/WordImage: sprite DecoCharaText_1", detail);
+			Assert.StartsWith("scene 4", play.Run("send StoryCharaListController RootSelectButton"));
+			Assert.Equal(new[] { "m_route_id=1&m_stage_id=1" }, Sent(play, "route_select_api"));
+			Assert.Equal(1, PlayerPrefs.GetInt("m_chara_id"));
+		}
+	}
+
+	[Fact]
+	public void ChangingTheActiveRouteAsksFirst()
+	{
+		string list = File.ReadAllText(Path.Combine(Stubs.Player.Root, "example", "route_list_api.json")).Replace("\"m_route_id\": 1,\n", "\"m_route_id\": 3,\n");
+		using (var play = new Play(new Dictionary<string, string> { { "route_list_api.json", list } }))
+		{
+			play.Run("load 15", "click StoryCharaList/CharaDetail_1(Clone)/BtnDetail", "send StoryCharaListController RootSelectButton");
+			Assert.Empty(Sent(play, "route_select_api"));
+			play.Run("send StoryCharaListController RootSelectYes");
+			Assert.Single(Sent(play, "route_select_api"));
+		}
+	}
+
+	[Fact]
+	public void NextStoryDownloadsTheFileThenPlaysIt()
+	{
+		using (var play = new Play(null, Device("\"reg_step\":10", Named)))
+		{
+			string screen = play.Run("load 19", "send Controller OnClickControlButton");
+			Assert.StartsWith("scene 18", screen);
+			Assert.True(File.Exists(Path.Combine(play.Device, "MainStory", "tmp.dat")));
+			Assert.Contains("TextLabel: label \"明美「おはよう！」\"", screen);
+		}
+	}
+
+	[Fact]
+	public void MissingStoryFileGoesBackToTheTitle()
+	{
+		using (var play = new Play(new Dictionary<string, string> { { "story_1001.dat", null } }, Device("\"reg_step\":10", Named)))
+		{
+			Assert.StartsWith("scene 1", play.Run("load 19", "send Controller OnClickControlButton"));
+			Assert.False(File.Exists(Path.Combine(play.Device, "MainStory", "tmp.dat")));
+		}
+	}
+
+	[Fact]
+	public void StoryPlaysItsLinesAndSendsTheChoiceAtTheEnd()
+	{
+		AppData.StoryPlayMode = Config.StoryPlayMode.Original;
+		using (var play = new Play(null, Device("\"reg_step\":10,\"story_play_status\":1,\"m_story_id\":1001", Named, true)))
+		{
+			Assert.Contains("TextLabel: label \"明美「おはよう！」\"", play.Run("load 18"));
+			Assert.Contains("TextLabel: label \"明美「おはよう！」\\n明美「今日はどこへ行く？」\"", play.Run("send StoryPlay OnClickClearButton"));
+			string choice = play.Run("send StoryPlay OnClickClearButton");
+			Assert.Contains("Choice1/Label: label \"公園へ行く\"", choice);
+			Assert.Contains("Choice2/Label: label \"図書館へ行く\"", choice);
+			play.Run("send StoryPlay OnClickChoice2");
+			Assert.Contains("TextLabel: label \"明美「静かなところも好き」\"", play.Run("send StoryPlay OnClickConfirmYES"));
+			Assert.Empty(Sent(play, "story_end_api"));
+			string result = play.Run("send StoryPlay OnClickClearButton");
+			Assert.Equal(new[] { "m_story_id=1001&choice_id=1" }, Sent(play, "story_end_api"));
+			Assert.StartsWith("scene 19", result);
+			Assert.Contains("ラブ度 3GET", result);
+		}
+	}
+
+	[Fact]
+	public void StoryWithoutARegisteredNameStopsWithAnError()
+	{
+		AppData.StoryPlayMode = Config.StoryPlayMode.Original;
+		using (var play = new Play(null, Device("\"reg_step\":10,\"story_play_status\":1", "", true)))
+		{
+			string screen = play.Run("load 18");
+			Assert.Contains("予期せぬエラーが発生しました", screen);
+			Assert.Equal((int)Config.StoryPlayStatus.Error, PlayerPrefs.GetInt("story_play_status"));
+		}
+	}
+
+	[Fact]
+	public void ResultRegistersTheMailAddress()
+	{
+		using (var play = new Play(null, Device("\"reg_step\":10", Named)))
+		{
+			play.Run("load 19", "send Controller OnClickMailRegistApi");
+			Assert.Single(Sent(play, "mail_regist_api"));
+		}
+	}
+
+	/// <summary>story_start_api's reply: no story to start (too few tickets), these tickets and charge tickets.</summary>
+	static string NoTickets(int tickets, int charge)
+	{
+		return File.ReadAllText(Path.Combine(Stubs.Player.Root, "example", "story_start_api.json")).Replace("\"story_status\": 0", "\"story_status\": 1")
+			.Replace("\"ticket_count\": 4", "\"ticket_count\": " + tickets).Replace("\"charge_ticket_count\": 0", "\"charge_ticket_count\": " + charge);
+	}
+
+	[Fact]
+	public void TooFewTicketsOpenTheRefillWhichChargesTheChosenCount()
+	{
+		using (var play = new Play(new Dictionary<string, string> { { "story_start_api.json", NoTickets(0, 3) } }, Device("\"reg_step\":10", Named)))
+		{
+			Assert.Contains(Refill + "/ChargeTicketCount: label \"3\"", play.Run("load 19", "send Controller OnClickControlButton"));
+			play.Run("send " + Refill + " OnClickBtnMinus", "send " + Refill + " OnClickBtnOk");
+			Assert.Equal(new[] { "charge_ticket_count=2" }, Sent(play, "charge_ticket_count_api"));
+			Assert.Equal(3, PlayerPrefs.GetInt("ticket_count"));
+		}
+	}
+
+	[Fact]
+	public void RefillOfNoTicketsIsNotSent()
+	{
+		using (var play = new Play(new Dictionary<string, string> { { "story_start_api.json", NoTickets(4, 3) } }, Device("\"reg_step\":10", Named)))
+		{
+			string screen = play.Run("load 19", "send Controller OnClickControlButton", "send " + Refill + " OnClickBtnMinus", "send " + Refill + " OnClickBtnOk");
+			Assert.Contains(Refill + "/ChargeTicketCount: label \"0\"", screen);
+			Assert.Empty(Sent(play, "charge_ticket_count_api"));
+		}
+	}
+}
