@@ -126,4 +126,32 @@ public class MateTests
 			Assert.Equal(5, AppData.ReturnScene);
 		}
 	}
+	[Fact]
+	public void MatePageShowsTheMateAndOpensTheirLiving()
+	{
+		using (var play = new Play())
+		{
+			PlayerPrefs.SetString("town_mate_sns_id", "1000011");
+			string screen = play.Run("load 38");
+			Assert.Contains("MateNameBar(Clone)/UserNameLabel: label \"さくら さん\"", screen);
+			Assert.Contains("MateNameBar(Clone)/TownLevelLabel: label \"Lv.3\"", screen);
+			Assert.Contains("GreetingLabel/GreetingMessage: label \"よろしくお願いします\"", screen);
+			Assert.Contains("Anchor/MateMypage/FriendLiving/Child0: sprite BtnFriendLiving", screen);
+			Assert.Equal("1000011", play.Player.Server.Requests.Single(r => r.Path.EndsWith("/mate_mypage_api")).Form["mate_sns_id"]);
+			Assert.StartsWith("scene 43", play.Run("send MateMypage friendLiving"));
+		}
+	}
+
+	[Fact]
+	public void MatePageOfAClosedLivingGraysItsDoor()
+	{
+		var replies = new Dictionary<string, string> { ["mate_mypage_api.json"] = "{\"result\":true,\"mate_list\":{\"message_number\":1,\"first_name\":\"さくら\",\"town_open_flag\":false}}" };
+		using (var play = new Play(replies))
+		{
+			string screen = play.Run("load 38");
+			Assert.Contains("Anchor/MateMypage/FriendLiving/Child0: sprite BtnMypageLiving_gray", screen);
+			Assert.Contains("MateNameBar(Clone)/TownLevelLabel: label \"Lv.1\"", screen);
+			Assert.False(GameObject.Find("Anchor/MateMypage/FriendLiving").GetComponent<BoxCollider>().enabled);
+		}
+	}
 }
