@@ -22,7 +22,8 @@ namespace Stubs
 
 		readonly Dictionary<int, List<string[]>> scenes = new Dictionary<int, List<string[]>>();
 
-		/// <summary>The prefabs that hold scripts (a line "Resources/path Script..." in scenes.txt): their placeholders get them.</summary>
+		/// <summary>The prefabs that hold scripts (a line "Resources/path Script... [Field=N]" in scenes.txt): their placeholders get them;
+		/// Field=N fills the script's array field with N child slots (Field0...), as the prefab's saved list would.</summary>
 		readonly List<string[]> prefabs = new List<string[]>();
 
 		/// <summary>The server stand-in that the game talks to.</summary>
@@ -71,8 +72,25 @@ namespace Stubs
 		void Build(int index)
 		{
 			foreach (string[] prefab in prefabs)
-				foreach (string script in prefab.Skip(1))
-					((GameObject)Resources.Load(prefab[0])).GetComponent(Script(script));
+			{
+				GameObject asset = (GameObject)Resources.Load(prefab[0]);
+				Component c = null;
+				foreach (string word in prefab.Skip(1))
+				{
+					int eq = word.IndexOf('=');
+					if (eq < 0) { c = asset.GetComponent(Script(word)); continue; }
+					FieldInfo f = c.GetType().GetField(word.Substring(0, eq));
+					Type element = f.FieldType.GetElementType();
+					if (((Array)f.GetValue(c)).Length > 0) continue;
+					Array slots = Array.CreateInstance(element, int.Parse(word.Substring(eq + 1)));
+					for (int i = 0; i < slots.Length; i++)
+					{
+						GameObject slot = asset.transform.Find(f.Name + i).gameObject;
+						slots.SetValue(element == typeof(GameObject) ? slot : (object)slot.GetComponent(element), i);
+					}
+					f.SetValue(c, slots);
+				}
+			}
 			List<string[]> lines;
 			if (!scenes.TryGetValue(index, out lines)) return;
 			foreach (string[] line in lines.Where(l => l.Length > 0))

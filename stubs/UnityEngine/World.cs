@@ -431,15 +431,23 @@ namespace UnityEngine
 
 		static GameObject Descend(GameObject go, string[] parts)
 		{
-			Transform t = go.transform;
-			for (int i = 1; i < parts.Length && t != null; i++)
-			{
-				Transform next = null;
-				foreach (Transform c in t.children)
-					if (!c.destroyed && c.name == parts[i]) { next = c; break; }
-				t = next;
-			}
+			Transform t = Descend(go.transform, parts, 1);
 			return t == null ? null : t.gameObject;
+		}
+
+		/// <summary>The object at parts[i..] under t; where children share a name (clones), an active match first.</summary>
+		static Transform Descend(Transform t, string[] parts, int i)
+		{
+			if (i == parts.Length) return t;
+			Transform inactive = null;
+			foreach (Transform c in t.children)
+			{
+				if (c.destroyed || c.name != parts[i]) continue;
+				Transform found = Descend(c, parts, i + 1);
+				if (found != null && found._gameObject.activeInHierarchy) return found;
+				if (found != null) inactive = found;
+			}
+			return inactive;
 		}
 
 		/// <summary>Null public/[SerializeField] engine-object fields (and null elements of such arrays) of a scene's or placeholder's component get placeholders named after the field; a field of a game script's type takes the owner's own script of that type when it has one.</summary>
