@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
 
@@ -20,9 +21,15 @@ public class StoryTests
 		if (story)
 		{
 			Directory.CreateDirectory(Path.Combine(dir, "MainStory"));
-			File.Copy(Path.Combine(Stubs.Player.Root, "example", "story_1001.dat"), Path.Combine(dir, "MainStory", "tmp.dat"));
+			File.Copy(Example("story_1001.dat"), Path.Combine(dir, "MainStory", "tmp.dat"));
 		}
 		return dir;
+	}
+
+	/// <summary>The path of a file in example/.</summary>
+	static string Example(string name, [CallerFilePath] string here = null)
+	{
+		return Path.Combine(Path.GetDirectoryName(here), "..", "example", name);
 	}
 
 	static string[] Sent(Play play, string api)
@@ -46,7 +53,7 @@ public class StoryTests
 	[Fact]
 	public void ChangingTheActiveRouteAsksFirst()
 	{
-		string list = File.ReadAllText(Path.Combine(Stubs.Player.Root, "example", "route_list_api.json")).Replace("\"m_route_id\": 1,\n", "\"m_route_id\": 3,\n");
+		string list = File.ReadAllText(Example("route_list_api.json")).Replace("\"m_route_id\": 1,\n", "\"m_route_id\": 3,\n");
 		using (var play = new Play(new Dictionary<string, string> { { "route_list_api.json", list } }))
 		{
 			play.Run("load 15", "click StoryCharaList/CharaDetail_1(Clone)/BtnDetail", "send StoryCharaListController RootSelectButton");
@@ -124,7 +131,7 @@ public class StoryTests
 	/// <summary>story_start_api's reply: no story to start (too few tickets), these tickets and charge tickets.</summary>
 	static string NoTickets(int tickets, int charge)
 	{
-		return File.ReadAllText(Path.Combine(Stubs.Player.Root, "example", "story_start_api.json")).Replace("\"story_status\": 0", "\"story_status\": 1")
+		return File.ReadAllText(Example("story_start_api.json")).Replace("\"story_status\": 0", "\"story_status\": 1")
 			.Replace("\"ticket_count\": 4", "\"ticket_count\": " + tickets).Replace("\"charge_ticket_count\": 0", "\"charge_ticket_count\": " + charge);
 	}
 
