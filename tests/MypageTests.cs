@@ -1,0 +1,224 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>My page and its panels: status, login and card bonuses, information, beginner bingo, web view.</summary>
+public class MypageTests
+{
+	const string NamePopUp = "Anchor/NameChangePopUpWindow(Clone)";
+
+	static string Reply(string name, string extra)
+	{
+		string json = System.IO.File.ReadAllText(System.IO.Path.Combine(Stubs.Player.Root, "example", name));
+		return json.Substring(0, json.LastIndexOf('}')) + ", " + extra + " }";
+	}
+
+	static Stubs.GameServer.Request Sent(Play play, string api)
+	{
+		return play.Player.Server.Requests.LastOrDefault(r => r.Path == "/" + api);
+	}
+
+	[Fact]
+	public void MypageShowsTheReplyAndItsButtonsLeadOn()
+	{
+		using (var play = new Play())
+		{
+			string screen = play.Run("load 4");
+			Assert.Contains("RecieveBoxButton/BadgeLabel: label \"2\"", screen);
+			Assert.Contains("MateInformationButton/Background: sprite BtnMypageNewinfo", screen);
+			Assert.Contains("Mypage/MyAvatar: sprite atlas_sprite", screen);
+			Assert.Equal(5, PlayerPrefs.GetInt("ticket_count"));
+			Assert.StartsWith("scene 22", play.Run("send Controller GachaButton"));
+		}
+	}
+
+	[Fact]
+	public void OneCollectionOpensTheGachaDirectly()
+	{
+		using (var play = new Play(new Dictionary<string, string> { { "mypage_api.json", Reply("mypage_api.json", "\"collection_count\": 1") } }))
+		{
+			Assert.StartsWith("scene 23", play.Run("load 4", "send Controller GachaButton"));
+		}
+	}
+
+	[Fact]
+	public void MypageReplyWithResultFalseShowsNoBadges()
+	{
+		using (var play = new Play(new Dictionary<string, string> { { "mypage_api.json", "{ \"result\": false, \"ERROR_CODE\": 1 }" } }))
+		{
+			string screen = play.Run("load 4");
+			Assert.DoesNotContain("BadgeLabel", screen);
+			Assert.False(PlayerPrefs.HasKey("stock_receivable_count"));
+		}
+	}
+
+	[Fact]
+	public void StoryStartGoesWhereTheReplySays()
+	{
+		using (var play = new Play())
+		{
+			Assert.DoesNotContain("scene 4", play.Run("load 4", "send Controller StartButton"));
+			Assert.NotNull(Sent(play, "story_start_api"));
+			Assert.Equal(1001, PlayerPrefs.GetInt("m_story_id"));
+		}
+	}
+
+	[Fact]
+	public void StoryStartWithoutLovePassStaysAndOffersTheShop()
+	{
+		var replies = new Dictionary<string, string> { { "story_start_api.json", "{ \"result\": true, \"ticket_count\": 0, \"charge_ticket_count\": 0, \"is_pet_regist\": false, \"story_status\": 1 }" } };
+		using (var play = new Play(replies))
+		{
+			string screen = play.Run("load 4", "send Controller StartButton");
+			Assert.StartsWith("scene 4", screen);
+			Assert.Contains("ラブパスが不足しています", screen);
+		}
+	}
+
+	[Fact]
+	public void MyStatusShowsTheDetailAndSendsANewName()
+	{
+		using (var play = new Play())
+		{
+			string screen = play.Run("load 4", "send Controller OnMyAvatar");
+			Assert.Contains("Pet/PetAvatar: sprite IconStatusPet1_2", screen);
+			Assert.Contains("CharaAvatar: sprite IconStatusChara2", screen);
+			screen = play.Run("send Controller OnMyNameChangeButton", "text " + NamePopUp + "/LastNameInputBox 佐藤",
+				"text " + NamePopUp + "/FirstNameInputBox 愛", "send Controller OnNameChangeOKButton");
+			Assert.Equal("佐藤", Sent(play, "user_name_update_api").Form["last_name"]);
+			Assert.Contains("MyNameLabel: label \"佐藤 愛\"", screen);
+			Assert.Equal("愛", PlayerPrefs.GetString("first_name"));
+		}
+	}
+
+	[Fact]
+	public void AnOverLongOrSymbolNameIsNotSent()
+	{
+		using (var play = new Play())
+		{
+			string screen = play.Run("load 4", "send Controller OnMyAvatar", "send Controller OnMyNameChangeButton",
+				"text " + NamePopUp + "/LastNameInputBox 長谷川長谷川", "text " + NamePopUp + "/FirstNameInputBox 愛@", "send Controller OnNameChangeOKButton");
+			Assert.Null(Sent(play, "user_name_update_api"));
+			Assert.Contains("苗字は1 - 5文字以内で入力してください", screen);
+			Assert.Contains("名前に特殊な文字が含まれています", screen);
+		}
+	}
+
+	[Fact]
+	public void PetNameAndCommentChangesAreSent()
+	{
+		using (var play = new Play())
+		{
+			string screen = play.Run("load 4", "send Controller OnMyAvatar", "send Controller OnPetNameChangeButton",
+				"text Anchor/PetNameChangePopUpWindow(Clone)/PetNameInputBox タマ", "send Controller OnPetNameChangeOKButton");
+			Assert.Equal("タマ", Sent(play, "pet_name_update_api").Form["pet_name"]);
+			Assert.Contains("Pet/PetNameLabel: label \"タマ\"", screen);
+			screen = play.Run("send Controller OnCommentChangeButton", "send Controller ChangeSelectedLabel いらっしゃい", "send Controller OnCommentChangeOKButton");
+			Assert.Equal("3", Sent(play, "user_message_update_api").Form["message_number"]);
+			Assert.Contains("CommentLabel: label \"いらっしゃい\"", screen);
+		}
+	}
+
+	[Fact]
+	public void LoginStampThenEachCardBonus()
+	{
+		using (var play = new Play())
+		{
+			Assert.Contains("Anchor/ItemGetPopUp/GetItemPanel(Clone)/ItemImage: sprite atlas_sprite", play.Run("load 4"));
+			string screen = play.Run("click Anchor/ItemGetPopUp/PUOkButton");
+			Assert.Contains("BeginnerStampWindow(Clone)/item1: sprite atlas_sprite", screen);
+			Assert.DoesNotContain("CardBonusPopup", screen);
+			Assert.Contains("ラブパスが1枚もらえます", play.Run("send LoginBonus Close"));
+			Assert.Contains("コインが100枚もらえます", play.Run("send Controller PopUpClose"));
+			Assert.DoesNotContain("CardBonusPopup", play.Run("send Controller PopUpClose"));
+		}
+	}
+
+	[Fact]
+	public void ComebackBonusComesBeforeTheLoginStamp()
+	{
+		string extra = "\"comeback_bonus_info\": { \"details\": \"おかえりなさい\", \"story_file_url\": \"\" }, "
+			+ "\"comeback_bonus_item_list\": [ { \"item_name\": \"ラブパス\", \"item_image_url\": \"\" }, { \"item_name\": \"コイン\", \"item_image_url\": \"\" } ]";
+		using (var play = new Play(new Dictionary<string, string> { { "mypage_api.json", Reply("mypage_api.json", extra) } }))
+		{
+			string screen = play.Run("load 4");
+			Assert.Contains("ComebackBonusInfoPanel/ItemLabel: label \"ラブパス\"", screen);
+			Assert.DoesNotContain("ItemGetPopUp", screen);
+			Assert.Contains("ItemLabel: label \"コイン\"", play.Run("click Anchor/GetComebackBonusPopUp/PUOkButton"));
+			Assert.Contains("Anchor/ItemGetPopUp", play.Run("click Anchor/GetComebackBonusPopUp/PUOkButton"));
+		}
+	}
+
+	[Fact]
+	public void InformationListsNoticesPagesAndOpensADetail()
+	{
+		const string Footer = "InformationPanel(Clone)/TabList/InfoList/99_Footer";
+		using (var play = new Play())
+		{
+			string screen = play.Run("load 4", "send Controller OnNews");
+			Assert.Contains("01_Information/titleLabel: label \"メンテナンスのお知らせ\"", screen);
+			Assert.Contains("02_Information/titleLabel: label \"新しいお話が追加されました\"", screen);
+			Assert.Contains(Footer + "/pager/CurrentPage: label \"1/2\"", screen);
+			Assert.Contains("CurrentPage: label \"2/2\"", play.Run("send " + Footer + "/pager getNextPage"));
+			Assert.Equal("1", Sent(play, "information_list_api").Form["page"]);
+			screen = play.Run("send InformationPanel(Clone)/TabList/InfoList/01_Information OnDetailButton");
+			Assert.Equal("11", Sent(play, "information_details_api").Form["m_information_id"]);
+			Assert.Contains("12月10日 4:00～6:00にメンテナンスを行います。", screen);
+		}
+	}
+
+	[Fact]
+	public void AnEmptyInformationListShowsNoNoticeAndNoPager()
+	{
+		using (var play = new Play(new Dictionary<string, string> { { "information_list_api.json", "{ \"result\": true, \"max_page\": 0, \"information_list\": [] }" } }))
+		{
+			string screen = play.Run("load 4", "send Controller OnNews");
+			Assert.DoesNotContain("_Information/", screen);
+			Assert.DoesNotContain("CurrentPage", screen);
+		}
+	}
+
+	[Fact]
+	public void BingoShowsItsLinesAndSendsTheReward()
+	{
+		using (var play = new Play())
+		{
+			string screen = play.Run("load 4", "click Anchor/BingoButton(Clone)");
+			Assert.Equal("1", Sent(play, "beginner_bingo_api").Form["bingo_id"]);
+			Assert.Contains("BingoScore/Score: label \"[f7398e]1\"", screen);
+			Assert.Contains("ReceiveButton/Background: sprite Btn_Bingbonus_receive", screen);
+			screen = play.Run("send BingoController(Clone) OnReceiveButton");
+			Assert.Equal("1", Sent(play, "beginner_bingo_receive_api").Form["bingo_receive_stock"]);
+			Assert.Contains("Title: label \"[f7398e]ビンゴ達成報酬\"", screen);
+			Assert.Contains("RecieveBoxButton/BadgeLabel: label \"3\"", screen);
+		}
+	}
+
+	[Fact]
+	public void AnEndedBingoIsNotAskedFor()
+	{
+		using (var play = new Play(new Dictionary<string, string> { { "mypage_api.json", Reply("mypage_api.json", "\"bingo_end_date\": \"2000-01-01 00:00:00\"") } }))
+		{
+			string screen = play.Run("load 4", "click Anchor/BingoButton(Clone)");
+			Assert.Null(Sent(play, "beginner_bingo_api"));
+			Assert.Contains("期間外の為", screen);
+		}
+	}
+
+	[Fact]
+	public void WebViewOpensThePortalAndMovesToTheSceneItNames()
+	{
+		const string View = "Anchor/PopUpWindowNGUI(Clone)/PUWebview";
+		using (var play = new Play())
+		{
+			play.Run("load 4", "send Controller PortalButton");
+			UniWebView view = GameObject.Find(View).GetComponent<UniWebView>();
+			Assert.Equal("http://portal.example/webview/portal_top.php", view.url);
+			Assert.StartsWith("scene 4", play.Run("send " + View + " ReceivedMessage uniwebview://close"));
+			Assert.True(view == null);
+			play.Run("send Controller PortalButton");
+			Assert.StartsWith("scene 12", play.Run("send " + View + " ReceivedMessage uniwebview://SceneLoad?scene=12"));
+		}
+	}
+}
