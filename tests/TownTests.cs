@@ -51,7 +51,7 @@ public class TownTests
 	[Fact]
 	public void LivingWithAWrongDeviceClockAsksToSetTheTime()
 	{
-		string top = System.IO.File.ReadAllText(System.IO.Path.Combine(Stubs.Player.Root, "example", "town_main_top_api.json"));
+		string top = Example("town_main_top_api.json");
 		using (var play = new Play(new Dictionary<string, string> { { "town_main_top_api.json", top.Replace("\"time_agreement\": true", "\"time_agreement\": false") } }))
 		{
 			string screen = play.Run("load 1", "load 37");
@@ -68,6 +68,68 @@ public class TownTests
 			string screen = play.Run("load 1", "load 33");
 			Assert.Contains("Anchor/Map/Farm: button", screen);
 			Assert.StartsWith("scene 35", play.Run("send TownMap OnFarmBtn"));
+		}
+	}
+
+	static string Example(string name, [System.Runtime.CompilerServices.CallerFilePath] string here = null)
+	{
+		return System.IO.File.ReadAllText(System.IO.Path.Combine(System.IO.Path.GetDirectoryName(System.IO.Path.GetDirectoryName(here)), "example", name));
+	}
+
+	const string Popup = "Anchor/PopUpWindowDNGUI(Clone)";
+
+	[Fact]
+	public void AtelierCompletesTheFinishedCommission()
+	{
+		using (var play = new Play())
+		{
+			play.Run("load 1", "load 34", "click TouchArea/CharaAvatar/EventIcon");
+			Assert.Contains(Paths(play), p => p.EndsWith("/town_atelier_complete_api"));
+			Assert.False(GameObject.Find("TouchArea/CharaAvatar/EventIcon/AppliPointGetIcon(Clone)") == null);
+		}
+	}
+
+	[Fact]
+	public void AtelierWithoutACommissionCompletesNothing()
+	{
+		string top = Example("town_atelier_top_api.json").Replace("\"atelier_name\": \"花のブローチ\"", "\"atelier_name\": null");
+		using (var play = new Play(new Dictionary<string, string> { { "town_atelier_top_api.json", top } }))
+		{
+			play.Run("load 1", "load 34", "click TouchArea/CharaAvatar/EventIcon");
+			Assert.DoesNotContain(Paths(play), p => p.EndsWith("/town_atelier_complete_api"));
+		}
+	}
+
+	[Fact]
+	public void TimeShortItemsShortenTheAtelierTimer()
+	{
+		string top = Example("town_atelier_top_api.json").Replace("\"remaining_time\": 0", "\"remaining_time\": 600");
+		using (var play = new Play(new Dictionary<string, string> { { "town_atelier_top_api.json", top } }))
+		{
+			string screen = play.Run("load 1", "load 34", "click TouchArea/CharaAvatar/EventIcon",
+				"click " + Popup + "/AtelierDetailPanel(Clone)/TimeShortButton");
+			// 600秒を300秒のアイテムで縮める: 2個で完成
+			Assert.Contains("UseTimeShortItemPanel(Clone)/MessageLabel: label \"あと2個使用すると完成するよ！\"", screen);
+			play.Run("send " + Popup + "/UseTimeShortItemPanel(Clone) OnUseButton", "click " + Popup + "/UseTimeShortCheckPanel(Clone)/YesButton");
+			var sent = play.Player.Server.Requests.Single(r => r.Path.EndsWith("/time_short_api"));
+			Assert.Equal("2", sent.Form["count"]);
+			Assert.Equal("41", sent.Form["m_item_id"]);
+			Assert.Equal(((int)Config.TimeShortScreenType.TownAtelier).ToString(), sent.Form["screen_type"]);
+		}
+	}
+
+	[Fact]
+	public void TimeShortWithoutItemsCannotBeUsed()
+	{
+		string top = Example("town_atelier_top_api.json").Replace("\"remaining_time\": 0", "\"remaining_time\": 600");
+		using (var play = new Play(new Dictionary<string, string> {
+			{ "town_atelier_top_api.json", top },
+			{ "time_short_count_api.json", Example("time_short_count_api.json").Replace("\"item_count\": 3", "\"item_count\": 0") } }))
+		{
+			string screen = play.Run("load 1", "load 34", "click TouchArea/CharaAvatar/EventIcon",
+				"click " + Popup + "/AtelierDetailPanel(Clone)/TimeShortButton");
+			Assert.Contains("UseButton/ButtonLabel: label \"時短ハサミを持っていません\"", screen);
+			Assert.False(GameObject.Find(Popup + "/UseTimeShortItemPanel(Clone)/UseButton").GetComponent<BoxCollider>().enabled);
 		}
 	}
 }
