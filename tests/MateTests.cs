@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.IO;
+using System.Text.Json.Nodes;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -152,6 +154,70 @@ public class MateTests
 			Assert.Contains("Anchor/MateMypage/FriendLiving/Child0: sprite BtnMypageLiving_gray", screen);
 			Assert.Contains("MateNameBar(Clone)/TownLevelLabel: label \"Lv.1\"", screen);
 			Assert.False(GameObject.Find("Anchor/MateMypage/FriendLiving").GetComponent<BoxCollider>().enabled);
+		}
+	}
+	const string Info = "Anchor/PopUpWindowDNGUI(Clone)/MateInformationPanel(Clone)/";
+
+	[Fact]
+	public void MateRequestOnMyPageIsApproved()
+	{
+		using (var play = new Play())
+		{
+			string screen = play.Run("load 4", "send Controller OnMateInformationButton");
+			Assert.Contains(Info + "TitleLabel: label \"りくさんから仲間申請が来てるよ！\"", screen);
+			play.Run("click " + Info + "MateRequest/RequestConsentButton");
+			var sent = play.Player.Server.Requests.Single(r => r.Path.EndsWith("/mate_request_accept_api")).Form;
+			Assert.Equal("1000018", sent["sns_id"]);
+			Assert.Equal("601", sent["update_id"]);
+		}
+	}
+
+	[Fact]
+	public void MateRequestOnMyPageWarnsWhenMyMatesAreFull()
+	{
+		using (var play = new Play(new Dictionary<string, string> { ["mate_request_accept_api.json"] = "{\"result\":true,\"accept_status\":4}" }))
+		{
+			string screen = play.Run("load 4", "send Controller OnMateInformationButton", "click " + Info + "MateRequest/RequestConsentButton");
+			Assert.Contains("MateInformationWarningPanel(Clone)/Common: label \"りくさんからの仲間申請を保留にしました。\"", screen);
+			Assert.Contains("MateInformationWarningPanel(Clone)/Message: label \"仲間数上限に達しているため、\\n仲間になることが出来ません\"", screen);
+		}
+	}
+
+	[Fact]
+	public void ExchangeWithoutTheItemIsRefused()
+	{
+		var replies = new Dictionary<string, string>
+		{
+			["mate_request_info_api.json"] = "{\"result\":true,\"ticket_count\":5,\"screen_type\":1,\"mate_id\":1000011,\"mate_name\":\"さくら\",\"pet_item_id\":3,\"pet_item_name\":\"にぼし\",\"pet_item_count\":0,\"pet_item_url\":\"\",\"mate_pet_item_id\":4,\"mate_pet_item_url\":\"\",\"u_mate_item_request_id\":70,\"update_id\":71}",
+			["mate_item_exchange_api.json"] = "{\"result\":true,\"ticket_count\":5,\"exchange_result\":2,\"mate_item_name\":\"ほね\"}"
+		};
+		using (var play = new Play(replies))
+		{
+			string screen = play.Run("load 4", "send Controller OnMateInformationButton");
+			Assert.Contains(Info + "TitleLabel: label \"さくらさんからお願いが来てるよ！\"", screen);
+			screen = play.Run("click " + Info + "Exchange/ExchangeConsentButton");
+			var sent = play.Player.Server.Requests.Single(r => r.Path.EndsWith("/mate_item_exchange_api")).Form;
+			Assert.Equal("1", sent["exchange_flag"]);
+			Assert.Contains("PopUpConfirm(Clone): label \"交換に必要な[f7398e]『ほね』[5c4a54]を\\n持っていないため、交換承認できませんでした。\"", screen);
+		}
+	}
+
+	[Fact]
+	public void AssistHistoryListsTheHelpersAndVisitsOne()
+	{
+		JsonNode mypage = JsonNode.Parse(File.ReadAllText(Path.Combine(Stubs.Player.Root, "example", "mypage_api.json")));
+		mypage["mate_assist_display_flag"] = true;
+		mypage["mate_assist_list"] = JsonNode.Parse("[{\"mate_name\":\"さくら\",\"mate_sns_id\":\"1000011\",\"01_u_town_parts_name\":\"ソファ\",\"01_assist_type\":1,\"02_assist_type\":0,\"03_assist_type\":0,\"town_score\":30,\"time_short_count\":2,\"pet_type\":1,\"avatar_pet_id\":1},"
+			+ "{\"mate_name\":\"ゆうた\",\"mate_sns_id\":\"1000012\",\"01_u_town_parts_name\":\"テーブル\",\"01_assist_type\":2,\"02_assist_type\":0,\"03_assist_type\":0,\"town_score\":10,\"time_short_count\":1,\"pet_type\":2,\"avatar_pet_id\":1}]");
+		using (var play = new Play(new Dictionary<string, string> { ["mypage_api.json"] = mypage.ToJsonString() }))
+		{
+			string screen = play.Run("load 4", "send LoginBonus Close", "send Controller PopUpClose", "send Controller PopUpClose", "send Controller PopUpClose");
+			const string Row = "Anchor/MateAssistHistoryPopUp/ScrollList/Grid(Clone)/mate_";
+			Assert.Contains(Row + "0/name: label \"さくら\"", screen);
+			Assert.Contains(Row + "1/name: label \"ゆうた\"", screen);
+			Assert.Contains(Row + "1/Interior1_icon: sprite IconFriendHelpTime", screen);
+			Assert.StartsWith("scene 38", play.Run("click " + Row + "1/BtnPlay"));
+			Assert.Equal("1000012", PlayerPrefs.GetString("town_mate_sns_id"));
 		}
 	}
 }
