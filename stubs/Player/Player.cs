@@ -23,7 +23,8 @@ namespace Stubs
 		readonly Dictionary<int, List<string[]>> scenes = new Dictionary<int, List<string[]>>();
 
 		/// <summary>The prefabs that hold scripts (a line "Resources/path Script... [Field=N]" in scenes.txt): their placeholders get them;
-		/// Field=N fills the script's array field with N child slots (Field0...), as the prefab's saved list would.</summary>
+		/// Field=N fills the script's array field with N child slots (Field0...), as the prefab's saved list would;
+		/// Field=Child[:Script...] points the field at the prefab's child of that name, holding those scripts.</summary>
 		readonly List<string[]> prefabs = new List<string[]>();
 
 		/// <summary>The server stand-in that the game talks to.</summary>
@@ -79,7 +80,16 @@ namespace Stubs
 				{
 					int eq = word.IndexOf('=');
 					if (eq < 0) { c = asset.GetComponent(Script(word)); continue; }
-					FieldInfo f = c.GetType().GetField(word.Substring(0, eq));
+					FieldInfo f = c.GetType().GetField(word.Substring(0, eq), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+					string[] child = word.Substring(eq + 1).Split(':');
+					int count;
+					if (!int.TryParse(child[0], out count))
+					{
+						GameObject part = asset.transform.Find(child[0]).gameObject;
+						foreach (string script in child.Skip(1)) part.GetComponent(Script(script));
+						f.SetValue(c, f.FieldType == typeof(GameObject) ? part : (object)part.GetComponent(f.FieldType));
+						continue;
+					}
 					Type element = f.FieldType.GetElementType();
 					if (((Array)f.GetValue(c)).Length > 0) continue;
 					Array slots = Array.CreateInstance(element, int.Parse(word.Substring(eq + 1)));
