@@ -8,9 +8,9 @@ public class MenuTests
 {
 	const string Bar = "Anchor/StatusBarAndMenuBar(Clone)";
 
-	static string TopReply(string extra)
+	static string TopReply(string extra, [System.Runtime.CompilerServices.CallerFilePath] string here = null)
 	{
-		string top = System.IO.File.ReadAllText(System.IO.Path.Combine(Stubs.Player.Root, "example", "top_api.json"));
+		string top = System.IO.File.ReadAllText(System.IO.Path.Combine(System.IO.Path.GetDirectoryName(here), "..", "example", "top_api.json"));
 		return top.Substring(0, top.LastIndexOf('}')) + ", " + extra + " }";
 	}
 
@@ -117,8 +117,7 @@ public class MenuTests
 		var replies = new Dictionary<string, string> { { "top_api.json", TopReply("\"is_first_album_flag\": true") } };
 		using (var play = new Play(replies))
 		{
-			play.Run("load 1", "send Top StartButton", "load 6");
-			Assert.True(UserData.IsFirstAlbum);
+			Assert.Contains("label \"ここではあなたが恋を進めたカレとの", play.Run("load 1", "send Top StartButton", "load 6"));
 			play.Run("send TutorialUtility UpdateTutorialStatus");
 			Assert.Equal("tutorial_status_id=14&tutorial_status=1", play.Player.Server.Requests.Last().Body);
 			Assert.False(UserData.IsFirstAlbum);
@@ -130,6 +129,23 @@ public class MenuTests
 			Assert.True(UserData.IsFirstAlbum);
 		}
 		UserData.IsFirstAlbum = false;
+	}
+
+	[Fact]
+	public void LivingTutorialTalksThroughItsLinesThenSendsItsStepAndPaysTheBar()
+	{
+		const string Panel = "send Anchor/CharaConversationPanel ConversationTap";
+		bool shop = UserData.IsBtnShopInteriorEnable;
+		using (var play = new Play(new Dictionary<string, string> { { "top_api.json", TopReply("\"is_first_mission_inteiror_flag\": true") } }))
+		{
+			Assert.Contains("LeftConversationLabel: label \"花子ちゃん、ここが小鳥邸のリビングだよ！\"", play.Run("load 1", "send Top StartButton", "load 37"));
+			Assert.Contains("RightConversationLabel: label \"わぁ、ステキですね\"", play.Run(Panel));
+			play.Run(Panel, Panel, Panel, Panel);
+			Assert.Equal("tutorial_status_id=02&tutorial_status=1", play.Player.Server.Requests.Last().Body);
+			Assert.False(UserData.IsFirstMissionInterior);
+			Assert.Contains("StatusBar/PtLabel: label \"1100\"", play.Run("send TownMainController OnOkFirstTime"));
+		}
+		UserData.IsBtnShopInteriorEnable = shop;
 	}
 
 	[Fact]

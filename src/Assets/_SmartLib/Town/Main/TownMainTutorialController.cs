@@ -26,8 +26,8 @@ namespace Town.Main
 		private RepeatObjectHandler FingerROHandler;
 		private int SaveTutorial = 0;
 		private bool FingerCheckFlg = true;
-		public string TutorialStatusId = string.Empty;
-		public int TutorialStatus = 0;
+		public string TutorialStatusId = "02";
+		public int TutorialStatus = 1;
 		GameObject PopUpWindowClone = null;
 		
 
