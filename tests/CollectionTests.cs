@@ -227,10 +227,12 @@ public class CollectionTests
 	}
 
 	[Fact]
-	public void ReceiveBoxAnswersAnEmptyListAndAnExpiredItem()
+	public void ReceiveBoxAnswersAnEmptyListALongNameAndAnExpiredItem()
 	{
 		using (var play = new Play(Reply("stock_list_api.json", "\"page_max\": 1", "\"page_max\": 0")))
 			Assert.Contains("BtnReceiveAll: button (disabled)", play.Run("load 12"));
+		using (var play = new Play(Reply("stock_list_api.json", "ペロ100枚", "とても長い名前のプレゼントです")))
+			Assert.Contains("List_000/name: label \"とても長い名前のプレゼ…\"", play.Run("load 12"));
 		using (var play = new Play(Reply("stock_list_api.json", "\"stock_status\": 0", "\"stock_status\": 3")))
 			Assert.Contains("期間外の為、\\n受け取ることができませんでした", play.Run("load 12", "send ScrollList/Grid(Clone)/List_000 BtnReceiveStockItem"));
 	}
