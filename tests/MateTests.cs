@@ -220,4 +220,37 @@ public class MateTests
 			Assert.Equal("1000012", PlayerPrefs.GetString("town_mate_sns_id"));
 		}
 	}
+	const string Gift = "Anchor/ItemRequestMateListPanel(Clone)/MateListPanel/Grid/";
+
+	static string OpenGiftList(Play play)
+	{
+		return play.Run("load 12", "send Anchor/StatusBarAndMenuBar(Clone) OnItemBtn", "send Anchor/StatusBarAndMenuBar(Clone) OnItemButton",
+			"click Anchor/ItemPanel(Clone)/ItemDetailPanel(Clone)/ItemButton2");
+	}
+
+	[Fact]
+	public void GiftingAnItemSendsItToTheMate()
+	{
+		using (var play = new Play())
+		{
+			string screen = OpenGiftList(play);
+			Assert.Contains(Gift + "Mate_00/MateNameLabel: label \"さくら\"", screen);
+			Assert.Contains(Gift + "Mate_00/RequestButton/ButtonLabel: label \"贈　る\"", screen);
+			play.Run("send " + Gift + "Mate_00 OnRequestButton");
+			screen = play.Run("click Anchor/PopUpWindowDNGUI(Clone)/ItemGiftWindow(Clone)/GiftSendButton");
+			Assert.Equal("device_id=&mate_sns_id=1000011&send_item_id=1", play.Player.Server.Requests.Last().Body);
+			Assert.Contains(PopUp + "PULabel: label \"佐藤 さくらさんに「ペロ」を贈りました\"", screen);
+		}
+	}
+
+	[Fact]
+	public void GiftingWaitsForTheMatesNextTurn()
+	{
+		using (var play = new Play())
+		{
+			string screen = OpenGiftList(play);
+			Assert.Contains(Gift + "Mate_01/NotRequestMessage: label \"あと\\n1時間で\\n新しく贈れる\\nようになるよ\"", screen);
+			Assert.DoesNotContain(Gift + "Mate_01/RequestButton", screen);
+		}
+	}
 }
