@@ -24,8 +24,10 @@ public class MypageTests
 	{
 		using (var play = new Play())
 		{
-			string screen = play.Run("load 4");
+			string screen = play.Run("load 1", "send Top StartButton");
+			Assert.StartsWith("scene 4", screen);
 			Assert.Contains("RecieveBoxButton/BadgeLabel: label \"2\"", screen);
+			Assert.DoesNotContain("GachaButton/Background: sprite BackgroundGray", screen);
 			Assert.Contains("MateInformationButton/Background: sprite BtnMypageNewinfo", screen);
 			Assert.Contains("Mypage/MyAvatar: sprite atlas_sprite", screen);
 			Assert.Equal(5, PlayerPrefs.GetInt("ticket_count"));
@@ -39,6 +41,15 @@ public class MypageTests
 		using (var play = new Play(new Dictionary<string, string> { { "mypage_api.json", Reply("mypage_api.json", "\"collection_count\": 1") } }))
 		{
 			Assert.StartsWith("scene 23", play.Run("load 4", "send Controller GachaButton"));
+		}
+	}
+
+	[Fact]
+	public void NoCollectionGraysTheGachaButton()
+	{
+		using (var play = new Play(new Dictionary<string, string> { { "mypage_api.json", Reply("mypage_api.json", "\"collection_count\": 0") } }))
+		{
+			Assert.Contains("GachaButton/Background: sprite BackgroundGray", play.Run("load 1", "send Top StartButton"));
 		}
 	}
 
@@ -203,6 +214,18 @@ public class MypageTests
 			string screen = play.Run("load 4", "click Anchor/BingoButton(Clone)");
 			Assert.Null(Sent(play, "beginner_bingo_api"));
 			Assert.Contains("期間外の為", screen);
+		}
+	}
+
+	[Fact]
+	public void HuntButtonImageComesThroughTheWebBaseAndAMissingOneWarns()
+	{
+		using (var play = new Play(new Dictionary<string, string> { { "mypage_api.json", Reply("mypage_api.json", "\"hunt_id\": 1") } }))
+		{
+			System.IO.File.Copy(System.IO.Path.Combine(play.Data, "illust_sample.png"), System.IO.Path.Combine(play.Data, "BtnMypageHuntStatus.png"));
+			string screen = play.Run("load 4");
+			Assert.Contains("HuntStatusButton/Background: sprite atlas_sprite", screen);
+			Assert.Contains("※通信エラー※", screen);
 		}
 	}
 
