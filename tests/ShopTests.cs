@@ -1,0 +1,161 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The shop overlay (categories, coins, avatar and interior items, special items, stories, closet slots) and the closet.</summary>
+public class ShopTests
+{
+	const string OpenShop = "send StatusBarAndMenuBar(Clone) OnShopBtn";
+
+	static string Example(string name)
+	{
+		return File.ReadAllText(Path.Combine(Stubs.Player.Root, "example", name));
+	}
+
+	static Stubs.GameServer.Request[] Sent(Play play, string api)
+	{
+		return play.Player.Server.Requests.Where(r => r.Path.EndsWith("/" + api)).ToArray();
+	}
+
+	/// <summary>Clicks the active button that calls the method (a popup's yes/no/ok button, wherever the popup keeps it).</summary>
+	static string ClickCalling(Play play, string method)
+	{
+		UIButtonMessage button = Host.Roots.SelectMany(g => g.GetComponentsInChildren<UIButtonMessage>(true))
+			.First(b => b.functionName == method && b.gameObject.activeInHierarchy);
+		string path = button.name;
+		for (Transform t = button.transform.parent; t != null; t = t.parent) path = t.name + "/" + path;
+		return play.Run("click " + path);
+	}
+
+	/// <summary>PlayerPrefs that say the age was asked today (the coin shop asks it once a month).</summary>
+	static string AgeAsked(int ageType)
+	{
+		string device = Directory.CreateTempSubdirectory("device-").FullName;
+		File.WriteAllText(Path.Combine(device, "PlayerPrefs.json"), "{\"ints\":{\"age_type\":" + ageType + "},\"floats\":{},\"strings\":{\"age_check_time\":\"" + DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss") + "\"}}");
+		return device;
+	}
+
+	[Fact]
+	public void ShopOpensFromTheMenuBarOnTheFashionItemsAndSwitchesCategories()
+	{
+		using (var play = new Play())
+		{
+			string screen = play.Run("load 4", OpenShop);
+			Assert.Equal("18", Sent(play, "avatar_shop_list_api").Single().Form["category_id"]);
+			Assert.Contains("ShopAvatarList/ShopAvatarItemList_001/ItemLabel: label \"リボンのワンピース\"", screen);
+			Assert.Contains("ShopAvatarList/ShopAvatarItemList_002/ItemPrice: label \"ペロ:50\\nダイヤ:500\"", screen);
+			Assert.Contains("Anchor/ShopTop/uispriteBtnFashion: sprite IconShopFashon\n", screen);
+
+			screen = play.Run("send ShopTop setShopTypeInterior");
+			Assert.Equal("2", Sent(play, "town_parts_shop_list_api").Single().Form["town_parts_category_type"]);
+			Assert.Contains("Anchor/ShopTop/uispriteBtnInterior: sprite IconShopInterior\n", screen);
+			Assert.Contains("Anchor/ShopTop/uispriteBtnFashion: sprite IconShopFashonG", screen);
+			Assert.Contains("ShopAvatarList/ShopAvatarItemList_001/ItemLabel: label \"木のテーブル\"", screen);
+			Assert.DoesNotContain("リボンのワンピース", screen);
+		}
+	}
+
+	[Fact]
+	public void CoinListComesFromShopListAndABuyEndsUnpaid()
+	{
+		using (var play = new Play(null, AgeAsked(3)))
+		{
+			string screen = play.Run("load 4", OpenShop, "send ShopTop setShopTypeJewel");
+			var list = Sent(play, "shop_list_api").Single();
+			Assert.Equal("3", list.Form["payment_limit_type"]);
+			Assert.Equal("1", list.Form["item_category_type"]);
+			Assert.Contains("ShopCoinListPanel/ShopCoinListGrid/List_001/ItemLabel: label \"ダイヤ100個\"", screen);
+			Assert.Contains("ShopCoinListPanel/ShopCoinListGrid/List_002/ItemPrice: label \"600円\"", screen);
+
+			play.Run("send ShopCoinListPanel/ShopCoinListGrid/List_001 OnButton");
+			// 課金プラグインは未払いで答える: 開始APIまでで、付与APIは呼ばれずダイヤも増えない
+			Assert.Single(Sent(play, "new_purchase_start_android_api"));
+			Assert.Empty(Sent(play, "new_purchase_finish_android_api"));
+			Assert.Equal(300, PlayerPrefs.GetInt("exchange_coin"));
+			Assert.False(GameObject.Find("ShopCoin").GetComponent<ShopCoinController>().IsPurchasing);
+		}
+	}
+
+	[Fact]
+	public void APaidPurchaseIsSentToTheServerAndItsCoinsKept()
+	{
+		var replies = new Dictionary<string, string> { { "new_purchase_finish_android_api.json", "{\"result\":true,\"give_status\":1,\"exchange_coin\":400,\"charge_ticket_count\":0}" } };
+		using (var play = new Play(replies, AgeAsked(3)))
+		{
+			AndroidJavaObject.BillingAnswer = "{\"productId\":\"jp.example.daia100\",\"purchaseData\":\"DATA\",\"dataSignature\":\"SIG\"}";
+			try
+			{
+				string screen = play.Run("load 4", OpenShop, "send ShopTop setShopTypeJewel", "send ShopCoinListPanel/ShopCoinListGrid/List_001 OnButton");
+				var finish = Sent(play, "new_purchase_finish_android_api").Single();
+				Assert.Equal("DATA", finish.Form["purchase_data"]);
+				Assert.Equal("SIG", finish.Form["data_signature"]);
+				Assert.Equal(400, PlayerPrefs.GetInt("exchange_coin"));
+				Assert.Contains("ダイヤ100個を購入しました", screen);
+			}
+			finally { AndroidJavaObject.BillingAnswer = null; }
+		}
+	}
+
+	[Fact]
+	public void CoinShopAsksTheAgeFirstAndAYoungBuyerIsToldToAskTheirParents()
+	{
+		using (var play = new Play())
+		{
+			play.Run("load 4", OpenShop, "send ShopTop setShopTypeJewel");
+			Assert.Empty(Sent(play, "shop_list_api"));
+			string screen = play.Run("send ShopTop OnAgeCheckLow");
+			Assert.Contains("必ずお父さんやお母さんのおゆるしを\\nもらってから買ってください", screen);
+			Assert.Equal(1, PlayerPrefs.GetInt("age_type"));
+			play.Run("send ShopTop OnParentCheckPositive");
+			Assert.Equal("1", Sent(play, "shop_list_api").Single().Form["payment_limit_type"]);
+		}
+	}
+
+	[Fact]
+	public void AvatarItemIsBoughtWithCoinsIntoTheReceiveBox()
+	{
+		using (var play = new Play())
+		{
+			play.Run("load 4", OpenShop, "send ShopAvatarList/ShopAvatarItemList_001 OnButton");
+			string screen = play.Run("send ShopAvatar SetBuyConfirm");
+			Assert.Contains("ConfirmLabel: label \"100ダイヤで本当に購入しますか？\"", screen);
+			screen = ClickCalling(play, "OnConfirmBuy");
+			var buy = Sent(play, "avatar_shop_api").Single();
+			Assert.Equal("501", buy.Form["m_self_item_id"]);
+			Assert.Equal("exchange_coin", buy.Form["payment_type"]);
+			Assert.Equal(200, PlayerPrefs.GetInt("exchange_coin"));
+			Assert.Contains("『リボンのワンピース 』\\nが受取BOXへ入りました", screen);
+		}
+	}
+
+	[Fact]
+	public void TooFewCoinsOffersTheCoinShopInsteadOfBuying()
+	{
+		var replies = new Dictionary<string, string> { { "avatar_shop_list_api.json", Example("avatar_shop_list_api.json").Replace("\"exchange_coin\": 300", "\"exchange_coin\": 50") } };
+		using (var play = new Play(replies))
+		{
+			play.Run("load 4", OpenShop, "send ShopAvatarList/ShopAvatarItemList_001 OnButton");
+			string screen = play.Run("send ShopAvatar SetBuyConfirm");
+			Assert.Contains("[FF69B4]ダイヤが足りません", screen);
+			Assert.DoesNotContain("本当に購入しますか", screen);
+			Assert.Empty(Sent(play, "avatar_shop_api"));
+		}
+	}
+
+	[Fact]
+	public void TryingOnShowsTheItemOnTheAvatarAndTakesItOffAgain()
+	{
+		using (var play = new Play())
+		{
+			play.Run("load 4", OpenShop, "send ShopAvatarList/ShopAvatarItemList_001 OnButton");
+			string screen = play.Run("send ShopAvatar SetPutonAvatarConfirm");
+			Assert.Contains("ShopAvatarPutonWindow/PutonItemLabel: label \"『リボンのワンピース』\"", screen);
+			Assert.Contains("ButtonPutoff/Background: sprite BtnShopTakeoff", screen);
+			screen = play.Run("send ShopAvatar UpdateUserAvatarImage");
+			Assert.Contains("ButtonPutoff/Background: sprite BtnShopTakeon", screen);
+		}
+	}
+}
