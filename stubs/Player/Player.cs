@@ -22,8 +22,8 @@ namespace Stubs
 
 		readonly Dictionary<int, List<string[]>> scenes = new Dictionary<int, List<string[]>>();
 
-		/// <summary>The prefabs that hold scripts (a line "Resources/path Script... [Field=N]" in scenes.txt): their placeholders get them;
-		/// Field=N fills the script's array field with N child slots (Field0...), as the prefab's saved list would;
+		/// <summary>The prefabs that hold scripts (a line "Resources/path[>child...] Script... [Field=N]" in scenes.txt): their placeholders get them;
+		/// Field=N (on a scene line too) fills the script's array field with N child slots (Field0...), as the prefab's saved list would;
 		/// Field=Child[:Script...] points the field at the prefab's child of that name, holding those scripts.</summary>
 		readonly List<string[]> prefabs = new List<string[]>();
 
@@ -74,32 +74,10 @@ namespace Stubs
 		{
 			foreach (string[] prefab in prefabs)
 			{
-				GameObject asset = (GameObject)Resources.Load(prefab[0]);
-				Component c = null;
-				foreach (string word in prefab.Skip(1))
-				{
-					int eq = word.IndexOf('=');
-					if (eq < 0) { c = asset.GetComponent(Script(word)); continue; }
-					FieldInfo f = c.GetType().GetField(word.Substring(0, eq), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-					string[] child = word.Substring(eq + 1).Split(':');
-					int count;
-					if (!int.TryParse(child[0], out count))
-					{
-						GameObject part = asset.transform.Find(child[0]).gameObject;
-						foreach (string script in child.Skip(1)) part.GetComponent(Script(script));
-						f.SetValue(c, f.FieldType == typeof(GameObject) ? part : (object)part.GetComponent(f.FieldType));
-						continue;
-					}
-					Type element = f.FieldType.GetElementType();
-					if (((Array)f.GetValue(c)).Length > 0) continue;
-					Array slots = Array.CreateInstance(element, int.Parse(word.Substring(eq + 1)));
-					for (int i = 0; i < slots.Length; i++)
-					{
-						GameObject slot = asset.transform.Find(f.Name + i).gameObject;
-						slots.SetValue(element == typeof(GameObject) ? slot : (object)slot.GetComponent(element), i);
-					}
-					f.SetValue(c, slots);
-				}
+				string[] at = prefab[0].Split('>');
+				GameObject asset = (GameObject)Resources.Load(at[0]);
+				foreach (string name in at.Skip(1)) asset = asset.transform.Find(name).gameObject;
+				Scripts(asset, prefab.Skip(1), false);
 			}
 			List<string[]> lines;
 			if (!scenes.TryGetValue(index, out lines)) return;
@@ -108,12 +86,43 @@ namespace Stubs
 				int slash = line[0].LastIndexOf('/');
 				GameObject go = new GameObject(line[0].Substring(slash + 1));
 				if (slash > 0) go.transform.parent = GameObject.Find(line[0].Substring(0, slash)).transform;
-				foreach (string script in line.Skip(1))
+				Scripts(go, line.Skip(1), true);
+			}
+		}
+
+		/// <summary>The scripts of a line on its object; Field=N and Field=Child[:Script...] fill the last script's field (prefab and scene lines alike).</summary>
+		static void Scripts(GameObject owner, IEnumerable<string> words, bool scene)
+		{
+			Component c = null;
+			foreach (string word in words)
+			{
+				int eq = word.IndexOf('=');
+				if (eq < 0)
 				{
-					Type type = Script(script);
-					if (type == null) Console.Error.WriteLine("scenes.txt: scene " + index + ": no script " + script);
-					else go.AddComponent(type);
+					Type type = Script(word);
+					if (type == null) Console.Error.WriteLine("scenes.txt: " + owner.name + ": no script " + word);
+					else c = scene ? owner.AddComponent(type) : owner.GetComponent(type);
+					continue;
 				}
+				FieldInfo f = c.GetType().GetField(word.Substring(0, eq), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+				string[] child = word.Substring(eq + 1).Split(':');
+				int count;
+				if (!int.TryParse(child[0], out count))
+				{
+					GameObject part = owner.transform.Find(child[0]).gameObject;
+					foreach (string script in child.Skip(1)) part.GetComponent(Script(script));
+					f.SetValue(c, f.FieldType == typeof(GameObject) ? part : (object)part.GetComponent(f.FieldType));
+					continue;
+				}
+				Type element = f.FieldType.GetElementType();
+				if (((Array)f.GetValue(c)).Length > 0) continue;
+				Array slots = Array.CreateInstance(element, count);
+				for (int i = 0; i < slots.Length; i++)
+				{
+					GameObject slot = owner.transform.Find(f.Name + i).gameObject;
+					slots.SetValue(element == typeof(GameObject) ? slot : (object)slot.GetComponent(element), i);
+				}
+				f.SetValue(c, slots);
 			}
 		}
 

@@ -466,8 +466,15 @@ namespace UnityEngine
 						if (array != null && typeof(Object).IsAssignableFrom(f.FieldType.GetElementType()))
 							for (int i = 0; i < array.Length; i++)
 								if (array.GetValue(i) == null) array.SetValue(Placeholder(f.FieldType.GetElementType(), f.Name + i, c.gameObject), i);
-						if (have != null) continue;
 						GameObject prefab;
+						if (f.FieldType == typeof(GameObject[]) && (array == null || array.Length == 0) && prefabs.ContainsKey(t.FullName + "." + f.Name + 0))
+						{
+							var list = new List<GameObject>();
+							while (prefabs.TryGetValue(t.FullName + "." + f.Name + list.Count, out prefab)) list.Add(prefab);
+							f.SetValue(c, list.ToArray());
+							continue;
+						}
+						if (have != null) continue;
 						object v = f.FieldType == typeof(GameObject) && prefabs.TryGetValue(t.FullName + "." + f.Name, out prefab) && !prefab.destroyed
 							? prefab : Placeholder(f.FieldType, f.Name, c.gameObject);
 						if (v != null) f.SetValue(c, v);
