@@ -15,12 +15,21 @@ public class CollectionTests
 	const string Dialog = "Anchor/PopUpWindowNGUI(Clone)/";
 	const string DDialog = "Anchor/PopUpWindowDNGUI(Clone)/";
 
-	/// <summary>An example/ reply with one piece of its text changed.</summary>
-	static Dictionary<string, string> Reply(string name, string from, string to, [CallerFilePath] string here = null)
+	/// <summary>An example/ reply with pieces of its text changed (from, to, from, to ...).</summary>
+	static Dictionary<string, string> Reply(string name, params string[] changes)
 	{
-		string text = File.ReadAllText(Path.Combine(Path.GetDirectoryName(here), "..", "example", name));
-		Assert.Contains(from, text);
-		return new Dictionary<string, string> { { name, text.Replace(from, to) } };
+		string text = File.ReadAllText(Path.Combine(Here(), "..", "example", name));
+		for (int i = 0; i < changes.Length; i += 2)
+		{
+			Assert.Contains(changes[i], text);
+			text = text.Replace(changes[i], changes[i + 1]);
+		}
+		return new Dictionary<string, string> { { name, text } };
+	}
+
+	static string Here([CallerFilePath] string path = null)
+	{
+		return Path.GetDirectoryName(path);
 	}
 
 	static string[] Sent(Play play, string api)
@@ -223,6 +232,18 @@ public class CollectionTests
 			play.Run("click " + Dialog + "PUOkButton");
 			Assert.Contains("持ち物を確認しますか？", play.Run("send ScrollList/Grid(Clone)/List_000 BtnReceiveStockItem"));
 			Assert.Contains(Items + "ItemDetailPanel(Clone)/ItemNameLabel: label \"『ペロ』\"", play.Run("click " + Dialog + "PUYesButton"));
+		}
+	}
+
+	[Fact]
+	public void ReceivedFarmPointsOfferTheEventPage()
+	{
+		using (var play = new Play(Reply("stock_list_api.json", "\"stock_status\": 0", "\"stock_status\": 1", "\"type\": \"item\"", "\"type\": \"farm_point\"", "\"page_max\": 1,", "\"page_max\": 1, \"farm_point\": 120,")))
+		{
+			play.Run("load 12");
+			Assert.Contains("イベントマイページに行きますか？", play.Run("send ScrollList/Grid(Clone)/List_000 BtnReceiveStockItem"));
+			Assert.StartsWith("scene 44", play.Run("click " + Dialog + "PUYesButton"));
+			Assert.Equal(120, PlayerPrefs.GetInt("dalsanix_farm_effect_point"));
 		}
 	}
 
