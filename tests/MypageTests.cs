@@ -164,18 +164,19 @@ public class MypageTests
 	[Fact]
 	public void InformationListsNoticesPagesAndOpensADetail()
 	{
-		const string Footer = "InformationPanel(Clone)/TabList/InfoList/99_Footer";
+		const string List = "Anchor/PortalPopUp(Clone)/InformationPanel(Clone)/TabList/InfoList";
 		using (var play = new Play())
 		{
 			string screen = play.Run("load 4", "send Controller OnNews");
-			Assert.Contains("01_Information/titleLabel: label \"メンテナンスのお知らせ\"", screen);
-			Assert.Contains("02_Information/titleLabel: label \"新しいお話が追加されました\"", screen);
-			Assert.Contains(Footer + "/pager/CurrentPage: label \"1/2\"", screen);
-			Assert.Contains("CurrentPage: label \"2/2\"", play.Run("send " + Footer + "/pager getNextPage"));
+			Assert.Contains(List + "/01_Information/titleLabel: label \"メンテナンスのお知らせ\"", screen);
+			Assert.Contains(List + "/02_Information/titleLabel: label \"新しいお話が追加されました\"", screen);
+			Assert.Contains(List + "/99_Footer/pager/CurrentPage: label \"1/2\"", screen);
+			Assert.Contains("CurrentPage: label \"2/2\"", play.Run("send " + List + "/99_Footer/pager getNextPage"));
 			Assert.Equal("1", Sent(play, "information_list_api").Form["page"]);
-			screen = play.Run("send InformationPanel(Clone)/TabList/InfoList/01_Information OnDetailButton");
+			screen = play.Run("send " + List + "/01_Information OnDetailButton");
 			Assert.Equal("11", Sent(play, "information_details_api").Form["m_information_id"]);
 			Assert.Contains("12月10日 4:00～6:00にメンテナンスを行います。", screen);
+			Assert.DoesNotContain("InformationPanel", play.Run("click Anchor/PortalPopUp(Clone)/CloseButton"));
 		}
 	}
 
