@@ -115,7 +115,8 @@ namespace Stubs
 					continue;
 				}
 				Type element = f.FieldType.GetElementType();
-				if (((Array)f.GetValue(c)).Length > 0) continue;
+				Array have = (Array)f.GetValue(c);
+				if (have != null && have.Length > 0) continue;
 				Array slots = Array.CreateInstance(element, count);
 				for (int i = 0; i < slots.Length; i++)
 				{
