@@ -253,4 +253,49 @@ public class MateTests
 			Assert.DoesNotContain(Gift + "Mate_01/RequestButton", screen);
 		}
 	}
+	[Fact]
+	public void EventMateListShowsTheFesMatesAndVisitsOnesFarm()
+	{
+		using (var play = new Play())
+		{
+			string screen = play.Run("load 55");
+			Assert.Contains("PageTitlePanel: label \"イベント仲間\"", screen);
+			Assert.Contains(Grid + "Mate_00/BasePanel/FarmPointLabel: label \"120\"", screen);
+			Assert.Contains(Grid + "Mate_00/ButtonPanel/Button1/ButtonLabel: label \"遊びに行く\"", screen);
+			Assert.Contains(Grid + "Mate_01/BasePanel/MateNameLabel: label \"ゆうた\"", screen);
+			Assert.DoesNotContain(Grid + "Mate_01/ButtonPanel/Button1", screen);
+			Assert.StartsWith("scene 57", play.Run("send " + Grid + "Mate_00 OnVisitButton"));
+			Assert.Equal("1000011", PlayerPrefs.GetString("dalsanix_town_mate_sns_id"));
+			Assert.Equal(55, AppData.ReturnScene);
+		}
+	}
+
+	[Fact]
+	public void EventMateListOffersAMainStoryMateTheFes()
+	{
+		using (var play = new Play())
+		{
+			string screen = play.Run("load 55", "send MateListController OnMainMateTabButton");
+			Assert.Contains(Grid + "Mate_01/ButtonPanel/Button1/ButtonLabel: label \"仲間申請\"", screen);
+			play.Run("send " + Grid + "Mate_01 OnDemandButton", "click Anchor/DalsanixPopUpWindowDNGUI(Clone)/PUYesButton");
+			Assert.Contains(play.Player.Server.Requests, r => r.Path.EndsWith("/dalsanix_mate_request_demand_api") && r.Form["sns_id"] == "1000015");
+		}
+	}
+
+	[Fact]
+	public void EventAssistHistoryListsTheHelpersOrSaysThereAreNone()
+	{
+		using (var play = new Play())
+		{
+			string screen = play.Run("load 55", "send MateListController OnHelpHistoryTabButton");
+			Assert.Contains(Grid + "Mate_00/BasePanel/AssistDateLabel: label \"12月10日09:30にお手伝い\"", screen);
+			Assert.Contains(Grid + "Mate_01/BasePanel/AssistPointLabel: label \"収穫ptUP:10\"", screen);
+		}
+		using (var play = new Play(new Dictionary<string, string> { ["dalsanix_mate_assist_history_api.json"] = "{\"result\":true,\"list\":[]}" }))
+		{
+			string screen = play.Run("load 55", "send MateListController OnHelpHistoryTabButton");
+			Assert.Contains("MateListPanel/NoMateLabel: label \"お手伝い履歴はないよ\"", screen);
+			Assert.DoesNotContain("Mate_00", screen);
+		}
+	}
 }
