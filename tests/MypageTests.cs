@@ -104,15 +104,18 @@ public class MypageTests
 	}
 
 	[Fact]
-	public void AnOverLongOrSymbolNameIsNotSent()
+	public void AnOverLongOrNgWordNameIsNotSent()
 	{
-		using (var play = new Play())
+		string device = System.IO.Directory.CreateTempSubdirectory("device-").FullName;
+		System.IO.Directory.CreateDirectory(System.IO.Path.Combine(device, "StreamingAssets"));
+		System.IO.File.WriteAllText(System.IO.Path.Combine(device, "StreamingAssets", "ng_word.txt"), "ばか\n");
+		using (var play = new Play(null, device))
 		{
 			string screen = play.Run("load 4", "send Controller OnMyAvatar", "send Controller OnMyNameChangeButton",
-				"text " + NamePopUp + "/LastNameInputBox 長谷川長谷川", "text " + NamePopUp + "/FirstNameInputBox 愛@", "send Controller OnNameChangeOKButton");
+				"text " + NamePopUp + "/LastNameInputBox 長谷川長谷川", "text " + NamePopUp + "/FirstNameInputBox ばかだ", "send Controller OnNameChangeOKButton");
 			Assert.Null(Sent(play, "user_name_update_api"));
 			Assert.Contains("苗字は1 - 5文字以内で入力してください", screen);
-			Assert.Contains("名前に特殊な文字が含まれています", screen);
+			Assert.Contains("名前にNGワードが含まれております", screen);
 		}
 	}
 
