@@ -132,4 +132,61 @@ public class TownTests
 			Assert.False(GameObject.Find(Popup + "/UseTimeShortItemPanel(Clone)/UseButton").GetComponent<BoxCollider>().enabled);
 		}
 	}
+
+	const string Farm = "TownFarmController/FarmAreaParent/FarmArea_01/FarmArea/Town.Farm.TownFarmAreaController.AreaTablePref0(Clone)";
+
+	[Fact]
+	public void FarmHarvestsARipeCropAndSendsTheHarvestOnLeaving()
+	{
+		using (var play = new Play())
+		{
+			play.Run("load 1", "load 35", "click " + Farm + "/Area_001");
+			// 収穫: トマトの10ペロ+ランク4
+			Assert.Equal(114, PlayerPrefs.GetInt("appli_point"));
+			play.Run("load 33");
+			var sent = play.Player.Server.Requests.Single(r => r.Path.EndsWith("/town_farm_touch_crop_api"));
+			Assert.Equal("1", sent.Form["area[1][area_id]"]);
+			Assert.Equal("14", sent.Form["total_appli_point"]);
+		}
+	}
+
+	[Fact]
+	public void FarmCropsRipenOnGameTime()
+	{
+		using (var play = new Play())
+		{
+			string screen = play.Run("load 1", "load 35", "click " + Farm + "/Area_002");
+			// 芽のうちは残り時間を出すだけ
+			Assert.Contains("PopupFarmArea(Clone)/RestTime: label \"[F2618F]あと00:09:5", screen);
+			Assert.Equal(100, PlayerPrefs.GetInt("appli_point"));
+			play.Run("wait 600", "click " + Farm + "/Area_002");
+			Assert.True(PlayerPrefs.GetInt("appli_point") > 100);
+		}
+	}
+
+	[Fact]
+	public void FarmExpansionOpensTheNextArea()
+	{
+		using (var play = new Play())
+		{
+			string screen = play.Run("load 1", "load 35", "click " + Farm + "/Area_003");
+			Assert.Contains("ラブダイヤ【50】", screen);
+			screen = play.Run("click TownFarmController/MenuAnchor/PopUpWindowDNGUI(Clone)/PUYesButton");
+			Assert.Equal("exchange_coin", play.Player.Server.Requests.Single(r => r.Path.EndsWith("/town_farm_expansion_api")).Form["payment_type"]);
+			Assert.Contains("label \"畑を拡張しました！\"", screen);
+			Assert.Contains(Farm + "/Area_004: sprite BtnFarmExtend", screen);
+		}
+	}
+
+	[Fact]
+	public void FarmExpansionWithTooFewDiamondsOffersTheShop()
+	{
+		string reply = Example("town_farm_expansion_api.json").Replace("\"exchange_execute_status\": 0", "\"exchange_execute_status\": 1");
+		using (var play = new Play(new Dictionary<string, string> { { "town_farm_expansion_api.json", reply } }))
+		{
+			string screen = play.Run("load 1", "load 35", "click " + Farm + "/Area_003", "click TownFarmController/MenuAnchor/PopUpWindowDNGUI(Clone)/PUYesButton");
+			Assert.Contains("ラブダイヤが足りません", screen);
+			Assert.DoesNotContain(Farm + "/Area_004", screen);
+		}
+	}
 }
