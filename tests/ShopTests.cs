@@ -158,4 +158,55 @@ public class ShopTests
 			Assert.Contains("ButtonPutoff/Background: sprite BtnShopTakeon", screen);
 		}
 	}
+	[Fact]
+	public void BoughtInteriorIsCarriedToTheLivingToBePlaced()
+	{
+		using (var play = new Play())
+		{
+			string screen = play.Run("load 4", OpenShop, "send ShopTop setShopTypeInterior");
+			Assert.Contains("ShopAvatarList/ShopAvatarItemList_002/LimitLabel: label \"おうちLv5で\\n解放されるよ\"", screen);
+			Assert.DoesNotContain("ShopAvatarItemList_001/LimitLabel", screen);
+			screen = play.Run("send ShopAvatarList/ShopAvatarItemList_001 OnButton", "send ShopAvatar SetPutonInteriorConfirm");
+			Assert.StartsWith("scene 37 ", screen);
+			var item = GameObject.Find("ShopItemData").GetComponent<ShopItemData>().GetSelectShopItemData();
+			Assert.Equal(1101, item[Shop.Avatar.ShopAvatarConfig.EInOutAvatar.ID]);
+			Assert.True(GameObject.Find("TownMainController").GetComponent<Town.Main.ShopItemSelectInterior>().IsDataResult);
+		}
+	}
+
+	[Fact]
+	public void InteriorWithNoFreePlaceOffersTheRoomInstead()
+	{
+		string device = Directory.CreateTempSubdirectory("device-").FullName;
+		File.WriteAllText(Path.Combine(device, "PlayerPrefs.json"), "{\"ints\":{},\"floats\":{},\"strings\":{\"free_floor_one_area\":\"0\"}}");
+		using (var play = new Play(null, device))
+		{
+			string screen = play.Run("load 4", OpenShop, "send ShopTop setShopTypeInterior", "send ShopAvatarList/ShopAvatarItemList_001 OnButton", "send ShopAvatar SetPutonInteriorConfirm");
+			Assert.StartsWith("scene 4 ", screen);
+			Assert.NotNull(GameObject.Find("ShopCommonPopupWindow/ShopInteriorNoSpaceWindow"));
+		}
+	}
+
+	[Fact]
+	public void RoomIsExpandedWithCoinsAndTooFewCoinsAreRefused()
+	{
+		using (var play = new Play())
+		{
+			string screen = play.Run("load 4", OpenShop, "send ShopTop setShopTypeInterior", "send ShopAvatar OnExtensionButton");
+			// 拡張済み1部屋: 次はダイヤ10
+			Assert.Contains("ExchangeCoinInfo: label \"[5c4a54]10[5c4a54]\"", screen);
+			screen = play.Run("send ShopAvatar OnDiamond");
+			Assert.Contains("ダイヤでお部屋を増やしますか？", screen);
+			screen = play.Run("send ShopAvatar OnExtendDiamond");
+			Assert.Equal("exchange_coin", Sent(play, "town_main_expansion_api").Single().Form["payment_type"]);
+			Assert.Contains("お部屋が増えたよ！", screen);
+			Assert.Equal(290, PlayerPrefs.GetInt("exchange_coin"));
+		}
+		using (var play = new Play(new Dictionary<string, string> { { "town_main_expansion_api.json", "{\"result\":true,\"exchange_execute_status\":1}" } }))
+		{
+			string screen = play.Run("load 4", OpenShop, "send ShopTop setShopTypeInterior", "send ShopAvatar OnExtensionButton", "send ShopAvatar OnDiamond", "send ShopAvatar OnExtendDiamond");
+			Assert.Contains("PULabel: label \"ダイヤが足りません\"", screen);
+			Assert.Equal(300, PlayerPrefs.GetInt("exchange_coin"));
+		}
+	}
 }

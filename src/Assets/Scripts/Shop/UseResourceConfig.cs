@@ -8,6 +8,6 @@ public class UseResourceConfig
 	/// </summary>
 	public enum SCENE
 	{
-		SHOP = -1,	// 別バージョンのショップ画面（このゲームのショップはシーンではない）
+		SHOP = 37,	// ショップで選んだインテリアを置くリビング（このゲームのショップはシーンではない）
 	}
 }
