@@ -30,7 +30,7 @@ public class MypageTests
 			Assert.DoesNotContain("GachaButton/Background: sprite BackgroundGray", screen);
 			Assert.Contains("MateInformationButton/Background: sprite BtnMypageNewinfo", screen);
 			Assert.Contains("Mypage/MyAvatar: sprite atlas_sprite", screen);
-			Assert.Equal(5, PlayerPrefs.GetInt("ticket_count"));
+			Assert.Equal(1, PlayerPrefs.GetInt("bingo_id"));
 			Assert.StartsWith("scene 22", play.Run("send Controller GachaButton"));
 		}
 	}
