@@ -6,8 +6,12 @@ public class FlashPlayController : MonoBehaviour {
   private string pathLWFObj;
 
   private void Awake() {
-    var type = PlayerPrefs.GetInt("effect_type");
-    this.pathLWFObj = LWFAnimationConfig.GetLWFResourcePath(type);
+    //フェスの演出シーンはフェスの演出タイプから選ぶ
+    if (Application.loadedLevel == (int)Scenes.FES_1ST_STORY_MISSION) {
+      this.pathLWFObj = LWFAnimationConfig.GetDalsanixLWFResourcePath(PlayerPrefs.GetInt("dalsanix_effect_type"));
+    } else {
+      this.pathLWFObj = LWFAnimationConfig.GetLWFResourcePath(PlayerPrefs.GetInt("effect_type"));
+    }
 
     if (this.pathLWFObj != null) {
       GameObject gettedPrefab = (GameObject)Instantiate(Resources.Load(this.pathLWFObj), Vector3.zero, Quaternion.identity);

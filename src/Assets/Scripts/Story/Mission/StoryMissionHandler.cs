@@ -3,6 +3,7 @@ using Story.Mission;
 
 public class StoryMissionHandler : MonoBehaviour {
 
+	[System.NonSerialized]
 	public GameObject controller;
 
 	private StoryMissionController.NextActionType _actionType;
