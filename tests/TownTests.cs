@@ -189,4 +189,23 @@ public class TownTests
 			Assert.DoesNotContain(Farm + "/Area_004", screen);
 		}
 	}
+
+	[Fact]
+	public void FarmPetHelpsOnceThenRests()
+	{
+		using (var play = new Play())
+		{
+			play.Run("load 1", "load 35");
+			// タップの当たり判定(Raycast)の先: TownFarmController.OnTap がペットに渡すところから
+			var pets = GameObject.Find("TownFarmController").GetComponent<Town.Farm.TownFarmPetController>();
+			GameObject dog = GameObject.Find("TownFarmController/PetAreaList0/Dog");
+			pets.OnTouched(dog);
+			play.Run("show");
+			Assert.Single(play.Player.Server.Requests, r => r.Path.EndsWith("/town_farm_touch_pet_api"));
+			// お手伝いのあとはお休み中: 二度目は通信しない
+			pets.OnTouched(dog);
+			play.Run("show");
+			Assert.Single(play.Player.Server.Requests, r => r.Path.EndsWith("/town_farm_touch_pet_api"));
+		}
+	}
 }
