@@ -298,4 +298,36 @@ public class MateTests
 			Assert.DoesNotContain("Mate_00", screen);
 		}
 	}
+	const string Rank = "RankListBase/DraggablePanel/Grid/";
+
+	[Fact]
+	public void RankingListsMatesThenAllAndVisitsAFarm()
+	{
+		using (var play = new Play())
+		{
+			string screen = play.Run("load 45");
+			Assert.Contains(Rank + "User_00/BasePanel/UserNameLabel: label \"さくら\"", screen);
+			Assert.Contains(Rank + "User_01/BasePanel/RankLabel: label \"2位\"", screen);
+			Assert.Contains("RankingTimeLabel: label \"残り:", screen);
+			screen = play.Run("send RankListController OnOverAllRank");
+			Assert.Equal("page=1&stage_type=0", play.Player.Server.Requests.Last().Body);
+			Assert.Contains(Rank + "User_02/BasePanel/FarmPointLabel: label \"3900\"", screen);
+			Assert.StartsWith("scene 57", play.Run("send " + Rank + "User_00 OnVisitButton"));
+			Assert.Equal("1000015", PlayerPrefs.GetString("dalsanix_town_mate_sns_id"));
+			Assert.Equal(45, AppData.ReturnScene);
+		}
+	}
+
+	[Fact]
+	public void RankingEndedAndOutOfRangeSaySo()
+	{
+		var replies = new Dictionary<string, string> { ["dalsanix_ranking_mate_list_api.json"] = "{\"result\":true,\"ranking_end_date\":\"2000-01-01 00:00:00\",\"rank_list\":[]}" };
+		using (var play = new Play(replies))
+		{
+			Assert.Contains("RankingTimeLabel: label \"残り:0分\"", play.Run("load 45"));
+			string screen = play.Run("send RankListController OnMyDataButton");
+			Assert.Contains("Anchor/PopupMyData(Clone)/MateRank/MateRankLabel: label \"3\"", screen);
+			Assert.Contains("Anchor/PopupMyData(Clone)/AllRank/AllRankLabel: label \"圏外\"", screen);
+		}
+	}
 }
