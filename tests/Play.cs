@@ -17,9 +17,19 @@ public sealed class Play : IDisposable
 	public readonly string Data, Device;
 
 	/// <param name="replies">file name → its new text; null removes the file</param>
-	public Play(IDictionary<string, string> replies = null, string device = null)
+	static Play()
 	{
 		Directory.SetCurrentDirectory(Path.GetDirectoryName(Path.GetDirectoryName(Here())));
+	}
+
+	/// <summary>The text of a reply in example/.</summary>
+	public static string Example(string file)
+	{
+		return File.ReadAllText(Path.Combine(Player.Root, "example", file));
+	}
+
+	public Play(IDictionary<string, string> replies = null, string device = null)
+	{
 		Data = Directory.CreateTempSubdirectory("data-").FullName;
 		foreach (string file in Directory.GetFiles(Path.Combine(Player.Root, "example")))
 			File.Copy(file, Path.Combine(Data, Path.GetFileName(file)));
