@@ -120,7 +120,7 @@ public class ShopTests
 		using (var play = new Play())
 		{
 			play.Run("load 4", OpenShop, "send ShopAvatarList/ShopAvatarItemList_001 OnButton");
-			string screen = play.Run("send ShopAvatar SetBuyConfirm");
+			string screen = play.Run("send ShopAvatarList/ShopAvatarItemList_001/ShopConfirmButton BtnAvatarConfirmBuy");
 			Assert.Contains("ConfirmLabel: label \"100ダイヤで本当に購入しますか？\"", screen);
 			screen = ClickCalling(play, "OnConfirmBuy");
 			var buy = Sent(play, "avatar_shop_api").Single();
@@ -138,7 +138,7 @@ public class ShopTests
 		using (var play = new Play(replies))
 		{
 			play.Run("load 4", OpenShop, "send ShopAvatarList/ShopAvatarItemList_001 OnButton");
-			string screen = play.Run("send ShopAvatar SetBuyConfirm");
+			string screen = play.Run("send ShopAvatarList/ShopAvatarItemList_001/ShopConfirmButton BtnAvatarConfirmBuy");
 			Assert.Contains("[FF69B4]ダイヤが足りません", screen);
 			Assert.DoesNotContain("本当に購入しますか", screen);
 			Assert.Empty(Sent(play, "avatar_shop_api"));
@@ -151,10 +151,10 @@ public class ShopTests
 		using (var play = new Play())
 		{
 			play.Run("load 4", OpenShop, "send ShopAvatarList/ShopAvatarItemList_001 OnButton");
-			string screen = play.Run("send ShopAvatar SetPutonAvatarConfirm");
+			string screen = play.Run("send ShopAvatarList/ShopAvatarItemList_001/ShopConfirmButton BtnAvatarConfirmPuton");
 			Assert.Contains("ShopAvatarPutonWindow/PutonItemLabel: label \"『リボンのワンピース』\"", screen);
 			Assert.Contains("ButtonPutoff/Background: sprite BtnShopTakeoff", screen);
-			screen = play.Run("send ShopAvatar UpdateUserAvatarImage");
+			screen = play.Run("send ShopAvatarPutonWindow BtnUpdateImagePutonWindow");
 			Assert.Contains("ButtonPutoff/Background: sprite BtnShopTakeon", screen);
 		}
 	}
@@ -166,7 +166,7 @@ public class ShopTests
 			string screen = play.Run("load 4", OpenShop, "send ShopTop setShopTypeInterior");
 			Assert.Contains("ShopAvatarList/ShopAvatarItemList_002/LimitLabel: label \"おうちLv5で\\n解放されるよ\"", screen);
 			Assert.DoesNotContain("ShopAvatarItemList_001/LimitLabel", screen);
-			screen = play.Run("send ShopAvatarList/ShopAvatarItemList_001 OnButton", "send ShopAvatar SetPutonInteriorConfirm");
+			screen = play.Run("send ShopAvatarList/ShopAvatarItemList_001 OnButton", "send ShopAvatarList/ShopAvatarItemList_001/ShopConfirmButton BtnInteriorConfirmPuton");
 			Assert.StartsWith("scene 37 ", screen);
 			var item = GameObject.Find("ShopItemData").GetComponent<ShopItemData>().GetSelectShopItemData();
 			Assert.Equal(1101, item[Shop.Avatar.ShopAvatarConfig.EInOutAvatar.ID]);
@@ -181,7 +181,7 @@ public class ShopTests
 		File.WriteAllText(Path.Combine(device, "PlayerPrefs.json"), "{\"ints\":{},\"floats\":{},\"strings\":{\"free_floor_one_area\":\"0\"}}");
 		using (var play = new Play(null, device))
 		{
-			string screen = play.Run("load 4", OpenShop, "send ShopTop setShopTypeInterior", "send ShopAvatarList/ShopAvatarItemList_001 OnButton", "send ShopAvatar SetPutonInteriorConfirm");
+			string screen = play.Run("load 4", OpenShop, "send ShopTop setShopTypeInterior", "send ShopAvatarList/ShopAvatarItemList_001 OnButton", "send ShopAvatarList/ShopAvatarItemList_001/ShopConfirmButton BtnInteriorConfirmPuton");
 			Assert.StartsWith("scene 4 ", screen);
 			Assert.NotNull(GameObject.Find("ShopCommonPopupWindow/ShopInteriorNoSpaceWindow"));
 		}
@@ -207,6 +207,59 @@ public class ShopTests
 			string screen = play.Run("load 4", OpenShop, "send ShopTop setShopTypeInterior", "send ShopAvatar OnExtensionButton", "send ShopAvatar OnDiamond", "send ShopAvatar OnExtendDiamond");
 			Assert.Contains("PULabel: label \"ダイヤが足りません\"", screen);
 			Assert.Equal(300, PlayerPrefs.GetInt("exchange_coin"));
+		}
+	}
+	[Fact]
+	public void SpecialItemIsExchangedForCoinsIntoTheReceiveBox()
+	{
+		using (var play = new Play())
+		{
+			string screen = play.Run("load 4", OpenShop, "send ShopTop setShopTypeSpecial");
+			Assert.Equal("109,113,116,136", Sent(play, "coin_exchange_item_list_api").Single().Form["exchange_type"]);
+			Assert.Contains("ShopAvatarList/ShopSpecialList_001/ItemPurchaseLimit: label \"【お1人様3個まで】\"", screen);
+			Assert.Contains("ShopAvatarList/ShopSpecialList_002/ItemPrice: label \"ペロ:500\"", screen);
+			screen = play.Run("send ShopAvatarList/ShopSpecialList_001 OnButton", "send ShopAvatarList/ShopSpecialList_001/ShopConfirmButton BtnSetItemConfirmBuy");
+			Assert.Contains("DetailLabel: label \"所持数:2\\n値段:100ダイヤ\"", screen);
+			screen = ClickCalling(play, "OnItemConfirmBuy");
+			Assert.Equal("31", Sent(play, "coin_exchange_api").Single().Form["m_coin_exchange_item_id"]);
+			Assert.Contains("ShopChangeStockBoxWindow/ItemLabel: label \"「ラブパス5枚セット」\"", screen);
+			Assert.Equal(299, PlayerPrefs.GetInt("exchange_coin"));
+		}
+	}
+
+	[Fact]
+	public void SpecialItemOverItsLimitIsRefused()
+	{
+		string reply = Example("coin_exchange_api.json").Replace("\"exchange_execute_status\": 0", "\"exchange_execute_status\": 3");
+		using (var play = new Play(new Dictionary<string, string> { { "coin_exchange_api.json", reply } }))
+		{
+			string screen = play.Run("load 4", OpenShop, "send ShopTop setShopTypeSpecial", "send ShopAvatarList/ShopSpecialList_001 OnButton",
+				"send ShopAvatarList/ShopSpecialList_001/ShopConfirmButton BtnSetItemConfirmBuy");
+			screen = ClickCalling(play, "OnItemConfirmBuy");
+			Assert.Contains("購入制限個数を超えているために、\\nアイテムをご購入いただく事ができません", screen);
+			Assert.DoesNotContain("ShopChangeStockBoxWindow", screen);
+		}
+	}
+
+	[Fact]
+	public void ClosetIsExpandedWithCoinsAndTooFewCoinsOfferTheCoinShop()
+	{
+		using (var play = new Play())
+		{
+			string screen = play.Run("load 4", OpenShop, "send ShopTop setShopTypeCloset");
+			Assert.Equal("3", Sent(play, "coin_exchange_item_list_api").Single().Form["exchange_type"]);
+			Assert.Contains("ShopCloset/ShopClosetList/List_001/ItemLabel: label \"5 着分\"", screen);
+			Assert.Contains("ShopCloset/ShopClosetList/List_002/ItemPrice: label \"ダイヤ400 個\"", screen);
+			screen = play.Run("send ShopCloset/ShopClosetList/List_001 OnButton");
+			Assert.Contains("クローゼットを5 拡張しますか？", screen);
+			screen = ClickCalling(play, "OnConfirmExchange");
+			Assert.Equal("31", Sent(play, "coin_exchange_api").Single().Form["m_coin_exchange_item_id"]);
+			Assert.Contains("クローゼットを5 拡張しました", screen);
+
+			// 400ダイヤの枠: 手持ち299では交換せず、ダイヤの購入を勧める
+			screen = play.Run("send ShopCloset/ShopClosetList/List_002 OnButton");
+			Assert.Contains("[FF69B4]ダイヤが足りません", screen);
+			Assert.Single(Sent(play, "coin_exchange_api"));
 		}
 	}
 }
