@@ -330,4 +330,38 @@ public class MateTests
 			Assert.Contains("Anchor/PopupMyData(Clone)/AllRank/AllRankLabel: label \"圏外\"", screen);
 		}
 	}
+	const string Hunt = "HuntRankingController/";
+
+	[Fact]
+	public void HuntRankingListsMatesThenAllPagesAndVisits()
+	{
+		using (var play = new Play())
+		{
+			PlayerPrefs.SetString("sns_id", "1000001");
+			string screen = play.Run("load 59");
+			Assert.Contains(Hunt + "labelTitle: label \"仲間内ランキング\"", screen);
+			Assert.Contains(Hunt + "rankingGrid/002/labelUserName: label \"ゆうた\"", screen);
+			Assert.Contains(Hunt + "rankingGrid/001/labelHuntPoint: label \"[5c4a54]120pt\"", screen);
+			screen = play.Run("send HuntRankingController OnOverallRankingButton");
+			Assert.Contains(Hunt + "pager/CurrentPage: label \"1/2\"", screen);
+			Assert.Contains(Hunt + "pager/BtnPagerNext: button\n", screen);
+			play.Run("send " + Hunt + "pager getNextPage");
+			Assert.Equal("page=2", play.Player.Server.Requests.Last().Body);
+			Assert.StartsWith("scene 43", play.Run("send " + Hunt + "rankingGrid/002 OnVisitButton"));
+			Assert.Equal("1000013", PlayerPrefs.GetString("town_mate_sns_id"));
+			Assert.Equal(59, AppData.ReturnScene);
+		}
+	}
+
+	[Fact]
+	public void HuntRankingOutOfItsPeriodSaysSo()
+	{
+		var replies = new Dictionary<string, string> { ["hunt_ranking_mate_list_api.json"] = "{\"result\":true,\"ranking_end_date\":\"2000-01-01 00:00:00\",\"rank_list\":[]}" };
+		using (var play = new Play(replies))
+		{
+			string screen = play.Run("load 59");
+			Assert.Contains("PULabel: label \"期間外のため表示できません。\"", screen);
+			Assert.DoesNotContain("rankingGrid/001", screen);
+		}
+	}
 }
