@@ -8,9 +8,9 @@ public class MypageTests
 {
 	const string NamePopUp = "Anchor/NameChangePopUpWindow(Clone)";
 
-	static string Reply(string name, string extra)
+	static string Reply(string name, string extra, [System.Runtime.CompilerServices.CallerFilePath] string here = null)
 	{
-		string json = System.IO.File.ReadAllText(System.IO.Path.Combine(Stubs.Player.Root, "example", name));
+		string json = System.IO.File.ReadAllText(System.IO.Path.Combine(System.IO.Path.GetDirectoryName(System.IO.Path.GetDirectoryName(here)), "example", name));
 		return json.Substring(0, json.LastIndexOf('}')) + ", " + extra + " }";
 	}
 
@@ -61,6 +61,20 @@ public class MypageTests
 			string screen = play.Run("load 4");
 			Assert.DoesNotContain("BadgeLabel", screen);
 			Assert.False(PlayerPrefs.HasKey("stock_receivable_count"));
+		}
+	}
+
+	[Fact]
+	public void ReplyClearsTheKeysItListsAndTheDateIsSentNextTime()
+	{
+		string extra = "\"prefs_key_clear_list\": [ \"old_key\" ], \"prefs_clear_date\": \"2026-12-01\"";
+		using (var play = new Play(new Dictionary<string, string> { { "mypage_api.json", Reply("mypage_api.json", extra) } }))
+		{
+			PlayerPrefs.SetInt("old_key", 1);
+			play.Run("load 4");
+			Assert.False(PlayerPrefs.HasKey("old_key"));
+			play.Run("load 4");
+			Assert.Equal("2026-12-01", Sent(play, "mypage_api").Form["last_prefs_clear_date"]);
 		}
 	}
 
