@@ -225,6 +225,18 @@ public class MypageTests
 	}
 
 	[Fact]
+	public void FirstBingoPlaysItsStoryInstead()
+	{
+		using (var play = new Play(new Dictionary<string, string> { { "mypage_api.json", Reply("mypage_api.json", "\"is_first_bingo\": true") } }))
+		{
+			System.IO.File.Copy(System.IO.Path.Combine(play.Data, "story_1001.dat"), System.IO.Path.Combine(play.Data, "1001.dat"));
+			Assert.StartsWith("scene 18", play.Run("load 4", "click Anchor/BingoButton(Clone)"));
+			Assert.NotNull(Sent(play, "1001.dat"));
+			Assert.Null(Sent(play, "beginner_bingo_api"));
+		}
+	}
+
+	[Fact]
 	public void AnEndedBingoIsNotAskedFor()
 	{
 		using (var play = new Play(new Dictionary<string, string> { { "mypage_api.json", Reply("mypage_api.json", "\"bingo_end_date\": \"2000-01-01 00:00:00\"") } }))
