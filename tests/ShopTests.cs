@@ -10,9 +10,9 @@ public class ShopTests
 {
 	const string OpenShop = "send StatusBarAndMenuBar(Clone) OnShopBtn";
 
-	static string Example(string name)
+	static string Example(string name, [System.Runtime.CompilerServices.CallerFilePath] string here = null)
 	{
-		return File.ReadAllText(Path.Combine(Stubs.Player.Root, "example", name));
+		return File.ReadAllText(Path.Combine(Path.GetDirectoryName(here), "..", "example", name));
 	}
 
 	static Stubs.GameServer.Request[] Sent(Play play, string api)
@@ -260,6 +260,50 @@ public class ShopTests
 			screen = play.Run("send ShopCloset/ShopClosetList/List_002 OnButton");
 			Assert.Contains("[FF69B4]ダイヤが足りません", screen);
 			Assert.Single(Sent(play, "coin_exchange_api"));
+		}
+	}
+	[Fact]
+	public void StoryShopListsSeriesAndStoriesBuysOneWithCoinsAndPlaysAnOwnedOne()
+	{
+		using (var play = new Play())
+		{
+			string screen = play.Run("load 4", OpenShop, "send ShopTop setShopTypeStory");
+			Assert.Contains("ShopStory/seriesGrid/00/labelSeriesTitle: label \"初恋シリーズ\"", screen);
+			Assert.Contains("ShopStory/seriesGrid/01/labelSeriesTitle: label \"夏休みシリーズ\"", screen);
+			screen = play.Run("send ShopStory/seriesGrid/00 OnTap");
+			Assert.Equal("1", Sent(play, "story_shop_list_api").Single().Form["m_story_shop_series_id"]);
+			Assert.Contains("ShopStory/scrollList/0011/labelStoryTitle: label \"『約束の場所』\"", screen);
+			Assert.Contains("ShopStory/scrollList/0011/spriteBackground: sprite Bg_BuyStory_G", screen);
+
+			screen = play.Run("send ShopStory/scrollList/0011 OnTap");
+			Assert.Contains("Text: label \"[5c4a54]を　　100で本当に購入しますか？\"", screen);
+			screen = play.Run("send ShopStory SendRequestBuyStory");
+			Assert.Equal("11", Sent(play, "story_shop_receive_api").Single().Form["m_story_shop_id"]);
+			Assert.Equal(200, PlayerPrefs.GetInt("exchange_coin"));
+			Assert.Contains("ShopStory/scrollList/0011/spriteBackground: sprite Bg_BuyStory\n", screen);
+
+			// 購入済みのストーリーは再生: ストーリーファイルを取りに行く
+			string list = Example("story_shop_list_api.json").Replace("\"story_file_path\": \"\"", "\"story_file_path\": \"" + play.Player.Server.BaseUrl + "story_\"");
+			File.WriteAllText(Path.Combine(play.Data, "story_shop_list_api.json"), list);
+			play.Run("send ShopStory/scrollList/0011 OnTap", "send ShopStory/moveTargetObject/00 OnTap", "send ShopStory/seriesGrid/00 OnTap");
+			screen = play.Run("send ShopStory/scrollList/0012 OnTap");
+			Assert.Contains("再生しますか？", screen);
+			play.Run("send ShopStory StoryPlay");
+			Assert.Equal(Config.StoryPlayMode.ShopStory, AppData.StoryPlayMode);
+			Assert.Contains(play.Player.Server.Requests, r => r.Path.EndsWith("/story_1001.dat"));
+		}
+	}
+
+	[Fact]
+	public void StoryWithTooFewCoinsIsNotBought()
+	{
+		var replies = new Dictionary<string, string> { { "avatar_shop_list_api.json", Example("avatar_shop_list_api.json").Replace("\"exchange_coin\": 300", "\"exchange_coin\": 50") } };
+		using (var play = new Play(replies))
+		{
+			string screen = play.Run("load 4", OpenShop, "send ShopTop setShopTypeStory", "send ShopStory/seriesGrid/00 OnTap", "send ShopStory/scrollList/0011 OnTap", "send ShopStory SendRequestBuyStory");
+			Assert.Contains("が不足しています", screen);
+			Assert.Empty(Sent(play, "story_shop_receive_api"));
+			Assert.Equal(50, PlayerPrefs.GetInt("exchange_coin"));
 		}
 	}
 }

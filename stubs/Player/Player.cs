@@ -24,7 +24,7 @@ namespace Stubs
 
 		/// <summary>The prefabs that hold scripts (a line "Resources/path[>child...] Script... [Field=N]" in scenes.txt): their placeholders get them;
 		/// Field=N (on a scene line too) fills the script's array field with N child slots (Field0...), as the prefab's saved list would;
-		/// Field=Child[:Script...] points the field at the prefab's child of that name, holding those scripts.</summary>
+		/// Field=Child[:Script...] points the field at the prefab's child of that name (@Path: the prefab at that Resources path), holding those scripts.</summary>
 		readonly List<string[]> prefabs = new List<string[]>();
 
 		/// <summary>The server stand-in that the game talks to.</summary>
@@ -109,7 +109,7 @@ namespace Stubs
 				int count;
 				if (!int.TryParse(child[0], out count))
 				{
-					GameObject part = owner.transform.Find(child[0]).gameObject;
+					GameObject part = child[0].StartsWith("@") ? (GameObject)Resources.Load(child[0].Substring(1)) : owner.transform.Find(child[0]).gameObject;
 					foreach (string script in child.Skip(1)) part.GetComponent(Script(script));
 					f.SetValue(c, f.FieldType == typeof(GameObject) ? part : (object)part.GetComponent(f.FieldType));
 					continue;
@@ -130,7 +130,7 @@ namespace Stubs
 		static Type Script(string name)
 		{
 			Assembly game = typeof(ApiConfig).Assembly;
-			Type type = game.GetType(name);
+			Type type = game.GetType(name) ?? typeof(GameObject).Assembly.GetType(name);
 			if (type == null)
 			{
 				Type[] all;
