@@ -1,0 +1,215 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Story missions (scenes 20, 51), their animations (scenes 21, 53) and the town's request missions.</summary>
+public class MissionTests
+{
+	const string Avatar = "HorizontalGrid/MissionItem04_Normal/";
+	const string Interior = "HorizontalGrid/MissionItem01_Sweet/";
+	const string Routes = "HorizontalGrid/MissionRouteBranchItem(Clone)/";
+
+	static Stubs.GameServer.Request[] Sent(Play play, string api)
+	{
+		return play.Player.Server.Requests.Where(r => r.Path.EndsWith("/" + api)).ToArray();
+	}
+
+	/// <summary>Clicks the active button that calls the method (a popup's yes/no/ok button, wherever the popup keeps it).</summary>
+	static string ClickCalling(Play play, string method)
+	{
+		UIButtonMessage button = Host.Roots.SelectMany(g => g.GetComponentsInChildren<UIButtonMessage>(true))
+			.First(b => b.functionName == method && b.gameObject.activeInHierarchy);
+		string path = button.name;
+		for (Transform t = button.transform.parent; t != null; t = t.parent) path = t.name + "/" + path;
+		return play.Run("click " + path);
+	}
+
+	/// <summary>The scenes built from now on, in order.</summary>
+	static List<int> Built()
+	{
+		var built = new List<int>();
+		System.Action<int> build = Host.BuildScene;
+		Host.BuildScene = index => { built.Add(index); build(index); };
+		return built;
+	}
+
+	/// <summary>A device whose PlayerPrefs hold these ints.</summary>
+	static string Device(string ints)
+	{
+		string device = Directory.CreateTempSubdirectory("device-").FullName;
+		File.WriteAllText(Path.Combine(device, "PlayerPrefs.json"), "{\"ints\":{" + ints + "},\"floats\":{},\"strings\":{}}");
+		return device;
+	}
+
+	const string ScoreMissions = "{\"result\": true, \"m_chara_id\": 1, \"is_first_avatar_tutorial\": false,"
+		+ " \"score_up_item_data\": {\"item_id\": 7, \"price\": 30, \"item_name\": \"ラブレター\", \"branch_name\": \"Sweet\", \"thumbnail_url\": \"\"},"
+		+ " \"mission_list\": [{\"m_story_condition_id\": 13, \"m_story_id\": 1004, \"next_story_name\": \"秘密の手紙\", \"story_branch_type\": 2,"
+		+ " \"story_game_score\": {\"is_clear\": false, \"condition\": 100, \"user\": 40, \"condition_lv\": 1, \"user_lv\": 2, \"is_end_clear\": false}},"
+		+ " {\"m_story_condition_id\": 14, \"m_story_id\": 1005, \"next_story_name\": \"いつもの帰り道\", \"story_branch_type\": 1,"
+		+ " \"story_game_score\": {\"is_clear\": true, \"condition\": 30, \"user\": 40, \"condition_lv\": 1, \"user_lv\": 2, \"is_end_clear\": false}}]}";
+
+	[Fact]
+	public void StoryMissionsOpenFromMyPageAndTheWornAvatarClearsThroughTheClearAnimationToTheResult()
+	{
+		using (var play = new Play(device: Device("\"is_mission\": 1")))
+		{
+			string screen = play.Run("load 4", "send Controller StartButton");
+			Assert.StartsWith("scene 20", screen);
+			Assert.Contains(Avatar + "AvatarMission/LabelAvatarName: label \"『ふわふわワンピース』\"", screen);
+			Assert.Contains(Avatar + "NextActionButton/Label: label \"挑戦する\"", screen);
+			Assert.Contains(Interior + "AvatarMission/LabelExchangeValue: label \"50ダイヤ\"", screen);
+			Assert.Contains(Interior + "NextActionButton/Label: label \"ダイヤで購入\"", screen);
+			Assert.Contains(Interior + "NextActionButton2/Label: label \"ペロで購入\"", screen);
+
+			screen = play.Run("click " + Avatar + "NextActionButton", "wait 2");
+			Assert.Equal("11", Sent(play, "story_mission_clear_api").Single().Form["m_story_condition_id"]);
+			Assert.StartsWith("scene 19", screen);
+			Assert.Equal(3, PlayerPrefs.GetInt("effect_type"));
+			Assert.False(PlayerPrefs.HasKey("is_mission"));
+		}
+	}
+
+	[Fact]
+	public void AMissingInteriorIsBoughtFromItsMissionOrTheShopIsOfferedForTooFewDiamonds()
+	{
+		using (var play = new Play())
+		{
+			play.Run("load 20", "click " + Interior + "NextActionButton");
+			string screen = ClickCalling(play, "paymentThisAvatar");
+			var form = Sent(play, "story_mission_town_parts_shop_api").Single().Form;
+			Assert.Equal("601", form["m_town_parts_id"]);
+			Assert.Equal("exchange_coin", form["payment_type"]);
+			Assert.Contains(Interior + "NextActionButton/Label: label \"受取BOXへ\"", screen);
+			Assert.Contains("『白いソファ』\\nを購入しました！", screen);
+		}
+		var shortCoins = new Dictionary<string, string> { { "story_mission_town_parts_shop_api.json", "{\"result\": true, \"exchange_execute_status\": 1, \"exchange_coin\": 10}" } };
+		using (var play = new Play(shortCoins))
+		{
+			play.Run("load 20", "click " + Interior + "NextActionButton");
+			string screen = ClickCalling(play, "paymentThisAvatar");
+			Assert.Contains(Interior + "NextActionButton/Label: label \"ダイヤで購入\"", screen);
+			Assert.DoesNotContain("を購入しました", screen);
+			Assert.Contains(Host.Roots.SelectMany(g => g.GetComponentsInChildren<UIButtonMessage>(true)), b => b.functionName == "OnConfirmPayment" && b.gameObject.activeInHierarchy);
+		}
+	}
+
+	[Fact]
+	public void AScoreItemRaisesTheLoveScoreUntilTheEndCanBeChosenAndIsRefusedWithTooFewDiamonds()
+	{
+		var replies = new Dictionary<string, string> { { "story_mission_api.json", ScoreMissions } };
+		using (var play = new Play(replies, Device("\"exchange_coin\": 100")))
+		{
+			string screen = play.Run("load 20");
+			Assert.Contains("HorizontalGrid/MissionItem02_Sweet/NextActionButton/Frontground: sprite Btn_SaveLove", screen);
+			Assert.Contains("HorizontalGrid/MissionItem04_Normal/LabelUser: label \"40\"", screen);
+			screen = play.Run("click HorizontalGrid/MissionItem02_Sweet/NextActionButton");
+			Assert.Contains("GetItemPanel(Clone)/ItemNameLabel: label \"[5c4a54]を　[f7398e]30[5c4a54]で購入しますか？\"", screen);
+			screen = play.Run("send Controller YesButtonScoreUpItemPopUp");
+			var form = Sent(play, "game_score_item_receive_api").Single().Form;
+			Assert.Equal("7", form["item_id"]);
+			Assert.Equal("1004", form["m_story_id"]);
+			Assert.Contains("ラブ度40　⇒　[f7398e]100", screen);
+			screen = play.Run("send Controller ScoreUpResultOKButton");
+			Assert.Contains("HorizontalGrid/MissionItem02_Sweet/NextActionButton/Frontground: sprite BtnEndselect00", screen);
+			Assert.Contains("HorizontalGrid/MissionItem02_Sweet/LabelUser: label \"100\"", screen);
+			Assert.Equal(70, PlayerPrefs.GetInt("exchange_coin"));
+		}
+		using (var play = new Play(replies, Device("\"exchange_coin\": 10")))
+		{
+			play.Run("load 20", "click HorizontalGrid/MissionItem02_Sweet/NextActionButton");
+			string screen = play.Run("send Controller YesButtonScoreUpItemPopUp");
+			Assert.Empty(Sent(play, "game_score_item_receive_api"));
+			Assert.Contains("が不足しています", screen);
+		}
+	}
+
+	[Fact]
+	public void AnEmptyMissionListEndsTheMissionAndSendsThePlayerToTheTitle()
+	{
+		var replies = new Dictionary<string, string> { { "story_mission_api.json", "{\"result\": true, \"mission_list\": []}" } };
+		using (var play = new Play(replies, Device("\"is_mission\": 1")))
+		{
+			string screen = play.Run("load 20");
+			Assert.Contains("予期せぬエラーが発生しました\\nタイトルページへ移動します", screen);
+			Assert.False(PlayerPrefs.HasKey("is_mission"));
+			Assert.StartsWith("scene 1", play.Run("send Controller OnClickGoToTopScene"));
+		}
+	}
+
+	[Fact]
+	public void FesRouteMissionsShowBothRoutesAndTheWornOneIsChosen()
+	{
+		using (var play = new Play())
+		{
+			string screen = play.Run("load 51");
+			Assert.Contains(Routes + "SweetRoute/LabelAvatarName: label \"『星のドレス』\"", screen);
+			Assert.Contains(Routes + "HoneyRoute/LabelCharmPoint: label \"45\"", screen);
+			Assert.Contains(Routes + "NextActionButton/Label: label \"挑戦する\"", screen);
+			Assert.Contains(Routes + "NextActionButton2/Label: label \"ダイヤで購入\"", screen);
+			Assert.Contains("Sweetルート[424e4c]に進みます", play.Run("click " + Routes + "NextActionButton"));
+			ClickCalling(play, "OnMissionClear");
+			Assert.Equal("21", Sent(play, "dalsanix_story_mission_clear_api").Single().Form["m_story_condition_id"]);
+			Assert.NotEmpty(Sent(play, "dalsanix_story_start_api"));
+		}
+	}
+
+	[Fact]
+	public void AFesFarmMissionSendsThePlayerToTheFarmUntilItsPointsAreReachedThenClearsThroughTheAnimation()
+	{
+		const string farm = "{\"result\": true, \"total_farm_point\": 60, \"mission_list\": [{\"m_fes_story_condition_id\": 23, \"m_fes_story_id\": 3004,"
+			+ " \"next_story_name\": \"収穫祭\", \"story_branch_type\": 7, \"story_mission_type\": 2, \"farm_point\": {\"is_clear\": CLEAR, \"condition\": 100, \"user\": USER}}]}";
+		var replies = new Dictionary<string, string> { { "dalsanix_story_mission_api.json", farm.Replace("CLEAR", "false").Replace("USER", "60") } };
+		using (var play = new Play(replies))
+		{
+			string screen = play.Run("load 51");
+			Assert.Contains("MissionTownFarmNormalItem(Clone)/RemainingPoint/PointLabel: label \"40\"", screen);
+			Assert.Contains("MissionTownFarmNormalItem(Clone)/NextActionButton/Label: label \"イベント畑へ\"", screen);
+			Assert.Empty(Sent(play, "dalsanix_story_mission_clear_api"));
+		}
+		replies["dalsanix_story_mission_api.json"] = farm.Replace("CLEAR", "true").Replace("USER", "120");
+		using (var play = new Play(replies))
+		{
+			play.Run("load 51");
+			List<int> built = Built();
+			play.Run("click HorizontalGrid/MissionTownFarmNormalItem(Clone)/NextActionButton", "wait 2");
+			Assert.Equal("23", Sent(play, "dalsanix_story_mission_clear_api").Single().Form["m_story_condition_id"]);
+			Assert.Equal(3, PlayerPrefs.GetInt("dalsanix_effect_type"));
+			Assert.Equal(53, built.First());
+			Assert.NotEmpty(Sent(play, "dalsanix_story_start_api"));
+		}
+	}
+
+	[Fact]
+	public void TheMissionAnimationPlaysFromMyPageThenOpensTheMissionList()
+	{
+		using (var play = new Play(device: Device("\"is_mission\": 1, \"is_must_play_story_mission_animation\": 1, \"effect_type\": 2")))
+		{
+			play.Run("load 4");
+			List<int> built = Built();
+			Assert.StartsWith("scene 20", play.Run("send Controller StartButton"));
+			Assert.Equal(new[] { 21, 20 }, built);
+			Assert.Equal(0, PlayerPrefs.GetInt("is_must_play_story_mission_animation"));
+		}
+	}
+
+	[Fact]
+	public void TheFesAnimationSceneTakesTheFesEffectAndReturnsToTheFesMissions()
+	{
+		using (var play = new Play(device: Device("\"dalsanix_effect_type\": 1, \"is_must_play_dalsanix_story_mission_animation\": 1")))
+		{
+			Assert.StartsWith("scene 51", play.Run("load 53"));
+			Assert.Equal(0, PlayerPrefs.GetInt("is_must_play_dalsanix_story_mission_animation"));
+		}
+	}
+
+	[Fact]
+	public void WithoutAnEffectTypeNoAnimationPlaysAndTheSceneStays()
+	{
+		using (var play = new Play())
+		{
+			Assert.StartsWith("scene 21", play.Run("load 21", "wait 3"));
+		}
+	}
+}
