@@ -208,4 +208,29 @@ public class TownTests
 			Assert.Single(play.Player.Server.Requests, r => r.Path.EndsWith("/town_farm_touch_pet_api"));
 		}
 	}
+
+	[Fact]
+	public void MatesLivingShowsTheirRoomAndCountsDownTheHelp()
+	{
+		using (var play = new Play())
+		{
+			string screen = play.Run("load 1", "load 43");
+			Assert.Contains(Paths(play), p => p.EndsWith("/mate_town_main_top_api"));
+			Assert.Contains("Anchor/MateMainLabel/MateMainLabelName: label \"アユム\"", screen);
+			Assert.Contains("Anchor/MateMainLabel/MateMainLabelCount: label \"あと3回お手伝い出来るよ。\"", screen);
+			screen = play.Run("click TownContainer/Floor/f1/Interior/CleanIcon");
+			Assert.Contains("Anchor/MateMainLabel/MateMainLabelCount: label \"あと2回お手伝い出来るよ。\"", screen);
+		}
+	}
+
+	[Fact]
+	public void MatesLivingOfANonMateOffersNoHelp()
+	{
+		string top = Example("mate_town_main_top_api.json").Replace("\"mate_flag\": true", "\"mate_flag\": false");
+		using (var play = new Play(new Dictionary<string, string> { { "mate_town_main_top_api.json", top } }))
+		{
+			string screen = play.Run("load 1", "load 43");
+			Assert.Contains("Anchor/MateMainLabel/MateMainLabelCount: label \"仲間になるとお手伝いができるよ。\"", screen);
+		}
+	}
 }

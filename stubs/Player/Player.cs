@@ -23,7 +23,8 @@ namespace Stubs
 		readonly Dictionary<int, List<string[]>> scenes = new Dictionary<int, List<string[]>>();
 
 		/// <summary>The prefabs that hold scripts (a line "Resources/path[>child...] Script... [Field=N]" in scenes.txt): their placeholders get them;
-		/// Field=N (on a scene line too) fills the script's array field with N child slots (Field0...), as the prefab's saved list would;
+		/// Field=N (on a scene line too) fills the script's array field with N child slots (Field0...), as the prefab's saved list would
+		/// (a field that is no array gets the number itself, as a saved value);
 		/// Field=Child[:Script...] points the field at the prefab's child of that name (@Path: the prefab at that Resources path), holding those scripts.</summary>
 		readonly List<string[]> prefabs = new List<string[]>();
 
@@ -112,6 +113,11 @@ namespace Stubs
 					GameObject part = child[0].StartsWith("@") ? (GameObject)Resources.Load(child[0].Substring(1)) : owner.transform.Find(child[0]).gameObject;
 					foreach (string script in child.Skip(1)) part.GetComponent(Script(script));
 					f.SetValue(c, f.FieldType == typeof(GameObject) ? part : (object)part.GetComponent(f.FieldType));
+					continue;
+				}
+				if (!f.FieldType.IsArray)
+				{
+					f.SetValue(c, Convert.ChangeType(count, f.FieldType));
 					continue;
 				}
 				Type element = f.FieldType.GetElementType();

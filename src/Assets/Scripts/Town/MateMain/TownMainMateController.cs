@@ -12,6 +12,7 @@ namespace Town.MateMain
 
 	public class TownMainMateController : MonoBehaviour
 	{
+		[NonSerialized]
 		public GameObject ActionObject;
 		const string PATH_FINGER_IMG_RIGHT = "Prefab/FingerIconRight";
 
@@ -40,7 +41,9 @@ namespace Town.MateMain
 			}
 		}
 	
+		[NonSerialized]
 		public GameObject townContainerObj;
+		[NonSerialized]
 		public GameObject gardenContainerObj;
 		public List<GameObject> roomContainerObj;
 	

@@ -18,11 +18,11 @@ namespace Town.MateMain
         private const string PathToHisRoomDaisuke = "ToHisRoomDaisuke";
         private const string PathToHisRoomKazuto = "ToHisRoomKazuto";
 
-        public string CallApiMateTownMainTop;
-        public string CallApiTownPartsDetail;
-        public string CallApiTownMainExpansion;
-        public string CallApiTownMainTouchDust;
-        public string CallApiMateTownMainAvatar;
+        public string CallApiMateTownMainTop = "mate_town_main_top_api";
+        public string CallApiTownPartsDetail = "town_parts_detail_api";
+        public string CallApiTownMainExpansion = "town_main_expansion_api";
+        public string CallApiTownMainTouchDust = "town_main_touch_dust_api";
+        public string CallApiMateTownMainAvatar = "mate_town_main_avatar_api";
 
         private string MateSnsId = string.Empty;
         private int cleanCount = 3;
