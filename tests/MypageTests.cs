@@ -250,9 +250,9 @@ public class MypageTests
 	[Fact]
 	public void HuntButtonImageComesThroughTheWebBaseAndAMissingOneWarns()
 	{
-		using (var play = new Play(new Dictionary<string, string> { { "mypage_api.json", Reply("mypage_api.json", "\"hunt_id\": 1") } }))
+		var replies = new Dictionary<string, string> { { "mypage_api.json", Reply("mypage_api.json", "\"hunt_id\": 1") }, { "PopUpBackGround.png", null } };
+		using (var play = new Play(replies))
 		{
-			System.IO.File.Copy(System.IO.Path.Combine(play.Data, "illust_sample.png"), System.IO.Path.Combine(play.Data, "BtnMypageHuntStatus.png"));
 			string screen = play.Run("load 4");
 			Assert.Contains("HuntStatusButton/Background: sprite atlas_sprite", screen);
 			Assert.Contains("※通信エラー※", screen);
