@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text.Json.Nodes;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
 
@@ -9,6 +10,12 @@ public class MateTests
 {
 	const string Grid = "MateListPanel/MateListBase(Clone)/DraggablePanel/Grid/";
 	const string PopUp = "Anchor/PopUpWindowDNGUI(Clone)/";
+
+	/// <summary>An example/ reply, to change.</summary>
+	static JsonNode Example(string name, [CallerFilePath] string here = null)
+	{
+		return JsonNode.Parse(File.ReadAllText(Path.Combine(Path.GetDirectoryName(here), "..", "example", name)));
+	}
 
 	static bool Sent(Play play, string api)
 	{
@@ -205,7 +212,7 @@ public class MateTests
 	[Fact]
 	public void AssistHistoryListsTheHelpersAndVisitsOne()
 	{
-		JsonNode mypage = JsonNode.Parse(File.ReadAllText(Path.Combine(Stubs.Player.Root, "example", "mypage_api.json")));
+		JsonNode mypage = Example("mypage_api.json");
 		mypage["mate_assist_display_flag"] = true;
 		mypage["mate_assist_list"] = JsonNode.Parse("[{\"mate_name\":\"さくら\",\"mate_sns_id\":\"1000011\",\"01_u_town_parts_name\":\"ソファ\",\"01_assist_type\":1,\"02_assist_type\":0,\"03_assist_type\":0,\"town_score\":30,\"time_short_count\":2,\"pet_type\":1,\"avatar_pet_id\":1},"
 			+ "{\"mate_name\":\"ゆうた\",\"mate_sns_id\":\"1000012\",\"01_u_town_parts_name\":\"テーブル\",\"01_assist_type\":2,\"02_assist_type\":0,\"03_assist_type\":0,\"town_score\":10,\"time_short_count\":1,\"pet_type\":2,\"avatar_pet_id\":1}]");
@@ -362,6 +369,58 @@ public class MateTests
 			string screen = play.Run("load 59");
 			Assert.Contains("PULabel: label \"期間外のため表示できません。\"", screen);
 			Assert.DoesNotContain("rankingGrid/001", screen);
+		}
+	}
+	const string HuntPopUp = "Anchor/huntPopupWindow/HuntStatusPanel(Clone)/";
+
+	static Dictionary<string, string> HuntOnMyPage(string status = null)
+	{
+		JsonNode mypage = Example("mypage_api.json");
+		mypage["hunt_id"] = 1;
+		var replies = new Dictionary<string, string> { ["mypage_api.json"] = mypage.ToJsonString() };
+		if (status != null) replies["hunt_status_api.json"] = status;
+		return replies;
+	}
+
+	[Fact]
+	public void HuntStatusOnMyPageGivesTheEarlyBonusAndTheReward()
+	{
+		using (var play = new Play(HuntOnMyPage()))
+		{
+			string screen = play.Run("load 4", "click HuntStatusButton");
+			Assert.Contains("Anchor/GetHuntEarlyBonusPopUp/HuntEarlyBonusPanel/ItemLabel: label \"ペロ100枚\"", screen);
+			screen = play.Run("click Anchor/GetHuntEarlyBonusPopUp/PUNoButton");
+			Assert.Contains(HuntPopUp + "CurrentPtLabel: label \"120 pt\"", screen);
+			screen = play.Run("click " + HuntPopUp + "ReceiptButton");
+			Assert.Equal("hunt_id=1", play.Player.Server.Requests.Last().Body);
+			Assert.Contains("HuntReceiptPanel(Clone)/ExplainationLabel: label \"[f7398e]100pt[5c4a54] で\\n[f7398e]ペロ100枚\\n[5c4a54]をGET！\"", screen);
+			Assert.StartsWith("scene 12", play.Run("click Anchor/HuntNormalPopUp/HuntReceiptPanel(Clone)/ReceiptButton"));
+		}
+	}
+
+	[Fact]
+	public void HuntStatusShowsTheNextGoalAndOpensTheRanking()
+	{
+		string status = "{\"result\":true,\"hunt_id\":1,\"end_date\":\"2099-12-24 23:59:00\",\"total_hunt_item_score\":0,\"receivable_flag\":false,\"next_bonus_condition\":200,\"hunt_ranking_disp_flag\":true}";
+		using (var play = new Play(HuntOnMyPage(status)))
+		{
+			PlayerPrefs.SetString("sns_id", "1000001");
+			string screen = play.Run("load 4", "click HuntStatusButton");
+			Assert.Contains(HuntPopUp + "NextPtLabel: label \"200pt\"", screen);
+			Assert.False(GameObject.Find(HuntPopUp + "ReceiptButton").GetComponent<BoxCollider>().enabled);
+			Assert.StartsWith("scene 59", play.Run("click " + HuntPopUp + "RankingButton"));
+		}
+	}
+
+	[Fact]
+	public void HuntRewardOutOfItsPeriodSaysSo()
+	{
+		using (var play = new Play(new Dictionary<string, string>(HuntOnMyPage()) { ["hunt_receive_api.json"] = "{\"result\":true,\"receivable_flag\":1}" }))
+		{
+			play.Run("load 4", "click HuntStatusButton", "click Anchor/GetHuntEarlyBonusPopUp/PUNoButton");
+			string screen = play.Run("click " + HuntPopUp + "ReceiptButton");
+			Assert.Contains("Anchor/HuntNormalPopUp/PULabel: label \"期間外の為、\\n表示できません\"", screen);
+			Assert.DoesNotContain("HuntReceiptPanel", screen);
 		}
 	}
 }
