@@ -25,7 +25,7 @@ namespace Stubs
 		/// <summary>The prefabs that hold scripts (a line "Resources/path[>child...] Script... [Field=N]" in scenes.txt): their placeholders get them;
 		/// Field=N (on a scene line too) fills the script's array field with N child slots (Field0...), as the prefab's saved list would
 		/// (a field that is no array gets the number itself, as a saved value);
-		/// Field=Child[:Script...] points the field at the prefab's child of that name (@Path: the prefab at that Resources path), holding those scripts.</summary>
+		/// Field=Child[:Script...] points the field at the prefab's child of that name (@Path: the prefab at that Resources path; /Path: the scene's object there), holding those scripts.</summary>
 		readonly List<string[]> prefabs = new List<string[]>();
 
 		/// <summary>The server stand-in that the game talks to.</summary>
@@ -36,11 +36,16 @@ namespace Stubs
 		{
 			get
 			{
-				foreach (string start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
+				foreach (string start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory, Source() })
 					for (DirectoryInfo d = new DirectoryInfo(start); d != null; d = d.Parent)
 						if (File.Exists(Path.Combine(d.FullName, "scenes.txt"))) return d.FullName;
 				throw new FileNotFoundException("scenes.txt not found above " + Directory.GetCurrentDirectory());
 			}
+		}
+
+		static string Source([System.Runtime.CompilerServices.CallerFilePath] string path = null)
+		{
+			return Path.GetDirectoryName(path);
 		}
 
 		/// <summary>A new world on the device folder (default ROOT/.device), the game pointed at a server stand-in on dataDir.</summary>
@@ -81,14 +86,28 @@ namespace Stubs
 				Scripts(asset, prefab.Skip(1), false);
 			}
 			List<string[]> lines;
-			if (!scenes.TryGetValue(index, out lines)) return;
-			foreach (string[] line in lines.Where(l => l.Length > 0))
-			{
-				int slash = line[0].LastIndexOf('/');
-				GameObject go = new GameObject(line[0].Substring(slash + 1));
-				if (slash > 0) go.transform.parent = GameObject.Find(line[0].Substring(0, slash)).transform;
-				Scripts(go, line.Skip(1), true);
-			}
+			if (scenes.TryGetValue(index, out lines))
+				foreach (string[] line in lines.Where(l => l.Length > 0))
+				{
+					int slash = line[0].LastIndexOf('/');
+					GameObject go = new GameObject(line[0].Substring(slash + 1));
+					if (slash > 0) go.transform.parent = GameObject.Find(line[0].Substring(0, slash)).transform;
+					Scripts(go, line.Skip(1), true);
+				}
+			foreach (Action set in later) set();
+			later.Clear();
+		}
+
+		/// <summary>Field=/Path: set once the whole scene is built, to the scene's object at that path (left alone where the scene has none).</summary>
+		static readonly List<Action> later = new List<Action>();
+
+		static GameObject At(string path)
+		{
+			string[] names = path.Substring(1).Split('/');
+			GameObject go = Host.Roots.FirstOrDefault(g => g.name == names[0]);
+			for (int i = 1; go != null && i < names.Length; i++)
+				go = go.transform.Cast<Transform>().Select(t => t.gameObject).FirstOrDefault(g => g.name == names[i]);
+			return go;
 		}
 
 		/// <summary>The scripts of a line on its object; Field=N and Field=Child[:Script...] fill the last script's field (prefab and scene lines alike).</summary>
@@ -108,6 +127,17 @@ namespace Stubs
 				FieldInfo f = c.GetType().GetField(word.Substring(0, eq), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
 				string[] child = word.Substring(eq + 1).Split(':');
 				int count;
+				if (child[0].StartsWith("/"))
+				{
+					Component owner2 = c;
+					Type type2 = f.FieldType;
+					later.Add(() =>
+					{
+						GameObject at = At(child[0]);
+						if (at != null) f.SetValue(owner2, type2 == typeof(GameObject) ? at : (object)at.GetComponent(type2));
+					});
+					continue;
+				}
 				if (!int.TryParse(child[0], out count))
 				{
 					GameObject part = child[0].StartsWith("@") ? (GameObject)Resources.Load(child[0].Substring(1)) : owner.transform.Find(child[0]).gameObject;
