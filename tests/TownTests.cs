@@ -233,4 +233,33 @@ public class TownTests
 			Assert.Contains("Anchor/MateMainLabel/MateMainLabelCount: label \"仲間になるとお手伝いができるよ。\"", screen);
 		}
 	}
+
+	const string MateFarm = "TownFarmMateController/EventFarmAreaParent/EventFarmArea_01/FarmArea/Dalsanix.FarmMate.TownFarmAreaController.EventAreaTablePref0(Clone)";
+
+	[Fact]
+	public void MatesFarmTakesThreeHelpsAndSendsThem()
+	{
+		using (var play = new Play())
+		{
+			play.Run("load 1", "load 57", "click " + MateFarm + "/EventArea_001/FarmPointIcon(Clone)", "click " + MateFarm + "/EventArea_002/TimeShortIcon(Clone)");
+			Assert.DoesNotContain(Paths(play), p => p.EndsWith("/dalsanix_mate_town_farm_touch_crop_api"));
+			string screen = play.Run("click " + MateFarm + "/EventArea_003/FarmPointIcon(Clone)");
+			Assert.Contains("MateFarmLabel/MateMainLabelCount: label \"あと0回お手伝いできるよ\"", screen);
+			var sent = play.Player.Server.Requests.Single(r => r.Path.EndsWith("/dalsanix_mate_town_farm_touch_crop_api"));
+			Assert.Equal("703", sent.Form["area_list[2][u_fes_town_farm_id]"]);
+			Assert.Equal(30, PlayerPrefs.GetInt("dalsanix_mate_assist_point"));
+		}
+	}
+
+	[Fact]
+	public void MatesFarmOfANonMateOffersNoHelp()
+	{
+		string list = Example("dalsanix_mate_town_farm_list_api.json").Replace("\"mate_flag\": true", "\"mate_flag\": false");
+		using (var play = new Play(new Dictionary<string, string> { { "dalsanix_mate_town_farm_list_api.json", list } }))
+		{
+			string screen = play.Run("load 1", "load 57");
+			Assert.Contains("MateFarmLabel/MateMainLabelCount: label \"仲間になるとお手伝いができるよ。\"", screen);
+			Assert.Empty(All<UIButtonMessage>().Where(b => b.functionName == "OnAssistIcon"));
+		}
+	}
 }
