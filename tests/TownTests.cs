@@ -262,4 +262,32 @@ public class TownTests
 			Assert.Empty(All<UIButtonMessage>().Where(b => b.functionName == "OnAssistIcon"));
 		}
 	}
+
+	[Fact]
+	public void PartySendsWhatWasCollectedWhenTimeRunsOut()
+	{
+		using (var play = new Play())
+		{
+			play.Run("load 1", "load 56");
+			Assert.Contains(Paths(play), p => p.EndsWith("/town_home_party_api"));
+			Assert.DoesNotContain(Paths(play), p => p.EndsWith("/town_home_party_item_receive_api"));
+			// party_play_limit_time 30秒
+			string screen = play.Run("wait 30");
+			var sent = play.Player.Server.Requests.Single(r => r.Path.EndsWith("/town_home_party_item_receive_api"));
+			Assert.Equal("0", sent.Form["town_score"]);
+			Assert.Contains("TownScoreInfo: label \"[5c4a54]0 経験値[5c4a54]\"", screen);
+			Assert.StartsWith("scene 37", play.Run("send TownPartyController OnOkbutton"));
+		}
+	}
+
+	[Fact]
+	public void PartyThatTheServerRefusesNeverStarts()
+	{
+		string top = Example("town_home_party_api.json").Replace("\"result\": true", "\"result\": false");
+		using (var play = new Play(new Dictionary<string, string> { { "town_home_party_api.json", top } }))
+		{
+			play.Run("load 1", "load 56", "wait 30");
+			Assert.DoesNotContain(Paths(play), p => p.EndsWith("/town_home_party_item_receive_api"));
+		}
+	}
 }

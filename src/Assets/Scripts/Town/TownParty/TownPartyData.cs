@@ -7,9 +7,9 @@ namespace Town.Party
 {
 	public class TownPartyData : BaseDataAccess 
 	{
-		public string CallApiTownHomeParty;
-		public string CallApiTownHomePartyAvatar;
-		public string CallApiTownHomePartyItemReceive;
+		public string CallApiTownHomeParty = "town_home_party_api";
+		public string CallApiTownHomePartyAvatar = "town_home_party_avatar_api";
+		public string CallApiTownHomePartyItemReceive = "town_home_party_item_receive_api";
 		
 		
 		// パーティーで加算された経験値
