@@ -168,12 +168,14 @@ public class GachaTests
 			r["story_file_name"] = "1001";
 			r["story_file_path"] = "http://127.0.0.1:8080/story_1001.dat";
 		});
+		Config.StoryPlayMode before = AppData.StoryPlayMode;
 		using (var play = new Play(new Dictionary<string, string> { { "collection_gacha_play_api.json", reply } }))
 		{
 			Assert.StartsWith("scene 18", play.Run("load 22", ChooseNormal, PlayIt, Animation, "wait 3"));
 			Assert.Equal(Config.StoryPlayMode.Gacha, AppData.StoryPlayMode);
 			Assert.Single(play.Player.Server.Requests, r => r.Path == "/story_1001.dat");
 		}
+		AppData.StoryPlayMode = before;
 	}
 
 	[Fact]
