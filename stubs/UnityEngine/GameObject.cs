@@ -86,7 +86,7 @@ namespace UnityEngine
 			Component c = (Component)Activator.CreateInstance(type, true);
 			c.gameObject = this;
 			components.Add(c);
-			if (placeholder) World.FillFields(c);
+			if (placeholder && !(World.building && World.depth == 0 && !asset)) World.FillFields(c);
 			if (activeInHierarchy && !(World.building && World.depth == 0)) World.Awaken(c);
 			return c;
 		}

@@ -354,7 +354,13 @@ namespace UnityEngine
 			Application.loadedLevel = index;
 			int made = objects.Count;
 			building = true;
-			try { if (Host.BuildScene != null) Host.BuildScene(index); }
+			try
+			{
+				if (Host.BuildScene != null) Host.BuildScene(index);
+				for (int i = made; i < objects.Count; i++)
+					if (objects[i].placeholder && !objects[i].asset)
+						foreach (Component c in objects[i].components.ToArray()) FillFields(c);
+			}
 			finally { building = false; }
 			foreach (GameObject go in objects.GetRange(made, objects.Count - made))
 				if (go.transform.parentT == null) Activated(go);
@@ -450,7 +456,7 @@ namespace UnityEngine
 			return inactive;
 		}
 
-		/// <summary>Null public/[SerializeField] engine-object fields (and null elements of such arrays) of a scene's or placeholder's component get placeholders named after the field; a field of a game script's type takes the owner's own script of that type when it has one.</summary>
+		/// <summary>Null public/[SerializeField] engine-object fields (and null elements of such arrays) of a scene's or placeholder's component get placeholders named after the field; a field of a game script's type takes the owner's own script of that type when it has one (a scene's scripts are filled once the whole scene is built, so that they find each other).</summary>
 		internal static void FillFields(Component c)
 		{
 			if (filling >= 4) return;
@@ -477,6 +483,7 @@ namespace UnityEngine
 						if (have != null) continue;
 						object v = f.FieldType == typeof(GameObject) && prefabs.TryGetValue(t.FullName + "." + f.Name, out prefab) && !prefab.destroyed
 							? prefab : Placeholder(f.FieldType, f.Name, c.gameObject);
+						if (v != null && prefabs.TryGetValue(t.FullName + "." + f.Name, out prefab) && v == (object)prefab) prefab.name = f.Name;
 						if (v != null) f.SetValue(c, v);
 					}
 			}
