@@ -290,4 +290,44 @@ public class TownTests
 			Assert.DoesNotContain(Paths(play), p => p.EndsWith("/town_home_party_item_receive_api"));
 		}
 	}
+
+	// ストックボックスでインテリア倉庫が一杯: 受け取るかわりにリビングへ置きに行く
+	static Play StockInteriorToPlace(string setReply = null)
+	{
+		string stock = Example("stock_list_api.json").Replace("\"stock_status\": 0,",
+			"\"stock_status\": 5, \"not_receive_town_parts\": {\"m_house_item_id\": 1005, \"m_town_parts_id\": 55, \"type\": 1, \"category_id\": 4},");
+		var replies = new Dictionary<string, string> { { "stock_list_api.json", stock } };
+		if (setReply != null) replies["stock_town_parts_set_api.json"] = setReply;
+		var play = new Play(replies);
+		play.Run("load 1", "load 37", "load 12", "send ScrollList/Grid(Clone)/List_001 BtnReceiveStockItem", "send StockBoxController BtnToInteriaSet");
+		return play;
+	}
+
+	const string FreeFloor = "PinchPanel/InteriorArea/TownContainer/Floor/f2/Interior";
+
+	[Fact]
+	public void DecorationPlacesAStockInteriorOnAFreeFloor()
+	{
+		using (var play = StockInteriorToPlace())
+		{
+			Assert.Equal(37, Application.loadedLevel);
+			Assert.False(GameObject.Find(FreeFloor + "/ArrowDown") == null);
+			play.Run("click " + FreeFloor);
+			var sent = play.Player.Server.Requests.Single(r => r.Path.EndsWith("/stock_town_parts_set_api"));
+			Assert.Equal("f2", sent.Form["area"]);
+			Assert.Equal("1005", sent.Form["m_house_item_id"]);
+			Assert.Equal("102", sent.Form["u_stock_id"]);
+			Assert.Equal(Town.TownMainConfig.UpdateMode.Normal, GameObject.Find("TownMainController").GetComponent<Town.Main.TownMainController>().GetUpdateMode());
+		}
+	}
+
+	[Fact]
+	public void DecorationWithTooLittleGoldKeepsTheInteriorUnplaced()
+	{
+		using (var play = StockInteriorToPlace(Example("stock_town_parts_set_api.json").Replace("\"exchange_execute_status\": 0", "\"exchange_execute_status\": 1")))
+		{
+			play.Run("click " + FreeFloor);
+			Assert.Equal(Town.TownMainConfig.UpdateMode.Stock, GameObject.Find("TownMainController").GetComponent<Town.Main.TownMainController>().GetUpdateMode());
+		}
+	}
 }
