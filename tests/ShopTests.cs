@@ -306,4 +306,55 @@ public class ShopTests
 			Assert.Equal(50, PlayerPrefs.GetInt("exchange_coin"));
 		}
 	}
+	/// <summary>A press and a quick release on a closet thumbnail (NGUI's OnPress), as a finger gives it.</summary>
+	static string Tap(Play play, string thumbnail)
+	{
+		GameObject.Find(thumbnail).SendMessage("OnPress", true);
+		GameObject.Find(thumbnail).SendMessage("OnPress", false);
+		return play.Run("show");
+	}
+
+	[Fact]
+	public void ClosetListsOwnedPartsDressesTheAvatarAndSavesTheCoordinate()
+	{
+		using (var play = new Play())
+		{
+			string screen = play.Run("load 14");
+			Assert.Contains("NumberOfPossessions/Label: label \"3/20\"", screen);
+			Assert.Contains("SelfAvatarList/SelfAvatarListBlock(Clone)/Panel/2/TotalCount: label \"2\"", screen);
+			AvatarController avatar = GameObject.Find("Avatar(Closet)").GetComponent<AvatarController>();
+			Assert.Equal("501", avatar.IsAppliPutDictionary["7"]);
+
+			// 同じ部位(トップス)の「チェックのシャツ」に着替える
+			Tap(play, "SelfAvatarList/SelfAvatarListBlock(Clone)/Panel/2");
+			Assert.Equal("503", avatar.IsAppliPutDictionary["7"]);
+			play.Run("send SelfAvatarList OnDecisionButton");
+			var sent = Sent(play, "avatar_closet_change_all_api").Single().Form;
+			Assert.Equal("0", sent["closet[503]"]);
+			Assert.Equal("1", sent["closet[501]"]);
+			// 保存後はサーバーの着用中(puton_item)で着せ直す
+			Assert.Equal("503", avatar.IsAppliPutDictionary["7"]);
+			Assert.Equal(1, PlayerPrefs.GetInt("update_avatar"));
+		}
+	}
+
+	[Fact]
+	public void ClosetTabsShowOnlyTheirCategoryAndAnEmptyClosetShowsNone()
+	{
+		using (var play = new Play())
+		{
+			string screen = play.Run("load 14", "send SelfAvatarList SelfBeautyListButton");
+			Assert.Contains("SelfCategoryButtonGrid/03_BeautyListButton/ButtonImage: sprite BtnBeautyTab\n", screen);
+			Assert.Contains("SelfAvatarList/SelfAvatarListBlock(Clone)/Panel/0/", screen);
+			Assert.DoesNotContain("SelfAvatarList/SelfAvatarListBlock(Clone)/Panel/1/", screen);
+		}
+		string empty = Example("avatar_closet_lists_api.json");
+		empty = empty.Substring(0, empty.IndexOf("\"closet\"")) + "\"closet\": {}\n}";
+		using (var play = new Play(new Dictionary<string, string> { { "avatar_closet_lists_api.json", empty.Replace("\"3\"", "\"0\"") } }))
+		{
+			string screen = play.Run("load 14");
+			Assert.Contains("NumberOfPossessions/Label: label \"0/20\"", screen);
+			Assert.DoesNotContain("SelfAvatarListBlock", screen);
+		}
+	}
 }
