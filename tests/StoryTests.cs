@@ -157,4 +157,48 @@ public class StoryTests
 			Assert.Empty(Sent(play, "charge_ticket_count_api"));
 		}
 	}
+	[Fact]
+	public void EventCharaListShowsTheBonusAndSelectsTheRoute()
+	{
+		using (var play = new Play())
+		{
+			play.Run("load 46", "send StoryCharaListController OnClickCharaDitailButton");
+			Assert.Contains("label \"[f7398e]浴衣アバター\"", play.Run("send StoryCharaListController OnClickCharaBonusButton"));
+			Assert.Contains("RouteName: label \"[f7398e]文化祭の約束[424e4c]を選択します。\"", play.Run("send StoryCharaListController RootSelectButton"));
+			Assert.StartsWith("scene 44", play.Run("send StoryCharaListController RootSelectYes"));
+			Assert.Equal(new[] { "m_route_id=101" }, Sent(play, "dalsanix_route_select_api"));
+		}
+	}
+
+	[Fact]
+	public void EventStoryFromTheEventMypagePlaysAndEndsOnTheResult()
+	{
+		using (var play = new Play(null, Device("\"reg_step\":10", Named)))
+		{
+			Assert.Contains("TextLabel: label \"明美「おはよう！」\"", play.Run("load 44", "send Controller StartButton"));
+			play.Run("send StoryPlayController OnClickClearButton", "send StoryPlayController OnClickClearButton", "send StoryPlayController OnClickChoice1");
+			Assert.Contains("明美「公園、いいね！」", play.Run("send StoryPlayController OnClickConfirmYES"));
+			string result = play.Run("send StoryPlayController OnClickClearButton");
+			Assert.Equal(new[] { "m_story_id=2001&choice_id=3" }, Sent(play, "dalsanix_story_end_api"));
+			Assert.StartsWith("scene 50", result);
+			Assert.Contains("[f7398e]たこ焼き[424e4c]を獲得したよ", result);
+		}
+	}
+
+	[Fact]
+	public void EventAlbumIsBoughtAfterTheConfirmOnlyWithEnoughDiamonds()
+	{
+		using (var play = new Play(null, Device("\"m_dalsanix_route_id\":101", "")))
+		{
+			Assert.Contains("ラブダイヤを30個使って", play.Run("load 44", "send Controller OnSweetEndAlbum"));
+			Assert.Contains("アルバムを購入しました！", play.Run("send Controller OnClickBuyAlbum"));
+			Assert.Equal(new[] { "story_branch_type=5&m_story_condition_id=11&m_route_id=101" }, Sent(play, "dalsanix_story_buy_complete_api"));
+		}
+		string few = File.ReadAllText(Example("dalsanix_story_buy_confirm_api.json")).Replace("\"is_clear\": true", "\"is_clear\": false");
+		using (var play = new Play(new Dictionary<string, string> { { "dalsanix_story_buy_confirm_api.json", few } }))
+		{
+			Assert.Contains("ラブダイヤが足りません", play.Run("load 44", "send Controller OnSweetEndAlbum"));
+			Assert.Empty(Sent(play, "dalsanix_story_buy_complete_api"));
+		}
+	}
 }
