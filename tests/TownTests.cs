@@ -330,4 +330,42 @@ public class TownTests
 			Assert.Equal(Town.TownMainConfig.UpdateMode.Stock, GameObject.Find("TownMainController").GetComponent<Town.Main.TownMainController>().GetUpdateMode());
 		}
 	}
+
+	const string Sofa = "PinchPanel/InteriorArea/TownContainer/Floor/f1/Interior";
+
+	static Play SofaOneTapFromGradeUp(string pointCondition)
+	{
+		string top = Example("town_main_top_api.json");
+		int at = top.IndexOf("\"level_up_tap_condition\": 3");
+		top = top.Substring(0, at) + "\"level_up_tap_condition\": 1" + top.Substring(at + "\"level_up_tap_condition\": 3".Length);
+		top = top.Replace("\"level_up_point_condition\": 10, \"level_up_tap_condition\": 1", "\"level_up_point_condition\": " + pointCondition + ", \"level_up_tap_condition\": 1");
+		var play = new Play(new Dictionary<string, string> { { "town_main_top_api.json", top } });
+		play.Run("load 1", "load 37", "click " + Sofa + "/CleanIcon");
+		return play;
+	}
+
+	[Fact]
+	public void GradingUpAPartStartsItsTimer()
+	{
+		using (var play = SofaOneTapFromGradeUp("10"))
+		{
+			// 最後の掃除でグレードアップできる(ペロ100 >= 10)
+			string screen = play.Run("send " + Sofa + "/LivingUpIcon OnGradeUpAchieve");
+			Assert.Contains("CoinInfo: label \"[5c4a54]10でグレードアップできます[5c4a54]\"", screen);
+			play.Run("send " + Sofa + " OnOkGradeUp");
+			Assert.Equal("101", play.Player.Server.Requests.Single(r => r.Path.EndsWith("/town_parts_grade_up_start_api")).Form["u_town_parts_id"]);
+			Assert.False(GameObject.Find(Sofa + "/ProgressBarIcon") == null);
+			Assert.Equal(90, PlayerPrefs.GetInt("appli_point"));
+		}
+	}
+
+	[Fact]
+	public void GradeUpWithTooFewPointsShowsTheGrayIcon()
+	{
+		using (var play = SofaOneTapFromGradeUp("1000"))
+		{
+			Assert.Single(All<Town.Main.GradeUpGrayIcon>());
+			Assert.Empty(All<Town.Main.GradeUpIcon>());
+		}
+	}
 }
