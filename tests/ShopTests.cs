@@ -319,7 +319,8 @@ public class ShopTests
 	{
 		using (var play = new Play())
 		{
-			string screen = play.Run("load 14");
+			string screen = play.Run("load 4", "send Controller ClosetButton");
+			Assert.StartsWith("scene 14 ", screen);
 			Assert.Contains("NumberOfPossessions/Label: label \"3/20\"", screen);
 			Assert.Contains("SelfAvatarList/SelfAvatarListBlock(Clone)/Panel/2/TotalCount: label \"2\"", screen);
 			AvatarController avatar = GameObject.Find("Avatar(Closet)").GetComponent<AvatarController>();
@@ -355,6 +356,30 @@ public class ShopTests
 			string screen = play.Run("load 14");
 			Assert.Contains("NumberOfPossessions/Label: label \"0/20\"", screen);
 			Assert.DoesNotContain("SelfAvatarListBlock", screen);
+		}
+	}
+	[Fact]
+	public void ClosetDropsSpareItemsButNotTheOneWorn()
+	{
+		using (var play = new Play())
+		{
+			play.Run("load 14");
+			// 長押しで詳細: 着用中(使える数0)の服は捨てられない
+			GameObject.Find("SelfAvatarList/SelfAvatarListBlock(Clone)/Panel/0").SendMessage("OnPress", true);
+			play.Run("wait 1");
+			Assert.False(GameObject.Find("PopUpWindowPanel(Clone)/DropButton").GetComponent<BoxCollider>().enabled);
+			GameObject.Destroy(GameObject.Find("PopUpWindowPanel(Clone)"));
+
+			GameObject.Find("SelfAvatarList/SelfAvatarListBlock(Clone)/Panel/2").SendMessage("OnPress", true);
+			play.Run("wait 1");
+			Assert.True(GameObject.Find("PopUpWindowPanel(Clone)/DropButton").GetComponent<BoxCollider>().enabled);
+			string screen = play.Run("send PopUpWindowPanel(Clone) OnDropBtn", "send PopUpWindowPanel(Clone) OnYesBtn");
+			var sent = Sent(play, "avatar_closet_delete_api").Single().Form;
+			Assert.Equal("503", sent["item_id"]);
+			Assert.Equal("9003", sent["closet_item_id"]);
+			Assert.Equal("2", sent["delete_num"]);
+			Assert.Contains("NumberOfPossessions/Label: label \"2/20\"", screen);
+			Assert.DoesNotContain("Panel/2/", screen);
 		}
 	}
 }
