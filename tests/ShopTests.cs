@@ -59,6 +59,19 @@ public class ShopTests
 	}
 
 	[Fact]
+	public void AnEmptyItemListShowsTheNoItemsLabel()
+	{
+		string empty = Example("avatar_shop_list_api.json");
+		empty = empty.Substring(0, empty.IndexOf("\"avatar_list\"")) + "\"avatar_list\": []\n}";
+		using (var play = new Play(new Dictionary<string, string> { { "avatar_shop_list_api.json", empty } }))
+		{
+			string screen = play.Run("load 4", OpenShop);
+			Assert.True(GameObject.Find("ShopAvatar").GetComponent<ShopAvatarItemController>().noAvatarLabel.activeSelf);
+			Assert.DoesNotContain("ShopAvatarItemList_", screen);
+		}
+	}
+
+	[Fact]
 	public void CoinListComesFromShopListAndABuyEndsUnpaid()
 	{
 		using (var play = new Play(null, AgeAsked(3)))
