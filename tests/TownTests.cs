@@ -368,4 +368,20 @@ public class TownTests
 			Assert.Empty(All<Town.Main.GradeUpIcon>());
 		}
 	}
+
+	[Fact]
+	public void TapGameButterflyComesOnItsCycleAndRaisesTheFever()
+	{
+		using (var play = new Play())
+		{
+			play.Run("load 1", "load 37");
+			// 蝶は端末の時計で appear_cycles(1)秒ごとに来る
+			System.Threading.Thread.Sleep(1500);
+			play.Run("wait 1");
+			Assert.NotEmpty(All<Town.Main.Butterfly>());
+			play.Run("click PinchPanel/Butterfly");
+			Assert.Equal("10", play.Player.Server.Requests.Single(r => r.Path.EndsWith("/town_main_tap_butterfly_api")).Form["town_fever_score"]);
+			Assert.Equal(15f, PlayerPrefs.GetFloat("town_fever_score"));
+		}
+	}
 }
