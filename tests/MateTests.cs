@@ -423,4 +423,41 @@ public class MateTests
 			Assert.DoesNotContain("HuntReceiptPanel", screen);
 		}
 	}
+	const string TownPetMission = "{\"result\":true,\"ticket_count\":5,\"sns_id\":\"1000001\",\"pet_item_id\":7,\"pet_item_name\":\"ほね\",\"active_mission_list\":{\"1\":{\"m_town_mission_id\":21,\"mission_category_type\":1,\"mission_type_id\":3,\"m_route_id\":1,\"chara_avatar_id\":\"1\",\"clear_limit_date\":null,\"mission_name\":\"ペットのおねだり\",\"chara_name\":\"ハルト\",\"mission_icon_image\":\"\",\"comment_list\":null,\"mission_list\":[{\"m_item_id\":3,\"name\":\"にぼし\",\"own_count\":0,\"condition_count\":2,\"item_image\":\"\",\"m_house_item_id\":0,\"item_count_clear_flag\":false},{\"m_item_id\":4,\"name\":\"ホネホネ\",\"own_count\":1,\"condition_count\":1,\"item_image\":\"\",\"m_house_item_id\":0,\"item_count_clear_flag\":true}]}}}";
+
+	static string AskForAPetItem(Play play)
+	{
+		const string Item = "MissionCheckController(Clone)/AnchorParent/RequestMissionPopUpBase(Clone)/RequestMissionPopUpPet(Clone)/PetItemGrid/PetItem_0";
+		return play.Run("load 37", "send MissionCheckController(Clone) NormalRequestMissionPopUp", "send " + Item + " OnMateRequestButton",
+			"send " + Gift + "Mate_00 OnRequestButton");
+	}
+
+	[Fact]
+	public void AskingAMateForAPetItemOffersTheirsForOurs()
+	{
+		using (var play = new Play(new Dictionary<string, string> { ["town_mission_api.json"] = TownPetMission }))
+		{
+			string screen = AskForAPetItem(play);
+			Assert.Contains("RequestMissionPopUpExchangeItem(Clone)/ExchangeLabel: label \"[f7398e]佐藤 さくら[5c4a54]さんに[f7398e]「にぼし」[5c4a54]を\\nお願いしますか？\"", screen);
+			screen = play.Run("click " + PopUp + "RequestMissionPopUpExchangeItem(Clone)");
+			Assert.Equal("device_id=&request_sns_id=1000011&request_item_id=3&send_item_id=7", play.Player.Server.Requests.Last().Body);
+			Assert.Contains(PopUp + "PULabel: label \"佐藤 さくらさんにお願いしました\"", screen);
+		}
+	}
+
+	[Fact]
+	public void AskingWithoutTheItemToGiveBackIsRefused()
+	{
+		var replies = new Dictionary<string, string>
+		{
+			["town_mission_api.json"] = TownPetMission,
+			["mate_item_request_api.json"] = "{\"result\":true,\"ticket_count\":5,\"exchange_result\":2,\"item_name\":\"ほね\"}"
+		};
+		using (var play = new Play(replies))
+		{
+			AskForAPetItem(play);
+			string screen = play.Run("click " + PopUp + "RequestMissionPopUpExchangeItem(Clone)");
+			Assert.Contains("交換に必要な[f7398e]『ほね』[5c4a54]を\\n持っていないため、交換申請できませんでした。", screen);
+		}
+	}
 }
