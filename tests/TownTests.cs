@@ -71,6 +71,18 @@ public class TownTests
 		}
 	}
 
+	[Fact]
+	public void MapOpensACharactersRoomOnHisFirstRouteWhenAnotherIsChosen()
+	{
+		using (var play = new Play())
+		{
+			// top_api の m_route_id は1(光星のルートではない): 光星の1つ目のルート(2)の部屋
+			play.Run("load 1", "load 33");
+			Assert.StartsWith("scene 36", play.Run("send TownMap OnHisRoomSoichi"));
+			Assert.Equal(Config.KsRouteIdByStageId[1], PlayerPrefs.GetInt("his_room_route_id"));
+		}
+	}
+
 	static string Example(string name, [System.Runtime.CompilerServices.CallerFilePath] string here = null)
 	{
 		return System.IO.File.ReadAllText(System.IO.Path.Combine(System.IO.Path.GetDirectoryName(System.IO.Path.GetDirectoryName(here)), "example", name));
