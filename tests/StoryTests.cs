@@ -201,4 +201,15 @@ public class StoryTests
 			Assert.Empty(Sent(play, "dalsanix_story_buy_complete_api"));
 		}
 	}
+	[Fact]
+	public void EventSpecialStoryListSelectsARouteForTheEventMypage()
+	{
+		using (var play = new Play())
+		{
+			Assert.Contains("label \"[f7398e]秘密の後夜祭[424e4c]を選択します。\"", play.Run("load 61", "send DalsanixSpecialStoryCharaList OnRouteSelect"));
+			Assert.StartsWith("scene 44", play.Run("send DalsanixSpecialStoryCharaList OnRouteSelectYesButton"));
+			Assert.Equal(new[] { "m_route_id=201" }, Sent(play, "dalsanix_special_route_select_api"));
+			Assert.Equal(201, PlayerPrefs.GetInt("m_dalsanix_route_id"));
+		}
+	}
 }

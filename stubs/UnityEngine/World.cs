@@ -492,6 +492,7 @@ namespace UnityEngine
 
 		static object Placeholder(Type type, string name, GameObject owner)
 		{
+			if (type == typeof(Object)) type = typeof(GameObject);
 			if (type.IsArray && typeof(Object).IsAssignableFrom(type.GetElementType()))
 				return Array.CreateInstance(type.GetElementType(), 0);
 			if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) && typeof(Object).IsAssignableFrom(type.GetGenericArguments()[0]))

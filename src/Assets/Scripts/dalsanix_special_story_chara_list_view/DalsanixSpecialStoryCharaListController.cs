@@ -40,7 +40,7 @@ public class DalsanixSpecialStoryCharaListController : MonoBehaviour
     private const string KeyImgScale = "img_scale";                                          // [Utility] key img size
 
     // 画像URL
-    private const string PathSpecialCharaSelectImg      = "http://cdn.example/img/dalsanix/";                                      // トップ画面突破
+    private static string PathSpecialCharaSelectImg     { get { return ApiConfig.ServerUrl + "img/dalsanix/"; } }                // トップ画面突破
     private const string PathBonusButton                = "/special_story_select/detail_button/BtnEveCharaBonus.png";             // ボーナスボタン
     private const string PathDetailButton               = "/special_story_select/detail_button/BtnEveCharaDetail.png";           // 詳細ボタン
     private const string PathBackground                 = "/special_story_select/detail_img/BgEveSpecialChara.png";              // 背景
