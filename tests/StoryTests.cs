@@ -173,7 +173,7 @@ public class StoryTests
 	[Fact]
 	public void EventStoryFromTheEventMypagePlaysAndEndsOnTheResult()
 	{
-		using (var play = new Play(null, Device("\"reg_step\":10", Named)))
+		using (var play = new Play(null, Device("\"reg_step\":10,\"m_dalsanix_chara_id\":1", Named)))
 		{
 			Assert.Contains("TextLabel: label \"明美「おはよう！」\"", play.Run("load 44", "send Controller StartButton"));
 			play.Run("send StoryPlayController OnClickClearButton", "send StoryPlayController OnClickClearButton", "send StoryPlayController OnClickChoice1");
@@ -182,6 +182,7 @@ public class StoryTests
 			Assert.Equal(new[] { "m_story_id=2001&choice_id=3" }, Sent(play, "dalsanix_story_end_api"));
 			Assert.StartsWith("scene 50", result);
 			Assert.Contains("[f7398e]たこ焼き[424e4c]を獲得したよ", result);
+			Assert.Contains("GetChoiceItem/Background: sprite BgEveStoryEndUpKs", result);
 		}
 	}
 
