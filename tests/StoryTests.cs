@@ -207,7 +207,8 @@ public class StoryTests
 	{
 		using (var play = new Play())
 		{
-			Assert.Contains("label \"[f7398e]秘密の後夜祭[424e4c]を選択します。\"", play.Run("load 61", "send DalsanixSpecialStoryCharaList OnRouteSelect"));
+			Assert.Contains("detailContainer/RouteSelectButton/AtlasButton: sprite BgCharaStart_1", play.Run("load 61", "send DalsanixSpecialStoryCharaList OnDetailButton"));
+			Assert.Contains("label \"[f7398e]秘密の後夜祭[424e4c]を選択します。\"", play.Run("send DalsanixSpecialStoryCharaList OnRouteSelect"));
 			Assert.StartsWith("scene 44", play.Run("send DalsanixSpecialStoryCharaList OnRouteSelectYesButton"));
 			Assert.Equal(new[] { "m_route_id=201" }, Sent(play, "dalsanix_special_route_select_api"));
 			Assert.Equal(201, PlayerPrefs.GetInt("m_dalsanix_route_id"));
