@@ -212,4 +212,58 @@ public class MissionTests
 			Assert.StartsWith("scene 21", play.Run("load 21", "wait 3"));
 		}
 	}
+
+	const string Check = "MissionCheckController(Clone)";
+	const string Request = Check + "/AnchorParent/RequestMissionPopUpBase(Clone)/";
+	const string Talk = Check + "/AnchorParent/CharaConversationPanel";
+
+	[Fact]
+	public void ARequestMissionInTheLivingStartsWithTheGuidesTalkAndIsClearedWhenItsCountIsReached()
+	{
+		using (var play = new Play())
+		{
+			string screen = play.Run("load 37", "send " + Check + " NormalRequestMissionPopUp");
+			Assert.Single(Sent(play, "town_mission_api"));
+			Assert.Contains("LeftConversationLabel: label \"ちゃん、部屋のほこりを3つ片付けてくれる？\"", screen);
+			play.Run("send " + Talk + " ConversationTap");
+			screen = play.Run("send " + Talk + " ConversationTap");
+			Assert.Contains(Request + "RequestMissionPopUpOther(Clone)/TitleLabel: label \"お部屋のおそうじ\"", screen);
+			Assert.Contains(Request + "RequestMissionPopUpOther(Clone)/MessageLabel: label \"[5c4a54]おそうじを[f7398e]3回[5c4a54]しよう！\"", screen);
+			Assert.Equal(1, PlayerPrefs.GetInt("is_request_mission"));
+			Assert.Equal(4, PlayerPrefs.GetInt("reqeust_mission_type_main"));
+
+			play.Run("click " + Request + "LeftButton");
+			Assert.Equal("11", Sent(play, "town_mission_clear_api").Single().Form["m_town_mission_id"]);
+			Assert.Equal(0, PlayerPrefs.GetInt("is_request_mission"));
+			Assert.Equal(150, PlayerPrefs.GetInt("appli_point"));
+			List<int> built = Built();
+			play.Run("click " + Check + "/AnchorParent/RequestMissionPopUpClear(Clone)/MissionCloseButton");
+			Assert.Equal(new[] { 37 }, built);
+		}
+	}
+
+	[Fact]
+	public void ARequestNotYetReachedCannotBeCleared()
+	{
+		using (var play = new Play())
+		{
+			string screen = play.Run("load 37", "send " + Check + " DailyRequestMissionPopUp");
+			Assert.Contains(Request + "RequestMissionPopUpOther(Clone)/MessageLabel: label \"[f7398e]ちょうちょ[5c4a54]を5回つかまえよう！\"", screen);
+			play.Run("click " + Request + "LeftButton");
+			Assert.Empty(Sent(play, "town_mission_clear_api"));
+			Assert.Equal(1, PlayerPrefs.GetInt("is_request_mission_daily"));
+		}
+	}
+
+	[Fact]
+	public void ARequestPastItsTimeLimitIsNotShown()
+	{
+		var replies = new Dictionary<string, string> { { "town_mission_api.json", Play.Example("town_mission_api.json").Replace("\"clear_limit_date\": null", "\"clear_limit_date\": \"2000-01-01 00:00:00\"") } };
+		using (var play = new Play(replies))
+		{
+			string screen = play.Run("load 37", "send " + Check + " DailyRequestMissionPopUp");
+			Assert.DoesNotContain("RequestMissionPopUpBase", screen);
+			Assert.Equal(0, PlayerPrefs.GetInt("is_request_mission_daily"));
+		}
+	}
 }

@@ -187,7 +187,7 @@ namespace Stubs
 				case "click":
 					GameObject target = GameObject.Find(Last(rest));
 					UIButton button = target.GetComponents<UIButton>().FirstOrDefault();
-					if (button == null || button.isEnabled) target.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+					if ((button == null || button.isEnabled) && target.GetComponents<Collider>().All(c => c.enabled)) target.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 					break;
 				case "send":
 					string path = Next(ref rest), method = Next(ref rest), arg = Last(rest);
