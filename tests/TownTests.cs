@@ -27,6 +27,8 @@ public class TownTests
 			// f1 の next_tap_date は過去、s1 は未来: ホコリは f1 にだけ出る
 			Town.Main.CleanIcon dust = Assert.Single(All<Town.Main.CleanIcon>());
 			Assert.Equal("f1", dust.transform.parent.parent.name);
+			// town_main_avatar_api のキャラ2人
+			Assert.Equal(2, All<AvatarCharaController>().Length);
 		}
 	}
 
