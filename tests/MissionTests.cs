@@ -266,4 +266,34 @@ public class MissionTests
 			Assert.Equal(0, PlayerPrefs.GetInt("is_request_mission_daily"));
 		}
 	}
+
+	const string FesCheck = "DalsanixMissionCheckController/AnchorParent/";
+
+	/// <summary>The event farm (the farm's reply says the event is on) with a fes farm-point mission of 100 and these farm points.</summary>
+	static Dictionary<string, string> EventFarm(int points)
+	{
+		return new Dictionary<string, string> {
+			{ "town_farm_list_api.json", Play.Example("town_farm_list_api.json").Replace("\"dalsanix_farm_flag\": false", "\"dalsanix_farm_flag\": true") },
+			{ "dalsanix_town_farm_list_api.json", "{\"result\": true, \"dalsanix_end_date\": \"2099-01-01 00:00:00\", \"comment_flag\": false, \"fever_status\": 0, \"is_fever_check\": false, \"total_farm_point\": " + points
+				+ ", \"background_image1\": \"fes_image.png\", \"background_image2\": \"fes_image.png\", \"background_image1_a\": \"fes_image.png\", \"background_image2_a\": \"fes_image.png\"}" },
+			{ "dalsanix_story_mission_api.json", "{\"result\": true, \"total_farm_point\": " + points + ", \"mission_list\": [{\"m_fes_story_condition_id\": 23, \"m_fes_story_id\": 3004, \"story_branch_type\": 7, \"story_mission_type\": 2, \"farm_point\": {\"is_clear\": false, \"condition\": 100, \"user\": " + points + "}}]}" } };
+	}
+
+	[Fact]
+	public void TheEventFarmShowsTheFesMissionAndOpensItsListOnceThePointsAreReached()
+	{
+		using (var play = new Play(EventFarm(60), Device("\"is_dalsanix_mission\": 1, \"dalsanix_mission_type\": 2")))
+		{
+			Assert.Contains(FesCheck + "MissionListPanel/Grid/01_MissionListButton/Background: sprite IconEveMissionFarm", play.Run("load 35"));
+			string screen = play.Run("click " + FesCheck + "MissionListPanel/Grid/01_MissionListButton");
+			Assert.Contains("現在の収穫pt:[f7398e]60\\n[424e4c]あと[f7398e]40pt[424e4c]でミッションクリア！", screen);
+			Assert.StartsWith("scene 35", play.Run("click " + FesCheck + "MissionPopUpBase(Clone)/LeftButton"));
+		}
+		using (var play = new Play(EventFarm(120), Device("\"is_dalsanix_mission\": 1, \"dalsanix_mission_type\": 2")))
+		{
+			string screen = play.Run("load 35", "click " + FesCheck + "MissionListPanel/Grid/01_MissionListButton");
+			Assert.Contains("いますぐミッションクリアできるよ♪", screen);
+			Assert.StartsWith("scene 51", play.Run("click " + FesCheck + "MissionPopUpBase(Clone)/LeftButton"));
+		}
+	}
 }
