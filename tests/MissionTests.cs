@@ -248,7 +248,9 @@ public class MissionTests
 		using (var play = new Play())
 		{
 			string screen = play.Run("load 37", "send " + Check + " DailyRequestMissionPopUp");
-			Assert.Contains(Request + "RequestMissionPopUpOther(Clone)/MessageLabel: label \"[f7398e]ちょうちょ[5c4a54]を5回つかまえよう！\"", screen);
+			Assert.Contains(Request + "RequestMissionPopUpPet(Clone)/TitleLabel: label \"ペットのごはん\"", screen);
+			Assert.Contains(Request + "RequestMissionPopUpPet(Clone)/PetItemGrid/PetItem_0/RequestCountLabel: label \"2/2\"", screen);
+			Assert.Contains(Request + "RequestMissionPopUpPet(Clone)/PetItemGrid/PetItem_1/RequestCountLabel: label \"0/1\"", screen);
 			play.Run("click " + Request + "LeftButton");
 			Assert.Empty(Sent(play, "town_mission_clear_api"));
 			Assert.Equal(1, PlayerPrefs.GetInt("is_request_mission_daily"));
