@@ -71,21 +71,28 @@ public class MissionTests
 		}
 	}
 
+	/// <summary>The example's missions as interior (town parts) missions.</summary>
+	static Dictionary<string, string> InteriorMissions(string shop)
+	{
+		return new Dictionary<string, string> {
+			{ "story_mission_api.json", Play.Example("story_mission_api.json").Replace("m_self_item_id", "m_town_parts_id") },
+			{ "story_mission_town_parts_shop_api.json", shop } };
+	}
+
 	[Fact]
 	public void AMissingInteriorIsBoughtFromItsMissionOrTheShopIsOfferedForTooFewDiamonds()
 	{
-		using (var play = new Play())
+		using (var play = new Play(InteriorMissions(Play.Example("story_mission_town_parts_shop_api.json"))))
 		{
 			play.Run("load 20", "click " + Interior + "NextActionButton");
 			string screen = ClickCalling(play, "paymentThisAvatar");
 			var form = Sent(play, "story_mission_town_parts_shop_api").Single().Form;
-			Assert.Equal("601", form["m_town_parts_id"]);
+			Assert.Equal("502", form["m_town_parts_id"]);
 			Assert.Equal("exchange_coin", form["payment_type"]);
 			Assert.Contains(Interior + "NextActionButton/Label: label \"受取BOXへ\"", screen);
-			Assert.Contains("『白いソファ』\\nを購入しました！", screen);
+			Assert.Contains("『リボンのドレス』\\nを購入しました！", screen);
 		}
-		var shortCoins = new Dictionary<string, string> { { "story_mission_town_parts_shop_api.json", "{\"result\": true, \"exchange_execute_status\": 1, \"exchange_coin\": 10}" } };
-		using (var play = new Play(shortCoins))
+		using (var play = new Play(InteriorMissions("{\"result\": true, \"exchange_execute_status\": 1, \"exchange_coin\": 10}")))
 		{
 			play.Run("load 20", "click " + Interior + "NextActionButton");
 			string screen = ClickCalling(play, "paymentThisAvatar");
@@ -296,6 +303,24 @@ public class MissionTests
 			string screen = play.Run("load 35", "click " + FesCheck + "MissionListPanel/Grid/01_MissionListButton");
 			Assert.Contains("いますぐミッションクリアできるよ♪", screen);
 			Assert.StartsWith("scene 51", play.Run("click " + FesCheck + "MissionPopUpBase(Clone)/LeftButton"));
+		}
+	}
+
+	[Fact]
+	public void TheLivingsMissionIconShowsTheStoryMissionsAndOpensTheirListButNotForAnUnknownMissionType()
+	{
+		using (var play = new Play(device: Device("\"is_mission\": 1, \"mission_type\": 1")))
+		{
+			Assert.Contains(Check + "/AnchorParent/MissionListPanel/Grid/MissionListButton/Background: sprite IconMissionAvatar", play.Run("load 37"));
+			string screen = play.Run("click " + Check + "/AnchorParent/MissionListPanel/Grid/MissionListButton");
+			Assert.Contains("MissionPopUpAvatar(Clone)/NormalMissionLabel: label \"\\n「ふわふわワンピ…」\"", screen);
+			Assert.Contains("MissionPopUpAvatar(Clone)/SweetMissionLabel: label \"\\n「リボンのドレス」\"", screen);
+			Assert.StartsWith("scene 20", play.Run("click " + Check + "/AnchorParent/MissionPopUpBase(Clone)/LeftButton"));
+		}
+		using (var play = new Play(device: Device("\"is_mission\": 1")))
+		{
+			Assert.DoesNotContain("MissionListButton", play.Run("load 37"));
+			Assert.NotEmpty(Sent(play, "story_mission_api"));
 		}
 	}
 }
