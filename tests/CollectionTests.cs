@@ -106,7 +106,7 @@ public class CollectionTests
 		{
 			play.Run("load 7", "send CollectionIllustCharaList OnButtonIcon @Chara");
 			string screen = play.Run("send CollectionIllustList OnNoticeMessage @CollectionIllustList/IllustScroll/Grid/Panel01/Frame03");
-			Assert.Contains(DDialog + "PULabel: label \"第3話をクリアすると手に入ります\"", screen);
+			Assert.Contains(DDialog + "PULabel(Clone): label \"第3話をクリアすると手に入ります\"", screen);
 		}
 	}
 
@@ -119,7 +119,7 @@ public class CollectionTests
 			Assert.StartsWith("scene 10", list);
 			Assert.Contains("grid/01/TitleLabel: label \"『雨の日の帰り道』\"", list);
 			Assert.Contains("を再生しますか？", play.Run("click CollectionStoryList/grid/00"));
-			Assert.StartsWith("scene 18", play.Run("click " + DDialog + "PUYesButton"));
+			Assert.StartsWith("scene 18", play.Run("click " + DDialog + "PUYesButton(Clone)"));
 			Assert.Equal(new[] { "m_story_album_id=11" }, Sent(play, "story_collection_play_api"));
 			play.Run("send StoryPlay OnClickClearButton", "send StoryPlay OnClickClearButton", "send StoryPlay OnClickChoice2", "send StoryPlay OnClickConfirmYES");
 			Assert.StartsWith("scene 10", play.Run("send StoryPlay OnClickClearButton"));
@@ -133,7 +133,7 @@ public class CollectionTests
 		using (var play = new Play())
 		{
 			play.Run("load 6", "send CollectionTop StoryCollectionButton", "send CollectionStoryCharaList OnButtonIcon @Chara");
-			Assert.Contains("PULabel: label \"第2話をクリアすると\\n見られるよ", play.Run("click CollectionStoryList/grid/01"));
+			Assert.Contains("PULabel(Clone): label \"第2話をクリアすると\\n見られるよ", play.Run("click CollectionStoryList/grid/01"));
 			Assert.Empty(Sent(play, "story_collection_play_api"));
 		}
 	}
@@ -189,7 +189,7 @@ public class CollectionTests
 		using (var play = new Play())
 		{
 			play.Run("load 6", "send CollectionTop VoiceCollectionButton", "send CollectionVoiceCharaList CharaButton2");
-			Assert.Contains(DDialog + "PULabel: label \"第3話をクリアすると\\n聴けるよ\"", play.Run("click Tab0/Tab0Panel/Grid(Clone)/List_2"));
+			Assert.Contains(DDialog + "PULabel(Clone): label \"第3話をクリアすると\\n聴けるよ\"", play.Run("click Tab0/Tab0Panel/Grid(Clone)/List_2"));
 			Assert.Empty(Sent(play, "voice_collection_update_api"));
 		}
 	}
@@ -308,13 +308,13 @@ public class CollectionTests
 		{
 			play.Run("load 12", "send " + Bar + " OnItemBtn");
 			Assert.Contains("1ダイヤで倉庫を開放しますか？", play.Run("send Anchor/ItemPanel(Clone) OnExtendButton @" + Items + "ItemPanelGrid/4_ItemThumbnailPanel/ExtendButton"));
-			Assert.Contains("倉庫を開放しました。", play.Run("click " + Items + "PopUpWindowDNGUI(Clone)/PUYesButton"));
+			Assert.Contains("倉庫を開放しました。", play.Run("click " + Items + "PopUpWindowDNGUI(Clone)/PUYesButton(Clone)"));
 			Assert.Equal(299, PlayerPrefs.GetInt("exchange_coin"));
 		}
 		using (var play = new Play(Reply("coin_exchange_api.json", "\"exchange_execute_status\": 0", "\"exchange_execute_status\": 1")))
 		{
 			play.Run("load 12", "send " + Bar + " OnItemBtn", "send Anchor/ItemPanel(Clone) OnExtendButton @" + Items + "ItemPanelGrid/4_ItemThumbnailPanel/ExtendButton");
-			Assert.Contains("ダイヤが足りません。\\nショップで買いますか？", play.Run("click " + Items + "PopUpWindowDNGUI(Clone)/PUYesButton"));
+			Assert.Contains("ダイヤが足りません。\\nショップで買いますか？", play.Run("click " + Items + "PopUpWindowDNGUI(Clone)/PUYesButton(Clone)"));
 			Assert.Single(Sent(play, "town_parts_list_api"));
 		}
 	}

@@ -63,9 +63,9 @@ public class MateTests
 		using (var play = new Play())
 		{
 			play.Run("load 5", "send MateListController OnSearchTabButton", "send " + Grid + "Mate_00 OnDemandButton");
-			string screen = play.Run("click " + PopUp + "PUYesButton");
+			string screen = play.Run("click " + PopUp + "PUYesButton(Clone)");
 			Assert.Equal("sns_id=1000013", play.Player.Server.Requests.Last().Body);
-			Assert.Contains(PopUp + "PULabel: label \"仲間申請が完了しました\"", screen);
+			Assert.Contains(PopUp + "PULabel(Clone): label \"仲間申請が完了しました\"", screen);
 		}
 	}
 
@@ -79,7 +79,7 @@ public class MateTests
 			play.Run("load 5", "send MateListController OnSearchTabButton", "send MateListController OnSearchIdButton",
 				"text \"MateListPanel/MateSearchPanel(Clone)/InputPanel/Input\" " + id);
 			string screen = play.Run("send MateListController OnIdSearchSubmitButton");
-			Assert.Contains(PopUp + "PULabel: label \"" + message + "\"", screen);
+			Assert.Contains(PopUp + "PULabel(Clone): label \"" + message + "\"", screen);
 			Assert.False(Sent(play, "mate_id_search_api"));
 		}
 	}
@@ -93,7 +93,7 @@ public class MateTests
 				"text \"MateListPanel/MateSearchPanel(Clone)/InputPanel/Input\" 12345678");
 			string screen = play.Run("send MateListController OnIdSearchSubmitButton");
 			Assert.Equal("friend_id=12345678", play.Player.Server.Requests.Last().Body);
-			Assert.Contains(PopUp + "PULabel: label \"対象のプレイヤーが見つかりませんでした\"", screen);
+			Assert.Contains(PopUp + "PULabel(Clone): label \"対象のプレイヤーが見つかりませんでした\"", screen);
 		}
 	}
 
@@ -107,9 +107,9 @@ public class MateTests
 		using (var play = new Play(replies))
 		{
 			play.Run("load 5", "send MateListController OnApproveRequestTabButton", "send " + Grid + "Mate_00 OnAcceptButton");
-			string screen = play.Run("click " + PopUp + "PUYesButton");
+			string screen = play.Run("click " + PopUp + "PUYesButton(Clone)");
 			Assert.Contains(play.Player.Server.Requests, r => r.Path.EndsWith("/mate_request_accept_api") && r.Body == "update_id=601");
-			Assert.Contains(PopUp + "PULabel: label \"" + message + "\"", screen);
+			Assert.Contains(PopUp + "PULabel(Clone): label \"" + message + "\"", screen);
 		}
 	}
 
@@ -119,7 +119,7 @@ public class MateTests
 		using (var play = new Play())
 		{
 			play.Run("load 5", "send MateListController OnApproveRequestTabButton", "send " + Grid + "Mate_01 OnRefuseButton");
-			play.Run("click " + PopUp + "PUYesButton");
+			play.Run("click " + PopUp + "PUYesButton(Clone)");
 			Assert.Contains(play.Player.Server.Requests, r => r.Path.EndsWith("/mate_request_refuse_api") && r.Body == "update_id=602");
 		}
 	}
@@ -246,7 +246,7 @@ public class MateTests
 			play.Run("send " + Gift + "Mate_00 OnRequestButton");
 			screen = play.Run("click Anchor/PopUpWindowDNGUI(Clone)/ItemGiftWindow(Clone)/GiftSendButton");
 			Assert.Equal("device_id=&mate_sns_id=1000011&send_item_id=1", play.Player.Server.Requests.Last().Body);
-			Assert.Contains(PopUp + "PULabel: label \"佐藤 さくらさんに「ペロ」を贈りました\"", screen);
+			Assert.Contains(PopUp + "PULabel(Clone): label \"佐藤 さくらさんに「ペロ」を贈りました\"", screen);
 		}
 	}
 
@@ -284,7 +284,7 @@ public class MateTests
 		{
 			string screen = play.Run("load 55", "send MateListController OnMainMateTabButton");
 			Assert.Contains(Grid + "Mate_01/ButtonPanel/Button1/ButtonLabel: label \"仲間申請\"", screen);
-			play.Run("send " + Grid + "Mate_01 OnDemandButton", "click Anchor/DalsanixPopUpWindowDNGUI(Clone)/PUYesButton");
+			play.Run("send " + Grid + "Mate_01 OnDemandButton", "click Anchor/DalsanixPopUpWindowDNGUI(Clone)/PUYesButton(Clone)");
 			Assert.Contains(play.Player.Server.Requests, r => r.Path.EndsWith("/dalsanix_mate_request_demand_api") && r.Form["sns_id"] == "1000015");
 		}
 	}
@@ -367,7 +367,7 @@ public class MateTests
 		using (var play = new Play(replies))
 		{
 			string screen = play.Run("load 59");
-			Assert.Contains("PULabel: label \"期間外のため表示できません。\"", screen);
+			Assert.Contains("PULabel(Clone): label \"期間外のため表示できません。\"", screen);
 			Assert.DoesNotContain("rankingGrid/001", screen);
 		}
 	}
@@ -419,7 +419,7 @@ public class MateTests
 		{
 			play.Run("load 4", "click HuntStatusButton", "click Anchor/GetHuntEarlyBonusPopUp/PUNoButton");
 			string screen = play.Run("click " + HuntPopUp + "ReceiptButton");
-			Assert.Contains("Anchor/HuntNormalPopUp/PULabel: label \"期間外の為、\\n表示できません\"", screen);
+			Assert.Contains("Anchor/HuntNormalPopUp/PULabel(Clone): label \"期間外の為、\\n表示できません\"", screen);
 			Assert.DoesNotContain("HuntReceiptPanel", screen);
 		}
 	}
@@ -441,7 +441,7 @@ public class MateTests
 			Assert.Contains("RequestMissionPopUpExchangeItem(Clone)/ExchangeLabel: label \"[f7398e]佐藤 さくら[5c4a54]さんに[f7398e]「にぼし」[5c4a54]を\\nお願いしますか？\"", screen);
 			screen = play.Run("click " + PopUp + "RequestMissionPopUpExchangeItem(Clone)");
 			Assert.Equal("device_id=&request_sns_id=1000011&request_item_id=3&send_item_id=7", play.Player.Server.Requests.Last().Body);
-			Assert.Contains(PopUp + "PULabel: label \"佐藤 さくらさんにお願いしました\"", screen);
+			Assert.Contains(PopUp + "PULabel(Clone): label \"佐藤 さくらさんにお願いしました\"", screen);
 		}
 	}
 

@@ -218,7 +218,7 @@ public class ShopTests
 		using (var play = new Play(new Dictionary<string, string> { { "town_main_expansion_api.json", "{\"result\":true,\"exchange_execute_status\":1}" } }))
 		{
 			string screen = play.Run("load 4", OpenShop, "send ShopTop setShopTypeInterior", "send ShopAvatar OnExtensionButton", "send ShopAvatar OnDiamond", "send ShopAvatar OnExtendDiamond");
-			Assert.Contains("PULabel: label \"ダイヤが足りません\"", screen);
+			Assert.Contains("PULabel(Clone): label \"ダイヤが足りません\"", screen);
 			Assert.Equal(300, PlayerPrefs.GetInt("exchange_coin"));
 		}
 	}

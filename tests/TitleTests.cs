@@ -46,7 +46,7 @@ public class TitleTests
 	{
 		using (var play = Later(new Dictionary<string, string> { { "top_api.json", TopApi("is_stop_account", "true") } }))
 		{
-			Assert.Contains("PULabel: label \"資金決済法に基づき", play.Run("load 1"));
+			Assert.Contains("PULabel(Clone): label \"資金決済法に基づき", play.Run("load 1"));
 		}
 		using (var play = Later(new Dictionary<string, string> { { "top_api.json", TopApi("is_appli_update_opt", "true") } }))
 		{

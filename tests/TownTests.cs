@@ -185,7 +185,7 @@ public class TownTests
 		{
 			string screen = play.Run("load 1", "load 35", "click " + Farm + "/Area_003");
 			Assert.Contains("ラブダイヤ【50】", screen);
-			screen = play.Run("click TownFarmController/MenuAnchor/PopUpWindowDNGUI(Clone)/PUYesButton");
+			screen = play.Run("click TownFarmController/MenuAnchor/PopUpWindowDNGUI(Clone)/PUYesButton(Clone)");
 			Assert.Equal("exchange_coin", play.Player.Server.Requests.Single(r => r.Path.EndsWith("/town_farm_expansion_api")).Form["payment_type"]);
 			Assert.Contains("label \"畑を拡張しました！\"", screen);
 			Assert.Contains(Farm + "/Area_004: sprite BtnFarmExtend", screen);
@@ -198,7 +198,7 @@ public class TownTests
 		string reply = Example("town_farm_expansion_api.json").Replace("\"exchange_execute_status\": 0", "\"exchange_execute_status\": 1");
 		using (var play = new Play(new Dictionary<string, string> { { "town_farm_expansion_api.json", reply } }))
 		{
-			string screen = play.Run("load 1", "load 35", "click " + Farm + "/Area_003", "click TownFarmController/MenuAnchor/PopUpWindowDNGUI(Clone)/PUYesButton");
+			string screen = play.Run("load 1", "load 35", "click " + Farm + "/Area_003", "click TownFarmController/MenuAnchor/PopUpWindowDNGUI(Clone)/PUYesButton(Clone)");
 			Assert.Contains("ラブダイヤが足りません", screen);
 			Assert.DoesNotContain(Farm + "/Area_004", screen);
 		}

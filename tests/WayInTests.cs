@@ -86,8 +86,8 @@ public class WayInTests
 		{
 			string screen = play.Run("load 2", "send TopDownload OnClickBgTopDownload");
 			Assert.StartsWith("scene 2 ", screen);
-			Assert.Contains("PULabel: label \"通信エラー\\n\\n電波の良い所で再度試してください\\n\"", screen);
-			play.Run("click Anchor/PopUpWindowDNGUI(Clone)/PUOkButton");
+			Assert.Contains("PULabel(Clone): label \"通信エラー\\n\\n電波の良い所で再度試してください\\n\"", screen);
+			play.Run("click Anchor/PopUpWindowDNGUI(Clone)/PUOkButton(Clone)");
 			Assert.Equal(new[] { "/data/missing.csv", "/data/missing.csv" }, Fetched(play));
 		}
 	}
