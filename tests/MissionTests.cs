@@ -250,6 +250,25 @@ public class MissionTests
 	}
 
 	[Fact]
+	public void ARequestMissionPutsItsIconOverItsCharasAvatarWhichOpensTheRequest()
+	{
+		string avatars = Play.Example("town_main_avatar_api.json").Replace("\"mission_list\": null", "\"mission_list\": {\"1\": {\"mission_category_type\": 1, \"mission_chara_id\": 2}}");
+		using (var play = new Play(new Dictionary<string, string> { { "town_main_avatar_api.json", avatars } }))
+		{
+			play.Run("load 37");
+			MissionStartIconController icon = Host.Roots.SelectMany(g => g.GetComponentsInChildren<MissionStartIconController>()).Single();
+			Assert.Equal("2", icon.transform.parent.name);
+			string path = icon.name;
+			for (Transform t = icon.transform.parent; t != null; t = t.parent) path = t.name + "/" + path;
+			Assert.EndsWith("/MissionStartIcon", path);
+			string screen = play.Run("send " + path + " OnMissionStartIcon");
+			Assert.Single(Sent(play, "town_mission_api"));
+			Assert.Contains("LeftConversationLabel: label \"ちゃん、部屋のほこりを3つ片付けてくれる？\"", screen);
+			Assert.Empty(Host.Roots.SelectMany(g => g.GetComponentsInChildren<MissionStartIconController>()));
+		}
+	}
+
+	[Fact]
 	public void ARequestNotYetReachedCannotBeCleared()
 	{
 		using (var play = new Play())

@@ -1,5 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine): Component and Behaviour, the parts a GameObject is made of.
 using System;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
@@ -12,7 +14,12 @@ namespace UnityEngine
 
 		public GameObject gameObject
 		{
-			get { return _gameObject; }
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			get
+			{
+				if (_gameObject != null && _gameObject.tentative && Assembly.GetCallingAssembly() != typeof(Component).Assembly) _gameObject.tentative = false;
+				return _gameObject;
+			}
 			internal set { _gameObject = value; }
 		}
 

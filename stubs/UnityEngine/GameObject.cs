@@ -11,7 +11,7 @@ namespace UnityEngine
 		internal bool placeholder;
 		internal bool asset;
 		internal bool keep;
-		/// <summary>Made by GameObject.Find and not used yet (Object's null rule).</summary>
+		/// <summary>Made by GameObject.Find or Transform.Find and not used yet (Object's null rule).</summary>
 		internal bool tentative;
 		Transform _transform;
 

@@ -37,14 +37,16 @@ namespace UnityEngine
 
 		static bool IsNull(Object o) { return (object)o == null || o.destroyed; }
 
-		/// <summary>A root placeholder that GameObject.Find made for a bare name and the game tests before using it is not there: it goes (kept-data objects are made by the game).</summary>
+		/// <summary>A placeholder that GameObject.Find made for a bare name (or Transform.Find for a child's name) and the game tests, or its Transform, before using it is not there: it goes (kept-data objects and icons are made by the game).</summary>
 		static void Tested(Object a, Object b, Assembly caller)
 		{
-			foreach (GameObject go in new[] { a as GameObject, b as GameObject })
+			foreach (GameObject go in new[] { Made(a), Made(b) })
 				if ((object)go != null && go.tentative && caller != typeof(Object).Assembly) World.DestroyNow(go);
 		}
 
-		static bool Tentative(Object o) { GameObject go = o as GameObject; return (object)go != null && go.tentative; }
+		static GameObject Made(Object o) { Transform t = o as Transform; return (object)t != null ? t._gameObject : o as GameObject; }
+
+		static bool Tentative(Object o) { GameObject go = Made(o); return (object)go != null && go.tentative; }
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static bool operator ==(Object a, Object b)

@@ -66,6 +66,7 @@ namespace UnityEngine
 				{
 					if (!gameObject.placeholder) return null;
 					next = World.MakePlaceholder(part, t);
+					next._gameObject.tentative = !name.Contains("/");
 				}
 				t = next;
 			}
