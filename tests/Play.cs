@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using System.Runtime.CompilerServices;
 using Stubs;
 using Xunit;
@@ -28,8 +29,20 @@ public sealed class Play : IDisposable
 		return File.ReadAllText(Path.Combine(Player.Root, "example", file));
 	}
 
+	/// <summary>A new launch of the app starts with the app's session data (AppData, UserData) fresh, as a new process would.</summary>
+	static void FreshSession()
+	{
+		foreach (Type type in new[] { typeof(AppData), typeof(UserData) })
+		{
+			foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+				if (!field.IsLiteral) field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
+			if (type.TypeInitializer != null) type.TypeInitializer.Invoke(null, null);
+		}
+	}
+
 	public Play(IDictionary<string, string> replies = null, string device = null)
 	{
+		FreshSession();
 		Data = Directory.CreateTempSubdirectory("data-").FullName;
 		foreach (string file in Directory.GetFiles(Path.Combine(Player.Root, "example")))
 			File.Copy(file, Path.Combine(Data, Path.GetFileName(file)));

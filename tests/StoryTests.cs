@@ -217,10 +217,10 @@ public class StoryTests
 	[Fact]
 	public void EventResultAfterASecretEndPlaysTheSecretStory()
 	{
-		AppData.isDalsanixSecretOpen = true;
-		AppData.dalsanixSecretEndStoryAlbumId = 9;
 		using (var play = new Play(null, Device("\"reg_step\":10", Named)))
 		{
+			AppData.isDalsanixSecretOpen = true;
+			AppData.dalsanixSecretEndStoryAlbumId = 9;
 			string screen = play.Run("load 50", "send DalsanixStoryResult OnClickControlButton");
 			AppData.isDalsanixSecretOpen = false;
 			Assert.Equal(new[] { "m_story_album_id=9&secret_flag=True" }, Sent(play, "story_collection_play_api"));
