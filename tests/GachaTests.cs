@@ -34,16 +34,6 @@ public class GachaTests
 		return GameObject.Find("KeepDataObject").GetComponent<GachaKeepData>();
 	}
 
-	/// <summary>Clicks the active button that calls the method (a popup's yes button, wherever the popup keeps it).</summary>
-	static string ClickCalling(Play play, string method)
-	{
-		UIButtonMessage button = Host.Roots.SelectMany(g => g.GetComponentsInChildren<UIButtonMessage>(true))
-			.First(b => b.functionName == method && b.gameObject.activeInHierarchy);
-		string path = button.name;
-		for (Transform t = button.transform.parent; t != null; t = t.parent) path = t.name + "/" + path;
-		return play.Run("click " + path);
-	}
-
 	[Fact]
 	public void MypageGachaButtonListsTheGachasAndTheChosenOneIsKeptForPlay()
 	{
@@ -156,7 +146,7 @@ public class GachaTests
 			Assert.StartsWith("scene 23", play.Run("load 22", choose, PlayIt, Animation));
 			Assert.StartsWith("scene 23", play.Run(PlayIt));
 			Assert.Equal(2, Sent(play, "collection_gacha_play_api").Length);
-			Assert.Contains(next, ClickCalling(play, yes));
+			Assert.Contains(next, play.ClickCalling(yes));
 		}
 	}
 

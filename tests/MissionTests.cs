@@ -16,16 +16,6 @@ public class MissionTests
 		return play.Player.Server.Requests.Where(r => r.Path.EndsWith("/" + api)).ToArray();
 	}
 
-	/// <summary>Clicks the active button that calls the method (a popup's yes/no/ok button, wherever the popup keeps it).</summary>
-	static string ClickCalling(Play play, string method)
-	{
-		UIButtonMessage button = Host.Roots.SelectMany(g => g.GetComponentsInChildren<UIButtonMessage>(true))
-			.First(b => b.functionName == method && b.gameObject.activeInHierarchy);
-		string path = button.name;
-		for (Transform t = button.transform.parent; t != null; t = t.parent) path = t.name + "/" + path;
-		return play.Run("click " + path);
-	}
-
 	/// <summary>The scenes built from now on, in order.</summary>
 	static List<int> Built()
 	{
@@ -85,7 +75,7 @@ public class MissionTests
 		using (var play = new Play(InteriorMissions(Play.Example("story_mission_town_parts_shop_api.json"))))
 		{
 			play.Run("load 20", "click " + Interior + "NextActionButton");
-			string screen = ClickCalling(play, "paymentThisAvatar");
+			string screen = play.ClickCalling("paymentThisAvatar");
 			var form = Sent(play, "story_mission_town_parts_shop_api").Single().Form;
 			Assert.Equal("502", form["m_town_parts_id"]);
 			Assert.Equal("exchange_coin", form["payment_type"]);
@@ -95,7 +85,7 @@ public class MissionTests
 		using (var play = new Play(InteriorMissions("{\"result\": true, \"exchange_execute_status\": 1, \"exchange_coin\": 10}")))
 		{
 			play.Run("load 20", "click " + Interior + "NextActionButton");
-			string screen = ClickCalling(play, "paymentThisAvatar");
+			string screen = play.ClickCalling("paymentThisAvatar");
 			Assert.Contains(Interior + "NextActionButton/Label: label \"ダイヤで購入\"", screen);
 			Assert.DoesNotContain("を購入しました", screen);
 			Assert.Contains(Host.Roots.SelectMany(g => g.GetComponentsInChildren<UIButtonMessage>(true)), b => b.functionName == "OnConfirmPayment" && b.gameObject.activeInHierarchy);
@@ -156,7 +146,7 @@ public class MissionTests
 			Assert.Contains(Routes + "NextActionButton/Label: label \"挑戦する\"", screen);
 			Assert.Contains(Routes + "NextActionButton2/Label: label \"ダイヤで購入\"", screen);
 			Assert.Contains("Sweetルート[424e4c]に進みます", play.Run("click " + Routes + "NextActionButton"));
-			ClickCalling(play, "OnMissionClear");
+			play.ClickCalling("OnMissionClear");
 			Assert.Equal("21", Sent(play, "dalsanix_story_mission_clear_api").Single().Form["m_story_condition_id"]);
 			Assert.NotEmpty(Sent(play, "dalsanix_story_start_api"));
 		}

@@ -4,6 +4,8 @@ using System.IO;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using Stubs;
+using UnityEngine;
+using System.Linq;
 using Xunit;
 
 // The engine stand-in is one world per process: the tests run one at a time.
@@ -60,6 +62,16 @@ public sealed class Play : IDisposable
 		string screen = null;
 		foreach (string command in commands) screen = Player.Run(command);
 		return screen;
+	}
+
+	/// <summary>Clicks the active button that calls the method (a popup's yes button, wherever the popup keeps it).</summary>
+	public string ClickCalling(string method)
+	{
+		UIButtonMessage button = Host.Roots.SelectMany(g => g.GetComponentsInChildren<UIButtonMessage>(true))
+			.First(b => b.functionName == method && b.gameObject.activeInHierarchy);
+		string path = button.name;
+		for (Transform t = button.transform.parent; t != null; t = t.parent) path = t.name + "/" + path;
+		return Run("click " + path);
 	}
 
 	static string Here([CallerFilePath] string path = null)

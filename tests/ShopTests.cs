@@ -20,16 +20,6 @@ public class ShopTests
 		return play.Player.Server.Requests.Where(r => r.Path.EndsWith("/" + api)).ToArray();
 	}
 
-	/// <summary>Clicks the active button that calls the method (a popup's yes/no/ok button, wherever the popup keeps it).</summary>
-	static string ClickCalling(Play play, string method)
-	{
-		UIButtonMessage button = Host.Roots.SelectMany(g => g.GetComponentsInChildren<UIButtonMessage>(true))
-			.First(b => b.functionName == method && b.gameObject.activeInHierarchy);
-		string path = button.name;
-		for (Transform t = button.transform.parent; t != null; t = t.parent) path = t.name + "/" + path;
-		return play.Run("click " + path);
-	}
-
 	/// <summary>PlayerPrefs that say the age was asked today (the coin shop asks it once a month).</summary>
 	static string AgeAsked(int ageType)
 	{
@@ -135,7 +125,7 @@ public class ShopTests
 			play.Run("load 4", OpenShop, "send ShopAvatarList/ShopAvatarItemList_001 OnButton");
 			string screen = play.Run("send ShopAvatarList/ShopAvatarItemList_001/ShopConfirmButton BtnAvatarConfirmBuy");
 			Assert.Contains("ConfirmLabel: label \"100ダイヤで本当に購入しますか？\"", screen);
-			screen = ClickCalling(play, "OnConfirmBuy");
+			screen = play.ClickCalling("OnConfirmBuy");
 			var buy = Sent(play, "avatar_shop_api").Single();
 			Assert.Equal("501", buy.Form["m_self_item_id"]);
 			Assert.Equal("exchange_coin", buy.Form["payment_type"]);
@@ -233,7 +223,7 @@ public class ShopTests
 			Assert.Contains("ShopAvatarList/ShopSpecialList_002/ItemPrice: label \"ペロ:500\"", screen);
 			screen = play.Run("send ShopAvatarList/ShopSpecialList_001 OnButton", "send ShopAvatarList/ShopSpecialList_001/ShopConfirmButton BtnSetItemConfirmBuy");
 			Assert.Contains("DetailLabel: label \"所持数:2\\n値段:100ダイヤ\"", screen);
-			screen = ClickCalling(play, "OnItemConfirmBuy");
+			screen = play.ClickCalling("OnItemConfirmBuy");
 			Assert.Equal("31", Sent(play, "coin_exchange_api").Single().Form["m_coin_exchange_item_id"]);
 			Assert.Contains("ShopChangeStockBoxWindow/ItemLabel: label \"「ラブパス5枚セット」\"", screen);
 			Assert.Equal(299, PlayerPrefs.GetInt("exchange_coin"));
@@ -248,7 +238,7 @@ public class ShopTests
 		{
 			string screen = play.Run("load 4", OpenShop, "send ShopTop setShopTypeSpecial", "send ShopAvatarList/ShopSpecialList_001 OnButton",
 				"send ShopAvatarList/ShopSpecialList_001/ShopConfirmButton BtnSetItemConfirmBuy");
-			screen = ClickCalling(play, "OnItemConfirmBuy");
+			screen = play.ClickCalling("OnItemConfirmBuy");
 			Assert.Contains("購入制限個数を超えているために、\\nアイテムをご購入いただく事ができません", screen);
 			Assert.DoesNotContain("ShopChangeStockBoxWindow", screen);
 		}
@@ -265,7 +255,7 @@ public class ShopTests
 			Assert.Contains("ShopCloset/ShopClosetList/List_002/ItemPrice: label \"ダイヤ400 個\"", screen);
 			screen = play.Run("send ShopCloset/ShopClosetList/List_001 OnButton");
 			Assert.Contains("クローゼットを5 拡張しますか？", screen);
-			screen = ClickCalling(play, "OnConfirmExchange");
+			screen = play.ClickCalling("OnConfirmExchange");
 			Assert.Equal("31", Sent(play, "coin_exchange_api").Single().Form["m_coin_exchange_item_id"]);
 			Assert.Contains("クローゼットを5 拡張しました", screen);
 
