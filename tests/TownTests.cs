@@ -224,7 +224,7 @@ public class TownTests
 	}
 
 	[Fact]
-	public void MatesLivingShowsTheirRoomAndCountsDownTheHelp()
+	public void MatesLivingShowsTheirRoomAndSendsTheHelpOnTheWayBackToTheMateList()
 	{
 		using (var play = new Play())
 		{
@@ -234,6 +234,10 @@ public class TownTests
 			Assert.Contains("Anchor/MateMainLabel/MateMainLabelCount: label \"あと3回お手伝い出来るよ。\"", screen);
 			screen = play.Run("click TownContainer/Floor/f1/Interior/CleanIcon");
 			Assert.Contains("Anchor/MateMainLabel/MateMainLabelCount: label \"あと2回お手伝い出来るよ。\"", screen);
+			// お手伝いは仲間一覧に戻った時に送られる
+			Assert.StartsWith("scene 5 MateList", play.Run("send TownMainController ToMateList", "wait 3"));
+			var sent = play.Player.Server.Requests.Single(r => r.Path.EndsWith("/mate_town_parts_count_up_api"));
+			Assert.Equal("101", sent.Form["town_parts_list[1][u_town_parts_id]"]);
 		}
 	}
 

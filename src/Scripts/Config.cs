@@ -399,8 +399,8 @@ public static class Config
 		MoviePlay = 3,						// Movie再生
 		Mypage = 4,							// マイページ
 		MyPage = 4,
+		PartyAll = 5,						// パーティー全体（メイトボタンの遷移先 = 仲間一覧）: MateList の前に置くと Enum.GetName(5) はシーン名 MateList
 		MateList = 5,						// 仲間一覧
-		PartyAll = 5,						// パーティー全体（メイトボタンの遷移先 = 仲間一覧）
 		CollectionTop = 6,					// アルバム
 		CollectionIllustCharaList = 7,		// イラスト キャラ選択
 		CollectionIllustList = 8,			// イラスト選択
