@@ -31,6 +31,9 @@ public class MypageTests
 			Assert.Contains("MateInformationButton/Background: sprite BtnMypageNewinfo", screen);
 			Assert.Contains("Mypage/MyAvatar: sprite atlas_sprite", screen);
 			Assert.Equal(1, PlayerPrefs.GetInt("bingo_id"));
+			// バナー一覧の画像ごとにバナー
+			Assert.Equal(new[] { "Banner0", "Banner1" }, GameObject.Find("BannerBase").GetComponentsInChildren<Mypage.MypageBANNER>().Select(b => b.name));
+			Assert.NotNull(Sent(play, "stand1.png"));
 			Assert.StartsWith("scene 22", play.Run("send Controller GachaButton"));
 		}
 	}
