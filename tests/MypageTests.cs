@@ -161,8 +161,8 @@ public class MypageTests
 			Assert.Contains("BeginnerStampWindow(Clone)/item1: sprite atlas_sprite", screen);
 			Assert.DoesNotContain("CardBonusPopup", screen);
 			Assert.Contains("ラブパスが1枚もらえます", play.Run("send LoginBonus Close"));
-			Assert.Contains("コインが100枚もらえます", play.Run("send Controller PopUpClose"));
-			Assert.DoesNotContain("CardBonusPopup", play.Run("send Controller PopUpClose"));
+			Assert.Contains("コインが100枚もらえます", play.Run("click Anchor/CardBonusPopup/PUOkButton(Clone)"));
+			Assert.DoesNotContain("CardBonusPopup", play.Run("click Anchor/CardBonusPopup/PUOkButton(Clone)"));
 		}
 	}
 
