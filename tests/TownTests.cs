@@ -284,16 +284,25 @@ public class TownTests
 	[Fact]
 	public void PartySendsWhatWasCollectedWhenTimeRunsOut()
 	{
-		using (var play = new Play())
+		// アイコンは毎回出て、当たりはいつも経験値
+		string top = Example("town_home_party_api.json").Replace("\"tap_odds_min\": 10", "\"tap_odds_min\": 100").Replace("\"tap_odds_max\": 50", "\"tap_odds_max\": 100")
+			.Replace("\"town_score_odds\": 50", "\"town_score_odds\": 100").Replace("\"appli_point_odds\": 30", "\"appli_point_odds\": 0").Replace("\"exchange_coin_odds\": 20", "\"exchange_coin_odds\": 0");
+		using (var play = new Play(new Dictionary<string, string> { { "town_home_party_api.json", top } }))
 		{
 			play.Run("load 1", "load 56");
 			Assert.Contains(Paths(play), p => p.EndsWith("/town_home_party_api"));
 			Assert.DoesNotContain(Paths(play), p => p.EndsWith("/town_home_party_item_receive_api"));
+			// 自分とキャラ2人にアイテムのアイコン
+			Assert.Equal(3, All<Town.Party.PartyItemIcon>().Length);
+			Assert.Equal(3, All<Town.Party.PartyIcon>().Count(i => i.name == "PartyItemIcon"));
+			// アイコンのタップ(UIButtonMessage の送り先はアバター)
+			play.Run("send TownContainer/AvatarArea/1 OnPartyItemIcon", "send TownContainer/AvatarArea/2 OnPartyItemIcon");
 			// party_play_limit_time 30秒
 			string screen = play.Run("wait 30");
 			var sent = play.Player.Server.Requests.Single(r => r.Path.EndsWith("/town_home_party_item_receive_api"));
-			Assert.Equal("0", sent.Form["town_score"]);
-			Assert.Contains("TownScoreInfo: label \"[5c4a54]0 経験値[5c4a54]\"", screen);
+			Assert.Equal("2", sent.Form["town_score"]);
+			Assert.Equal("0", sent.Form["appli_point"]);
+			Assert.Contains("TownScoreInfo: label \"[5c4a54]2 経験値[5c4a54]\"", screen);
 			Assert.StartsWith("scene 37", play.Run("send TownPartyController OnOkbutton"));
 		}
 	}
