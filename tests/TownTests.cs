@@ -292,16 +292,17 @@ public class TownTests
 			play.Run("load 1", "load 56");
 			Assert.Contains(Paths(play), p => p.EndsWith("/town_home_party_api"));
 			Assert.DoesNotContain(Paths(play), p => p.EndsWith("/town_home_party_item_receive_api"));
-			// 自分とキャラ2人にアイテムのアイコン
-			Assert.Equal(3, All<Town.Party.PartyItemIcon>().Length);
-			Assert.Equal(3, All<Town.Party.PartyIcon>().Count(i => i.name == "PartyItemIcon"));
-			// アイコンのタップ(UIButtonMessage の送り先はアバター)
-			play.Run("send TownContainer/AvatarArea/1 OnPartyItemIcon", "send TownContainer/AvatarArea/2 OnPartyItemIcon");
+			// 自分・ペット・キャラ2人・仲間にアイテムのアイコン
+			Assert.Equal(5, All<Town.Party.PartyItemIcon>().Length);
+			Assert.Equal(5, All<Town.Party.PartyIcon>().Count(i => i.name == "PartyItemIcon"));
+			// アイコンのタップ(UIButtonMessage の送り先はアバター): キャラは経験値、ペットはご飯
+			play.Run("send TownContainer/AvatarArea/1 OnPartyItemIcon", "send TownContainer/AvatarArea/2 OnPartyItemIcon", "send TownContainer/AvatarArea/Doc OnPartyItemIcon");
 			// party_play_limit_time 30秒
 			string screen = play.Run("wait 30");
 			var sent = play.Player.Server.Requests.Single(r => r.Path.EndsWith("/town_home_party_item_receive_api"));
 			Assert.Equal("2", sent.Form["town_score"]);
 			Assert.Equal("0", sent.Form["appli_point"]);
+			Assert.Equal("1", sent.Form["pet_item"]);
 			Assert.Contains("TownScoreInfo: label \"[5c4a54]2 経験値[5c4a54]\"", screen);
 			Assert.StartsWith("scene 37", play.Run("send TownPartyController OnOkbutton"));
 		}
