@@ -219,8 +219,12 @@ public class MypageTests
 			string screen = play.Run("load 4", "click Anchor/BingoButton(Clone)");
 			Assert.Equal("1", Sent(play, "beginner_bingo_api").Form["bingo_id"]);
 			Assert.Contains("BingoScore/Score: label \"[f7398e]1\"", screen);
+			// クリア3マス、フリーマスは数えない
+			Assert.Contains("MissionScore/Score: label \"[f7398e]3\"", screen);
+			Assert.Contains("MissionScore/Denominator: label \"[a9774e]/8\"", screen);
+			Assert.Contains("PanelList/5/BingoPanel: sprite Base_Bingo02", screen);
 			Assert.Contains("ReceiveButton/Background: sprite Btn_Bingbonus_receive", screen);
-			screen = play.Run("send BingoController(Clone) OnReceiveButton");
+			screen = play.Run("click Anchor/BingoPopUpPanel(Clone)/ReceiveButton");
 			Assert.Equal("1", Sent(play, "beginner_bingo_receive_api").Form["bingo_receive_stock"]);
 			Assert.Contains("Title: label \"[f7398e]ビンゴ達成報酬\"", screen);
 			Assert.Contains("RecieveBoxButton/BadgeLabel: label \"3\"", screen);
