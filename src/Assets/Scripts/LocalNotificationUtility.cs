@@ -41,7 +41,12 @@ public static class LocalNotificationUtility
 	/// </summary>
 	public static void UpdateLocalNotificationCleaningSearchAll(TownMainData townMainData, Transform exceptFloor)
 	{
-		int exceptId = exceptFloor != null ? townMainData.GetInteriorUTownPartsId(exceptFloor) : 0;
+		int exceptId = 0;
+		try {
+			exceptId = exceptFloor != null ? townMainData.GetInteriorUTownPartsId(exceptFloor) : 0;
+		} catch (KeyNotFoundException) {
+			// 片付けた後のエリア（データは削除済み）
+		}
 		DateTime latest = new DateTime();
 		List<Dictionary<int, stTownPartsList>> partsLists = new List<Dictionary<int, stTownPartsList>>();
 		partsLists.Add(townMainData.GetTownPartsList());
