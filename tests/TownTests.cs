@@ -232,6 +232,8 @@ public class TownTests
 			Assert.Contains(Paths(play), p => p.EndsWith("/mate_town_main_top_api"));
 			Assert.Contains("Anchor/MateMainLabel/MateMainLabelName: label \"アユム\"", screen);
 			Assert.Contains("Anchor/MateMainLabel/MateMainLabelCount: label \"あと3回お手伝い出来るよ。\"", screen);
+			// mate_town_main_avatar_api のキャラ2人は街に
+			Assert.Equal(2, All<AvatarCharaController>().Count(c => c.transform.parent.parent.name == "TownContainer"));
 			screen = play.Run("click TownContainer/Floor/f1/Interior/CleanIcon");
 			Assert.Contains("Anchor/MateMainLabel/MateMainLabelCount: label \"あと2回お手伝い出来るよ。\"", screen);
 			// お手伝いは仲間一覧に戻った時に送られる
