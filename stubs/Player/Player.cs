@@ -110,13 +110,18 @@ namespace Stubs
 			return go;
 		}
 
-		/// <summary>The scripts of a line on its object; Field=N and Field=Child[:Script...] fill the last script's field (prefab and scene lines alike).</summary>
+		/// <summary>The scripts of a line on its object; Field=N and Field=Child[:Script...] fill the last script's field, tag=T tags the object (prefab and scene lines alike).</summary>
 		static void Scripts(GameObject owner, IEnumerable<string> words, bool scene)
 		{
 			Component c = null;
 			foreach (string word in words)
 			{
 				int eq = word.IndexOf('=');
+				if (word.StartsWith("tag="))
+				{
+					owner.tag = word.Substring(4);
+					continue;
+				}
 				if (eq < 0)
 				{
 					Type type = Script(word);
