@@ -1,0 +1,162 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The living's modes beside placing from stock (move, put away, sell, wallpaper) and its tutorial request.</summary>
+public class TownLivingTests
+{
+	const string Floor = "PinchPanel/InteriorArea/TownContainer/Floor/";
+	const string Sofa = Floor + "f1/Interior";
+	const string Bar = "Anchor/StatusBarAndMenuBar(Clone)";
+	const string Talk = "MissionCheckController(Clone)/AnchorParent/CharaConversationPanel";
+
+	static Stubs.GameServer.Request[] Sent(Play play, string api)
+	{
+		return play.Player.Server.Requests.Where(r => r.Path.EndsWith("/" + api)).ToArray();
+	}
+
+	static Town.TownMainConfig.UpdateMode Mode()
+	{
+		return GameObject.Find("TownMainController").GetComponent<Town.Main.TownMainController>().GetUpdateMode();
+	}
+
+	static Town.Main.TownMainInterior[] Interiors()
+	{
+		return Host.Roots.SelectMany(g => g.GetComponentsInChildren<Town.Main.TownMainInterior>()).ToArray();
+	}
+
+	/// <summary>The living, the sofa's popup open (its buttons send to the interior).</summary>
+	static string OpenSofa(Play play)
+	{
+		return play.Run("load 1", "load 37", "send " + Sofa + " OnInterio");
+	}
+
+	[Fact]
+	public void MovingAnInteriorSendsItsNewFloorAndFreesTheOld()
+	{
+		using (var play = new Play())
+		{
+			OpenSofa(play);
+			play.Run("send " + Sofa + " OnMoveButton");
+			// ドラッグして f3 の上で離し、タップで置く(床との当たりは物理なので、テストが当たりを送る)
+			GameObject sofa = GameObject.Find(Sofa);
+			var hit = new Collision();
+			typeof(Collision).GetProperty("gameObject").SetValue(hit, GameObject.Find(Floor + "f3"));
+			sofa.SendMessage("OnPress", true);
+			sofa.SendMessage("OnDrag", Vector2.zero);
+			sofa.SendMessage("OnCollisionEnter", hit);
+			sofa.SendMessage("OnPress", false);
+			sofa.SendMessage("OnPress", true);
+			sofa.SendMessage("OnPress", false);
+			play.Run("click " + Floor + "f3/Interior");
+			var sent = Assert.Single(Sent(play, "town_parts_change_api"));
+			Assert.Equal("101", sent.Form["town_parts_list[0][u_town_parts_id]"]);
+			Assert.Equal("f3", sent.Form["town_parts_list[0][area_name]"]);
+			Assert.Equal("f1", PlayerPrefs.GetString("free_floor_one_area"));
+			Assert.Equal(Town.TownMainConfig.UpdateMode.Normal, Mode());
+		}
+	}
+
+	[Fact]
+	public void AMoveInAFullRoomSaysThereIsNoSpace()
+	{
+		// 街の大フロア14と庭の6、全部にソファ
+		string top = Play.Example("town_main_top_api.json");
+		string sofa = top.Split('\n').First(l => l.Contains("\"f1\":")).Trim().TrimEnd(',');
+		System.Func<int, string> floors = n => string.Join(",", Enumerable.Range(1, n).Select(i => sofa.Replace("\"f1\"", "\"f" + i + "\"")));
+		top = top.Replace(sofa + ",", floors(14) + ",").Replace("\"town_garden_status\": null", "\"town_garden_status\": {" + floors(6) + "}");
+		using (var play = new Play(new Dictionary<string, string> { { "town_main_top_api.json", top } }))
+		{
+			OpenSofa(play);
+			Assert.Contains("TitleLable: label \"[f7398e]スペースが足りないよ[f7398e]\"", play.Run("send " + Sofa + " OnMoveButton"));
+			Assert.Equal(Town.TownMainConfig.UpdateMode.Normal, Mode());
+		}
+	}
+
+	[Fact]
+	public void PuttingAnInteriorAwaySendsItToTheStorageButAFullStorageOpensTheItemBox()
+	{
+		using (var play = new Play())
+		{
+			OpenSofa(play);
+			Assert.Contains("ソファを\\nインテリア倉庫に戻しますか？", play.Run("send " + Sofa + " OnPutButton"));
+			play.ClickCalling("OnPutYes");
+			var sent = Assert.Single(Sent(play, "town_parts_set_api"));
+			Assert.Equal("u_town_parts_status_id=11&area=f1&is_puton=put_off&area_category_type=2&town_open_number=1", sent.Body);
+			Assert.Single(Interiors());
+			Assert.Equal("f1", PlayerPrefs.GetString("free_floor_one_area"));
+			// 掃除の通知は残った時計(s1)の次の掃除日時で登録し直す
+			Assert.Equal(new System.DateTime(2099, 1, 1).Ticks.ToString(), PlayerPrefs.GetString("local_notification_cleaning_date"));
+		}
+		string full = Play.Example("town_main_top_api.json").Replace("\"town_parts_count\": 2,", "\"town_parts_count\": 20,");
+		using (var play = new Play(new Dictionary<string, string> { { "town_main_top_api.json", full } }))
+		{
+			OpenSofa(play);
+			play.Run("send " + Sofa + " OnPutButton");
+			Assert.Contains("ItemNameLabel: label \"木のテーブル\"", play.ClickCalling("OnShowItemInterior"));
+			Assert.Empty(Sent(play, "town_parts_set_api"));
+		}
+	}
+
+	[Fact]
+	public void SellingAnInteriorSendsItAndShowsTheNewPoints()
+	{
+		using (var play = new Play())
+		{
+			OpenSofa(play);
+			Assert.Contains("インテリアを売りますか？", play.Run("send " + Sofa + " OnSellButton"));
+			string screen = play.ClickCalling("OnSellYes");
+			Assert.Equal("u_town_parts_id=101", Assert.Single(Sent(play, "town_parts_delete_api")).Body);
+			Assert.Contains("StatusBar/PtLabel: label \"150\"", screen);
+			Assert.Single(Interiors());
+		}
+	}
+
+	/// <summary>The item box over the living, its wall tab, the first wallpaper tried on, then the change asked for.</summary>
+	static string ChangeWall(Play play)
+	{
+		play.Run("load 1", "load 37", "send " + Bar + " OnItemBtn", "send " + Bar + " OnWallButton");
+		play.Run("click Anchor/ItemPanel(Clone)/ItemDetailPanel(Clone)/ItemButton1");
+		return play.Run("click Anchor/WallChangePanel(Clone)/ExcuteButton");
+	}
+
+	[Fact]
+	public void ChangingTheWallpaperSendsItFromTheItemBox()
+	{
+		using (var play = new Play())
+		{
+			Assert.Contains("PULabel(Clone): label \"変更しました。\"", ChangeWall(play));
+			Assert.Equal("area_category_type=2&town_open_number=0&is_puton=1&u_town_parts_wall_id=301", Assert.Single(Sent(play, "town_parts_wall_set_api")).Body);
+			Assert.Equal(2002, GameObject.Find("TownMainData").GetComponent<Town.Main.TownMainData>().TownWallMHouseItemID);
+		}
+		var refused = new Dictionary<string, string> { { "town_parts_wall_set_api.json", Play.Example("town_parts_wall_set_api.json").Replace("\"is_success\": true", "\"is_success\": false") } };
+		using (var play = new Play(refused))
+		{
+			Assert.Contains("PULabel(Clone): label \"変更に失敗しました。\"", ChangeWall(play));
+			// OK でアイテムボックスの壁紙タブに戻る
+			Assert.Contains("ItemNameLabel: label \"花柄の壁紙\"", play.ClickCalling("OnCancelButton"));
+		}
+	}
+
+	[Fact]
+	public void TheTutorialRequestPointsAtTheDustAndCleaningItTakesTheNextStep()
+	{
+		var replies = new Dictionary<string, string> {
+			{ "town_main_avatar_api.json", Play.Example("town_main_avatar_api.json").Replace("\"mission_list\": null", "\"mission_list\": {\"2\": {\"mission_category_type\": 2, \"mission_chara_id\": 2}}") },
+			{ "town_mission_api.json", Play.Example("town_mission_api.json")
+				.Replace("\"1\": {\"m_town_mission_id\": 11, \"mission_category_type\": 1,", "\"2\": {\"m_town_mission_id\": 11, \"mission_category_type\": 2,")
+				.Replace("\"own_count\": 3, \"condition_count\": 3, \"item_image\": \"\", \"m_house_item_id\": 0, \"item_count_clear_flag\": true", "\"own_count\": 0, \"condition_count\": 3, \"item_image\": \"\", \"m_house_item_id\": 0, \"item_count_clear_flag\": false") } };
+		using (var play = new Play(replies))
+		{
+			play.Run("load 1", "load 37", "send PinchPanel/InteriorArea/TownContainer/AvatarArea/2/MissionStartIcon OnMissionStartIcon", "send " + Talk + " ConversationTap");
+			Assert.Contains("TutorialMissionIcon: sprite IconTutoMission1", play.Run("send " + Talk + " ConversationTap"));
+			Assert.Equal(1, PlayerPrefs.GetInt("is_tutorial_mission"));
+			Assert.Equal(4, PlayerPrefs.GetInt("reqeust_mission_type"));
+			Transform finger = Host.Roots.SelectMany(g => g.GetComponentsInChildren<Transform>()).Single(t => t.name == "FingerIconRight(Clone)");
+			Assert.Equal(GameObject.Find(Sofa + "/CleanIcon").transform, finger.parent);
+			play.Run("click " + Sofa + "/CleanIcon");
+			Assert.Equal(2, PlayerPrefs.GetInt("tutorial_request_mission_step"));
+		}
+	}
+}
