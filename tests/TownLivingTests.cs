@@ -159,4 +159,21 @@ public class TownLivingTests
 			Assert.Equal(2, PlayerPrefs.GetInt("tutorial_request_mission_step"));
 		}
 	}
+
+	[Fact]
+	public void TheFirstInteriorTutorialPointsBackAtTheMenuWhenThePlayerReturnsMidWay()
+	{
+		string top = Play.Example("top_api.json");
+		top = top.Substring(0, top.LastIndexOf('}')) + ", \"is_first_interior_set_flag\": true }";
+		using (var play = new Play(new Dictionary<string, string> { { "top_api.json", top } }))
+		{
+			// ストーリー後のインテリアミッション(mission_type 2)でショップの中まで進んだ(step 3)まま戻ってきた
+			PlayerPrefs.SetInt("mission_type", 2);
+			PlayerPrefs.SetInt("tutorial_mission_step", 3);
+			play.Run("load 1", "send Top StartButton", "load 37");
+			Assert.Equal(1, PlayerPrefs.GetInt("tutorial_mission_step"));
+			Transform finger = Host.Roots.SelectMany(g => g.GetComponentsInChildren<Transform>()).Single(t => t.name == "FingerIconRight");
+			Assert.Equal("BarButton", finger.parent.name);
+		}
+	}
 }
