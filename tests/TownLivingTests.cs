@@ -176,4 +176,21 @@ public class TownLivingTests
 			Assert.Equal("BarButton", finger.parent.name);
 		}
 	}
+
+	[Fact]
+	public void TheCharactersRoomExplainsItselfOnceAndSendsItsTutorialStep()
+	{
+		string top = Play.Example("top_api.json");
+		top = top.Substring(0, top.LastIndexOf('}')) + ", \"is_first_chara_room_flag\": true }";
+		using (var play = new Play(new Dictionary<string, string> { { "top_api.json", top } }))
+		{
+			play.Run("load 1", "send Top StartButton", "load 33", "send TownMap OnHisRoomSoichi");
+			Assert.NotEmpty(Host.Roots.SelectMany(g => g.GetComponentsInChildren<Transform>()).Where(t => t.name == "HisRoomTutorialPanel(Clone)"));
+			play.ClickCalling("UpdateTutorialStatus");
+			Assert.Equal("tutorial_status_id=13&tutorial_status=1", Assert.Single(Sent(play, "tutorial_status_update_api")).Body);
+			Assert.False(UserData.IsFirstCharaRoom);
+			play.Run("load 33", "send TownMap OnHisRoomSoichi");
+			Assert.Empty(Host.Roots.SelectMany(g => g.GetComponentsInChildren<Transform>()).Where(t => t.name == "HisRoomTutorialPanel(Clone)"));
+		}
+	}
 }

@@ -9,12 +9,12 @@ public class TownHisRoomTutorialController : MonoBehaviour
 	/// <summary>
 	/// The tutorial status identifier.
 	/// </summary>
-	public string tutorialStatusId;
+	public string tutorialStatusId = "13";
 	
 	/// <summary>
 	/// The tutorial status.
 	/// </summary>
-	public int tutorialStatus;
+	public int tutorialStatus = 1;
 	
 	/// <summary>
 	/// Start this instance.
