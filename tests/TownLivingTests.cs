@@ -58,15 +58,20 @@ public class TownLivingTests
 		}
 	}
 
-	[Fact]
-	public void AMoveInAFullRoomSaysThereIsNoSpace()
+	/// <summary>A living whose big floors are all taken: a sofa on each of the town's 14 and the garden's 6.</summary>
+	static Dictionary<string, string> FullRoom()
 	{
-		// 街の大フロア14と庭の6、全部にソファ
 		string top = Play.Example("town_main_top_api.json");
 		string sofa = top.Split('\n').First(l => l.Contains("\"f1\":")).Trim().TrimEnd(',');
 		System.Func<int, string> floors = n => string.Join(",", Enumerable.Range(1, n).Select(i => sofa.Replace("\"f1\"", "\"f" + i + "\"")));
 		top = top.Replace(sofa + ",", floors(14) + ",").Replace("\"town_garden_status\": null", "\"town_garden_status\": {" + floors(6) + "}");
-		using (var play = new Play(new Dictionary<string, string> { { "town_main_top_api.json", top } }))
+		return new Dictionary<string, string> { { "town_main_top_api.json", top } };
+	}
+
+	[Fact]
+	public void AMoveInAFullRoomSaysThereIsNoSpace()
+	{
+		using (var play = new Play(FullRoom()))
 		{
 			OpenSofa(play);
 			Assert.Contains("TitleLable: label \"[f7398e]スペースが足りないよ[f7398e]\"", play.Run("send " + Sofa + " OnMoveButton"));
@@ -110,6 +115,32 @@ public class TownLivingTests
 			Assert.Equal("u_town_parts_id=101", Assert.Single(Sent(play, "town_parts_delete_api")).Body);
 			Assert.Contains("StatusBar/PtLabel: label \"150\"", screen);
 			Assert.Single(Interiors());
+		}
+	}
+
+	[Fact]
+	public void PlacingAnInteriorFromTheItemBoxPutsItOnAFreeFloorAndSendsIt()
+	{
+		const string Place = "click Anchor/ItemPanel(Clone)/ItemDetailPanel(Clone)/ItemButton1";
+		using (var play = new Play())
+		{
+			// アイテムボックスの「置く」でリビングに戻り、空いている f2 に仮置き、タップで置く
+			play.Run("load 1", "load 37", "send " + Bar + " OnItemBtn", Place);
+			Assert.Equal(Town.TownMainConfig.UpdateMode.Item, Mode());
+			play.Run("click " + Floor + "f2/Interior");
+			var sent = Assert.Single(Sent(play, "town_parts_set_api"));
+			Assert.Equal("501", sent.Form["u_town_parts_id"]);
+			Assert.Equal("f2", sent.Form["area"]);
+			Assert.Equal("put_on", sent.Form["is_puton"]);
+			Assert.Equal("f3", PlayerPrefs.GetString("free_floor_one_area"));
+			Assert.Equal(Town.TownMainConfig.UpdateMode.Normal, Mode());
+		}
+		using (var play = new Play(FullRoom()))
+		{
+			string screen = play.Run("load 1", "load 37", "send " + Bar + " OnItemBtn", Place);
+			Assert.Contains("ItemPanel(Clone)/ItemDetailPanel(Clone)/ItemNameLabel: label \"『木のテーブル』\"", screen);
+			Assert.NotEmpty(Host.Roots.SelectMany(g => g.GetComponentsInChildren<Transform>()).Where(t => t.name == "ShopInteriorNoSpaceWindow"));
+			Assert.Equal(Town.TownMainConfig.UpdateMode.Normal, Mode());
 		}
 	}
 

@@ -382,11 +382,9 @@ namespace Town.Main
 		public void UpdateFreeAreaInfo(GameObject floorObj, bool isSet)
 		{
 			RebuildAreaInfo();
-			Transform backGround = floorObj.transform.FindChild("InteriorFloorBackGround");
-			if (backGround == null) {
-				backGround = floorObj.transform.FindChild("InteriorSFloorBackGround");
-			}
-			backGround.GetComponent<AreaManager>().InteriorSetFlg = isSet;
+			// 背景はAreaManagerが名前を変えるので、登録した背景から引く
+			AreaSet areaSet = GetAreaSet(floorObj.transform.parent.transform.parent.name);
+			areaSet.backGround[(int)Enum.Parse(areaSet.areaType, floorObj.name)].GetComponent<AreaManager>().InteriorSetFlg = isSet;
 		}
 
 		/// <summary>
