@@ -144,6 +144,30 @@ public class TownLivingTests
 		}
 	}
 
+	[Fact]
+	public void ExtendingTheRoomForDiamondsAddsARoomWithFreeFloors()
+	{
+		const string Extend = "send PinchPanel/InteriorArea/ExtendBtn ";
+		System.Func<bool> roomMade = () => Host.Roots.SelectMany(g => g.GetComponentsInChildren<Transform>()).Any(t => t.name == "RoomContainer_0");
+		using (var play = new Play())
+		{
+			Assert.Contains("TitleLable: label \"[5c4a54]お部屋を拡張しますか？[5c4a54]\"", play.Run("load 1", "load 37", Extend + "OnExtendButton"));
+			Assert.Contains("を5消費します。", play.Run(Extend + "OnDiamond"));
+			string screen = play.ClickCalling("OnExtendDiamond");
+			Assert.Equal("payment_type=exchange_coin", Assert.Single(Sent(play, "town_main_expansion_api")).Body);
+			Assert.Contains("お部屋が増えたよ！", screen);
+			Assert.Contains("StatusBar/JewelLabel: label \"290\"", screen);
+			play.ClickCalling("ExtendRoomOk");
+			Assert.True(roomMade());
+		}
+		using (var play = new Play(new Dictionary<string, string> { { "town_main_expansion_api.json", "{\"result\": true, \"exchange_execute_status\": 1}" } }))
+		{
+			play.Run("load 1", "load 37", Extend + "OnExtendButton", Extend + "OnDiamond");
+			Assert.Contains("が不足しています。", play.ClickCalling("OnExtendDiamond"));
+			Assert.False(roomMade());
+		}
+	}
+
 	/// <summary>The item box over the living, its wall tab, the first wallpaper tried on, then the change asked for.</summary>
 	static string ChangeWall(Play play)
 	{

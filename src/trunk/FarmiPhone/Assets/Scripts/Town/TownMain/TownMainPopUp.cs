@@ -10,7 +10,7 @@ namespace Town.Main
 {
 	public class TownMainPopUp : BaseDataAccess
 	{
-		public string CallApiTownMainExpansion;
+		public string CallApiTownMainExpansion = "town_main_expansion_api";
 		private GameObject PopUpWindowClone;			
 		private GameObject TimeShortPopUpWindowClone;
 		
