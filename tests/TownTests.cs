@@ -407,7 +407,9 @@ public class TownTests
 			play.Run("load 1", "load 37");
 			// 蝶は端末の時計で appear_cycles(1)秒ごとに来る
 			System.Threading.Thread.Sleep(1500);
-			play.Run("wait 1");
+			// 蝶は 40 秒（ゲーム時間）で飛び去る: コマンド一つより短いので、次の 2 フレームだけ進める
+			Host.Frame();
+			Host.Frame();
 			Assert.NotEmpty(All<Town.Main.Butterfly>());
 			play.Run("click PinchPanel/Butterfly");
 			Assert.Equal("10", play.Player.Server.Requests.Single(r => r.Path.EndsWith("/town_main_tap_butterfly_api")).Form["town_fever_score"]);

@@ -17,7 +17,7 @@ namespace UnityEngine
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				if (_gameObject != null && _gameObject.tentative && Assembly.GetCallingAssembly() != typeof(Component).Assembly) _gameObject.tentative = false;
+				if ((object)_gameObject != null && _gameObject.tentative && Assembly.GetCallingAssembly() != typeof(Component).Assembly) _gameObject.tentative = false;
 				return _gameObject;
 			}
 			internal set { _gameObject = value; }

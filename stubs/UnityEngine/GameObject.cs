@@ -48,8 +48,8 @@ namespace UnityEngine
 			{
 				for (Transform t = _transform; ; t = t.parentT)
 				{
-					if (!t.gameObject.activeFlag || t.gameObject.destroyed) return false;
-					if (t.parentT == null) return !t.gameObject.asset;
+					if (!t._gameObject.activeFlag || t._gameObject.destroyed) return false;
+					if ((object)t.parentT == null) return !t._gameObject.asset;
 				}
 			}
 		}

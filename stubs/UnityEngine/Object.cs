@@ -30,7 +30,7 @@ namespace UnityEngine
 		{
 			Object other = o as Object;
 			if (o != null && (object)other == null) return false;
-			return this == other;
+			return IsNull(this) || IsNull(other) ? IsNull(this) && IsNull(other) : ReferenceEquals(this, other);
 		}
 
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
