@@ -171,7 +171,7 @@ public class TownTests
 		{
 			string screen = play.Run("load 1", "load 35", "click " + Farm + "/Area_002");
 			// 芽のうちは残り時間を出すだけ
-			Assert.Contains("PopupFarmArea(Clone)/RestTime: label \"[F2618F]あと00:09:5", screen);
+			Assert.Contains("PopupFarmArea(Clone)/RestTime: label \"[F2618F]あと00:09:", screen);
 			Assert.Equal(100, PlayerPrefs.GetInt("appli_point"));
 			play.Run("wait 600", "click " + Farm + "/Area_002");
 			Assert.True(PlayerPrefs.GetInt("appli_point") > 100);

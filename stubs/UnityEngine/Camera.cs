@@ -19,7 +19,7 @@ namespace UnityEngine
 					foreach (Component c in go.components)
 						if (c is Camera && !c.destroyed && ((Camera)c).enabled) return (Camera)c;
 				}
-				GameObject made = World.MakePlaceholder("Main Camera", null).gameObject;
+				GameObject made = World.MakePlaceholder("Main Camera", null)._gameObject;
 				made.tag = "MainCamera";
 				return made.AddComponent<Camera>();
 			}

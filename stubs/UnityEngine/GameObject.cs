@@ -71,7 +71,7 @@ namespace UnityEngine
 
 		public void SetActiveRecursively(bool state)
 		{
-			foreach (Transform t in _transform.children) t.gameObject.SetActiveRecursively(state);
+			foreach (Transform t in _transform.children) t._gameObject.SetActiveRecursively(state);
 			SetActive(state);
 		}
 
@@ -149,7 +149,7 @@ namespace UnityEngine
 			if (destroyed || (!includeInactive && !activeInHierarchy)) return;
 			foreach (Component c in components)
 				if (!c.destroyed && c is T) list.Add((T)(object)c);
-			foreach (Transform t in _transform.children) t.gameObject.Collect(list, includeInactive);
+			foreach (Transform t in _transform.children) t._gameObject.Collect(list, includeInactive);
 		}
 
 		public void SendMessage(string methodName)
@@ -190,7 +190,7 @@ namespace UnityEngine
 		{
 			GameObject[] all = FindGameObjectsWithTag(tag);
 			if (all.Length > 0) return all[0];
-			GameObject made = World.MakePlaceholder(tag, null).gameObject;
+			GameObject made = World.MakePlaceholder(tag, null)._gameObject;
 			made.tag = tag;
 			return made;
 		}

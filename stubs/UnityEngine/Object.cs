@@ -96,7 +96,7 @@ namespace UnityEngine
 				copy.id = ++lastId;
 				return copy;
 			}
-			if (go == null) go = comp.gameObject;
+			if (go == null) go = comp._gameObject;
 			var map = new Dictionary<Object, Object>();
 			GameObject clone = CloneTree(go, map);
 			clone._name = go._name + "(Clone)";
@@ -137,7 +137,7 @@ namespace UnityEngine
 			foreach (Transform child in st.children)
 			{
 				if (child.destroyed) continue;
-				GameObject cc = CloneTree(child.gameObject, map);
+				GameObject cc = CloneTree(child._gameObject, map);
 				cc.transform.parentT = dt;
 				dt.children.Add(cc.transform);
 			}
@@ -202,7 +202,7 @@ namespace UnityEngine
 		public static void DontDestroyOnLoad(Object target)
 		{
 			GameObject go = target as GameObject;
-			if (go == null && target is Component) go = ((Component)target).gameObject;
+			if (go == null && target is Component) go = ((Component)target)._gameObject;
 			if (go != null) go.keep = true;
 		}
 

@@ -52,7 +52,7 @@ namespace UnityEngine
 		internal static void Register(GameObject go)
 		{
 			objects.Add(go);
-			foreach (Transform t in go.transform.children) Register(t.gameObject);
+			foreach (Transform t in go.transform.children) Register(t._gameObject);
 		}
 
 		// --- messages ---
@@ -98,14 +98,14 @@ namespace UnityEngine
 
 		static void Fail(Component target, string name, Exception e)
 		{
-			Debug.LogError(target.GetType().Name + "." + name + " (" + Path(target.gameObject) + "): " + e);
+			Debug.LogError(target.GetType().Name + "." + name + " (" + Path(target._gameObject) + "): " + e);
 		}
 
 		internal static string Path(GameObject go)
 		{
 			if (go == null) return "";
 			Transform p = go.transform.parentT;
-			return p == null ? go._name : Path(p.gameObject) + "/" + go._name;
+			return p == null ? go._name : Path(p._gameObject) + "/" + go._name;
 		}
 
 		/// <summary>SendMessage to one component: an IEnumerator result starts as a coroutine.</summary>
@@ -164,7 +164,7 @@ namespace UnityEngine
 				if (go.activeInHierarchy != now) return;
 			}
 			foreach (Transform t in go.transform.children.ToArray())
-				if (t.gameObject.activeFlag && !t.destroyed) Propagate(t.gameObject, now);
+				if (t._gameObject.activeFlag && !t.destroyed) Propagate(t._gameObject, now);
 		}
 
 		internal static void DestroyNow(Object obj)
@@ -176,7 +176,7 @@ namespace UnityEngine
 			{
 				bool active = go.activeInHierarchy;
 				foreach (Component c in go.components.ToArray()) Dispose(c, active);
-				foreach (Transform t in go.transform.children.ToArray()) DestroyNow(t.gameObject);
+				foreach (Transform t in go.transform.children.ToArray()) DestroyNow(t._gameObject);
 				go.destroyed = true;
 				Transform p = go.transform.parentT;
 				if (p != null) p.children.Remove(go.transform);
@@ -432,13 +432,13 @@ namespace UnityEngine
 		{
 			Transform t = go.transform;
 			while (t.parentT != null) t = t.parentT;
-			return !t.gameObject.asset;
+			return !t._gameObject.asset;
 		}
 
 		static GameObject Descend(GameObject go, string[] parts)
 		{
 			Transform t = Descend(go.transform, parts, 1);
-			return t == null ? null : t.gameObject;
+			return t == null ? null : t._gameObject;
 		}
 
 		/// <summary>The object at parts[i..] under t; where children share a name (clones), an active match first.</summary>
@@ -471,7 +471,7 @@ namespace UnityEngine
 						Array array = have as Array;
 						if (array != null && typeof(Object).IsAssignableFrom(f.FieldType.GetElementType()))
 							for (int i = 0; i < array.Length; i++)
-								if (array.GetValue(i) == null) array.SetValue(Placeholder(f.FieldType.GetElementType(), f.Name + i, c.gameObject), i);
+								if (array.GetValue(i) == null) array.SetValue(Placeholder(f.FieldType.GetElementType(), f.Name + i, c._gameObject), i);
 						GameObject prefab;
 						if (f.FieldType == typeof(GameObject[]) && (array == null || array.Length == 0) && prefabs.ContainsKey(t.FullName + "." + f.Name + 0))
 						{
@@ -482,7 +482,7 @@ namespace UnityEngine
 						}
 						if (have != null) continue;
 						object v = f.FieldType == typeof(GameObject) && prefabs.TryGetValue(t.FullName + "." + f.Name, out prefab) && !prefab.destroyed
-							? prefab : Placeholder(f.FieldType, f.Name, c.gameObject);
+							? prefab : Placeholder(f.FieldType, f.Name, c._gameObject);
 						if (v != null && prefabs.TryGetValue(t.FullName + "." + f.Name, out prefab) && v == (object)prefab) prefab.name = f.Name;
 						if (v != null) f.SetValue(c, v);
 					}
@@ -507,8 +507,8 @@ namespace UnityEngine
 				foreach (Transform t in owner.transform.children)
 					if (!t.destroyed && t.name == name) { child = t; break; }
 				if (child == null) child = MakePlaceholder(name, owner.transform);
-				if (type == typeof(GameObject)) return child.gameObject;
-				return child.gameObject.Lookup(type, true);
+				if (type == typeof(GameObject)) return child._gameObject;
+				return child._gameObject.Lookup(type, true);
 			}
 			if (type.IsAbstract) return null;
 			try
