@@ -34,7 +34,7 @@ public class CollectionTests
 
 	static string[] Sent(Play play, string api)
 	{
-		return play.Player.Server.Requests.Where(r => r.Path.EndsWith("/" + api)).Select(r => r.Body).ToArray();
+		return play.Sent(api).Select(r => r.Body).ToArray();
 	}
 
 	[Fact]
@@ -228,7 +228,7 @@ public class CollectionTests
 		{
 			play.Run("load 12");
 			Assert.Contains("2件受け取りました", play.Run("send StockBoxController BtnReceiveStockAllItem"));
-			Assert.Equal("101,102", play.Player.Server.Requests.Last(r => r.Path.EndsWith("/stock_list_api")).Form["u_stock_id"]);
+			Assert.Equal("101,102", play.Sent("stock_list_api").Last().Form["u_stock_id"]);
 			play.Run("click " + Dialog + "PUOkButton");
 			Assert.Contains("持ち物を確認しますか？", play.Run("send ScrollList/Grid(Clone)/List_000 BtnReceiveStockItem"));
 			Assert.Contains(Items + "ItemDetailPanel(Clone)/ItemNameLabel: label \"『ペロ』\"", play.Run("click " + Dialog + "PUYesButton"));

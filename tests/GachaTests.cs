@@ -24,11 +24,6 @@ public class GachaTests
 		return (Dictionary<string, object>)((List<object>)list["collection_gacha_list"])[0];
 	}
 
-	static Stubs.GameServer.Request[] Sent(Play play, string api)
-	{
-		return play.Player.Server.Requests.Where(r => r.Path == "/" + api).ToArray();
-	}
-
 	static GachaKeepData Kept()
 	{
 		return GameObject.Find("KeepDataObject").GetComponent<GachaKeepData>();
@@ -70,7 +65,7 @@ public class GachaTests
 		using (var play = new Play())
 		{
 			Assert.Contains("GachaPlay/LabelCost: label \"消費ラブダイヤ：50個\"", play.Run("load 23"));
-			Assert.Single(Sent(play, "collection_gacha_list_api"));
+			Assert.Single(play.Sent("collection_gacha_list_api"));
 			Assert.StartsWith("scene 4", play.Run("send GachaPlay OnButtonReturn"));
 		}
 	}
@@ -81,7 +76,7 @@ public class GachaTests
 		using (var play = new Play())
 		{
 			Assert.StartsWith("scene 31", play.Run("load 22", ChoosePremium, PlayIt));
-			var form = Sent(play, "collection_gacha_play_api").Single().Form;
+			var form = play.Sent("collection_gacha_play_api").Single().Form;
 			Assert.Equal(("2", "exchange_coin", "2"), (form["series_type"], form["play_type"], form["series_id"]));
 
 			string screen = play.Run(Animation);
@@ -94,7 +89,7 @@ public class GachaTests
 
 			// もう一度引く: 演出なしで結果画面へ
 			Assert.StartsWith("scene 24", play.Run("send GachaResult OnGachaRePlayButton"));
-			Assert.Equal(2, Sent(play, "collection_gacha_play_api").Length);
+			Assert.Equal(2, play.Sent("collection_gacha_play_api").Length);
 			Assert.StartsWith("scene 12", play.Run("click GachaResult/Buttons/StockBoxButton"));
 		}
 	}
@@ -117,8 +112,8 @@ public class GachaTests
 			play.Run("load 22", ChooseNormal);
 			Assert.Equal(buy, GameObject.Find("PurchaseButton").GetComponent<UIButtonMessage>().functionName);
 			string screen = play.Run(PlayIt, Animation);
-			Assert.Equal(playType, Sent(play, "collection_gacha_play_api").Single().Form["play_type"]);
-			Assert.Equal(series.ToString(), Sent(play, "collection_gacha_play_api").Single().Form["series_type"]);
+			Assert.Equal(playType, play.Sent("collection_gacha_play_api").Single().Form["play_type"]);
+			Assert.Equal(series.ToString(), play.Sent("collection_gacha_play_api").Single().Form["series_type"]);
 			Assert.Equal(buy, GameObject.Find("PurchaseButton").GetComponent<UIButtonMessage>().functionName);
 			Assert.Equal(series != 1 && points == 0, screen.Contains("PlayDiaCountLabel"));
 		}
@@ -145,7 +140,7 @@ public class GachaTests
 		{
 			Assert.StartsWith("scene 23", play.Run("load 22", choose, PlayIt, Animation));
 			Assert.StartsWith("scene 23", play.Run(PlayIt));
-			Assert.Equal(2, Sent(play, "collection_gacha_play_api").Length);
+			Assert.Equal(2, play.Sent("collection_gacha_play_api").Length);
 			Assert.Contains(next, play.ClickCalling(yes));
 		}
 	}
@@ -192,7 +187,7 @@ public class GachaTests
 		{
 			string screen = play.Run("load 22", ChoosePremium, "send GachaPlay OnButtonCollection", "wait 2");
 			Assert.StartsWith("scene 32", screen);
-			var form = Sent(play, "collection_gacha_sheet_api").Single().Form;
+			var form = play.Sent("collection_gacha_sheet_api").Single().Form;
 			Assert.Equal(("2", "2"), (form["series_type"], form["series_id"]));
 			foreach (string item in new[] { "NormalGrid/1_0", "NormalGrid/1_1", "RarelGrid/2_0", "PremiumGrid/3_0" })
 				Assert.Contains("GachaSheet/ItemList/" + item + ": sprite", screen);
@@ -200,7 +195,7 @@ public class GachaTests
 			Assert.Equal(0.5f, GameObject.Find("GachaSheet/ItemList/NormalGrid/1_1").GetComponent<UISprite>().color.r);
 
 			screen = play.Run("send GachaSheet/ItemList/NormalGrid/1_0 OnButton");
-			Assert.Equal("101", Sent(play, "collection_avatar_info_api").Single().Form["m_self_item_id"]);
+			Assert.Equal("101", play.Sent("collection_avatar_info_api").Single().Form["m_self_item_id"]);
 			Assert.Contains("GachaAvatarInfo(Clone)/ItemNameLabel: label \"「さくらのワンピース」\"", screen);
 			Assert.Contains("GachaAvatarInfo(Clone)/CharmLabel: label \"魅力:30\"", screen);
 			Assert.Contains("GachaAvatarInfo(Clone)/RareLabel: label \"レア度：ノーマル\"", screen);
@@ -215,7 +210,7 @@ public class GachaTests
 		using (var play = new Play())
 		{
 			string screen = play.Run("load 32", "wait 2", "send GachaSheet/ItemList/PremiumGrid/3_0 OnButton");
-			Assert.Empty(Sent(play, "collection_avatar_info_api"));
+			Assert.Empty(play.Sent("collection_avatar_info_api"));
 			Assert.Contains("GachaAvatarInfo(Clone)/ItemNameLabel: label \"ひみつのストーリー\"", screen);
 			Assert.DoesNotContain("CharmLabel", screen);
 		}
@@ -227,7 +222,7 @@ public class GachaTests
 		using (var play = new Play(new Dictionary<string, string> { { "collection_gacha_sheet_api.json", Change("collection_gacha_sheet_api.json", r => r["collection_sheet_list"] = new List<object>()) } }))
 		{
 			string screen = play.Run("load 32", "wait 2");
-			Assert.Single(Sent(play, "collection_gacha_sheet_api"));
+			Assert.Single(play.Sent("collection_gacha_sheet_api"));
 			Assert.DoesNotContain("Grid/", screen);
 		}
 	}

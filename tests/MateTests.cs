@@ -19,7 +19,7 @@ public class MateTests
 
 	static bool Sent(Play play, string api)
 	{
-		return play.Player.Server.Requests.Any(r => r.Path.EndsWith("/" + api));
+		return play.Sent(api).Any();
 	}
 
 	[Fact]
@@ -146,7 +146,7 @@ public class MateTests
 			Assert.Contains("MateNameBar(Clone)/TownLevelLabel: label \"Lv.3\"", screen);
 			Assert.Contains("GreetingLabel/GreetingMessage: label \"よろしくお願いします\"", screen);
 			Assert.Contains("Anchor/MateMypage/FriendLiving/Child0: sprite BtnFriendLiving", screen);
-			Assert.Equal("1000011", play.Player.Server.Requests.Single(r => r.Path.EndsWith("/mate_mypage_api")).Form["mate_sns_id"]);
+			Assert.Equal("1000011", play.Sent("mate_mypage_api").Single().Form["mate_sns_id"]);
 			Assert.StartsWith("scene 43", play.Run("send MateMypage friendLiving"));
 		}
 	}
@@ -173,7 +173,7 @@ public class MateTests
 			string screen = play.Run("load 4", "send Controller OnMateInformationButton");
 			Assert.Contains(Info + "TitleLabel: label \"りくさんから仲間申請が来てるよ！\"", screen);
 			play.Run("click " + Info + "MateRequest/RequestConsentButton");
-			var sent = play.Player.Server.Requests.Single(r => r.Path.EndsWith("/mate_request_accept_api")).Form;
+			var sent = play.Sent("mate_request_accept_api").Single().Form;
 			Assert.Equal("1000018", sent["sns_id"]);
 			Assert.Equal("601", sent["update_id"]);
 		}
@@ -203,7 +203,7 @@ public class MateTests
 			string screen = play.Run("load 4", "send Controller OnMateInformationButton");
 			Assert.Contains(Info + "TitleLabel: label \"さくらさんからお願いが来てるよ！\"", screen);
 			screen = play.Run("click " + Info + "Exchange/ExchangeConsentButton");
-			var sent = play.Player.Server.Requests.Single(r => r.Path.EndsWith("/mate_item_exchange_api")).Form;
+			var sent = play.Sent("mate_item_exchange_api").Single().Form;
 			Assert.Equal("1", sent["exchange_flag"]);
 			Assert.Contains("PopUpConfirm(Clone): label \"交換に必要な[f7398e]『ほね』[5c4a54]を\\n持っていないため、交換承認できませんでした。\"", screen);
 		}

@@ -11,11 +11,6 @@ public class MissionTests
 	const string Interior = "HorizontalGrid/MissionItem01_Sweet/";
 	const string Routes = "HorizontalGrid/MissionRouteBranchItem(Clone)/";
 
-	static Stubs.GameServer.Request[] Sent(Play play, string api)
-	{
-		return play.Player.Server.Requests.Where(r => r.Path.EndsWith("/" + api)).ToArray();
-	}
-
 	/// <summary>The scenes built from now on, in order.</summary>
 	static List<int> Built()
 	{
@@ -54,7 +49,7 @@ public class MissionTests
 			Assert.Contains(Interior + "NextActionButton2/Label: label \"ペロで購入\"", screen);
 
 			screen = play.Run("click " + Avatar + "NextActionButton", "wait 2");
-			Assert.Equal("11", Sent(play, "story_mission_clear_api").Single().Form["m_story_condition_id"]);
+			Assert.Equal("11", play.Sent("story_mission_clear_api").Single().Form["m_story_condition_id"]);
 			Assert.StartsWith("scene 19", screen);
 			Assert.Equal(3, PlayerPrefs.GetInt("effect_type"));
 			Assert.False(PlayerPrefs.HasKey("is_mission"));
@@ -76,7 +71,7 @@ public class MissionTests
 		{
 			play.Run("load 20", "click " + Interior + "NextActionButton");
 			string screen = play.ClickCalling("paymentThisAvatar");
-			var form = Sent(play, "story_mission_town_parts_shop_api").Single().Form;
+			var form = play.Sent("story_mission_town_parts_shop_api").Single().Form;
 			Assert.Equal("502", form["m_town_parts_id"]);
 			Assert.Equal("exchange_coin", form["payment_type"]);
 			Assert.Contains(Interior + "NextActionButton/Label: label \"受取BOXへ\"", screen);
@@ -104,7 +99,7 @@ public class MissionTests
 			screen = play.Run("click HorizontalGrid/MissionItem02_Sweet/NextActionButton");
 			Assert.Contains("GetItemPanel(Clone)/ItemNameLabel: label \"[5c4a54]を　[f7398e]30[5c4a54]で購入しますか？\"", screen);
 			screen = play.Run("send Controller YesButtonScoreUpItemPopUp");
-			var form = Sent(play, "game_score_item_receive_api").Single().Form;
+			var form = play.Sent("game_score_item_receive_api").Single().Form;
 			Assert.Equal("7", form["item_id"]);
 			Assert.Equal("1004", form["m_story_id"]);
 			Assert.Contains("ラブ度40　⇒　[f7398e]100", screen);
@@ -117,7 +112,7 @@ public class MissionTests
 		{
 			play.Run("load 20", "click HorizontalGrid/MissionItem02_Sweet/NextActionButton");
 			string screen = play.Run("send Controller YesButtonScoreUpItemPopUp");
-			Assert.Empty(Sent(play, "game_score_item_receive_api"));
+			Assert.Empty(play.Sent("game_score_item_receive_api"));
 			Assert.Contains("が不足しています", screen);
 		}
 	}
@@ -147,8 +142,8 @@ public class MissionTests
 			Assert.Contains(Routes + "NextActionButton2/Label: label \"ダイヤで購入\"", screen);
 			Assert.Contains("Sweetルート[424e4c]に進みます", play.Run("click " + Routes + "NextActionButton"));
 			play.ClickCalling("OnMissionClear");
-			Assert.Equal("21", Sent(play, "dalsanix_story_mission_clear_api").Single().Form["m_story_condition_id"]);
-			Assert.NotEmpty(Sent(play, "dalsanix_story_start_api"));
+			Assert.Equal("21", play.Sent("dalsanix_story_mission_clear_api").Single().Form["m_story_condition_id"]);
+			Assert.NotEmpty(play.Sent("dalsanix_story_start_api"));
 		}
 	}
 
@@ -163,7 +158,7 @@ public class MissionTests
 			string screen = play.Run("load 51");
 			Assert.Contains("MissionTownFarmNormalItem(Clone)/RemainingPoint/PointLabel: label \"40\"", screen);
 			Assert.Contains("MissionTownFarmNormalItem(Clone)/NextActionButton/Label: label \"イベント畑へ\"", screen);
-			Assert.Empty(Sent(play, "dalsanix_story_mission_clear_api"));
+			Assert.Empty(play.Sent("dalsanix_story_mission_clear_api"));
 		}
 		replies["dalsanix_story_mission_api.json"] = farm.Replace("CLEAR", "true").Replace("USER", "120");
 		using (var play = new Play(replies))
@@ -171,10 +166,10 @@ public class MissionTests
 			play.Run("load 51");
 			List<int> built = Built();
 			play.Run("click HorizontalGrid/MissionTownFarmNormalItem(Clone)/NextActionButton", "wait 2");
-			Assert.Equal("23", Sent(play, "dalsanix_story_mission_clear_api").Single().Form["m_story_condition_id"]);
+			Assert.Equal("23", play.Sent("dalsanix_story_mission_clear_api").Single().Form["m_story_condition_id"]);
 			Assert.Equal(3, PlayerPrefs.GetInt("dalsanix_effect_type"));
 			Assert.Equal(53, built.First());
-			Assert.NotEmpty(Sent(play, "dalsanix_story_start_api"));
+			Assert.NotEmpty(play.Sent("dalsanix_story_start_api"));
 		}
 	}
 
@@ -220,7 +215,7 @@ public class MissionTests
 		using (var play = new Play())
 		{
 			string screen = play.Run("load 37", "send " + Check + " NormalRequestMissionPopUp");
-			Assert.Single(Sent(play, "town_mission_api"));
+			Assert.Single(play.Sent("town_mission_api"));
 			Assert.Contains("LeftConversationLabel: label \"ちゃん、部屋のほこりを3つ片付けてくれる？\"", screen);
 			play.Run("send " + Talk + " ConversationTap");
 			screen = play.Run("send " + Talk + " ConversationTap");
@@ -230,7 +225,7 @@ public class MissionTests
 			Assert.Equal(4, PlayerPrefs.GetInt("reqeust_mission_type_main"));
 
 			play.Run("click " + Request + "LeftButton");
-			Assert.Equal("11", Sent(play, "town_mission_clear_api").Single().Form["m_town_mission_id"]);
+			Assert.Equal("11", play.Sent("town_mission_clear_api").Single().Form["m_town_mission_id"]);
 			Assert.Equal(0, PlayerPrefs.GetInt("is_request_mission"));
 			Assert.Equal(150, PlayerPrefs.GetInt("appli_point"));
 			List<int> built = Built();
@@ -252,7 +247,7 @@ public class MissionTests
 			for (Transform t = icon.transform.parent; t != null; t = t.parent) path = t.name + "/" + path;
 			Assert.EndsWith("/MissionStartIcon", path);
 			string screen = play.Run("send " + path + " OnMissionStartIcon");
-			Assert.Single(Sent(play, "town_mission_api"));
+			Assert.Single(play.Sent("town_mission_api"));
 			Assert.Contains("LeftConversationLabel: label \"ちゃん、部屋のほこりを3つ片付けてくれる？\"", screen);
 			Assert.Empty(Host.Roots.SelectMany(g => g.GetComponentsInChildren<MissionStartIconController>()));
 		}
@@ -268,7 +263,7 @@ public class MissionTests
 			Assert.Contains(Request + "RequestMissionPopUpPet(Clone)/PetItemGrid/PetItem_0/RequestCountLabel: label \"2/2\"", screen);
 			Assert.Contains(Request + "RequestMissionPopUpPet(Clone)/PetItemGrid/PetItem_1/RequestCountLabel: label \"0/1\"", screen);
 			play.Run("click " + Request + "LeftButton");
-			Assert.Empty(Sent(play, "town_mission_clear_api"));
+			Assert.Empty(play.Sent("town_mission_clear_api"));
 			Assert.Equal(1, PlayerPrefs.GetInt("is_request_mission_daily"));
 		}
 	}
@@ -329,7 +324,7 @@ public class MissionTests
 		using (var play = new Play(device: Device("\"is_mission\": 1")))
 		{
 			Assert.DoesNotContain("MissionListButton", play.Run("load 37"));
-			Assert.NotEmpty(Sent(play, "story_mission_api"));
+			Assert.NotEmpty(play.Sent("story_mission_api"));
 		}
 	}
 }

@@ -16,7 +16,7 @@ public class MypageTests
 
 	static Stubs.GameServer.Request Sent(Play play, string api)
 	{
-		return play.Player.Server.Requests.LastOrDefault(r => r.Path == "/" + api);
+		return play.Sent(api).LastOrDefault();
 	}
 
 	[Fact]

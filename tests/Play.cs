@@ -64,6 +64,12 @@ public sealed class Play : IDisposable
 		return screen;
 	}
 
+	/// <summary>The requests the game sent to the API (or file) of that name, oldest first.</summary>
+	public Stubs.GameServer.Request[] Sent(string api)
+	{
+		return Player.Server.Requests.Where(r => r.Path.EndsWith("/" + api)).ToArray();
+	}
+
 	/// <summary>Clicks the active button that calls the method (a popup's yes button, wherever the popup keeps it).</summary>
 	public string ClickCalling(string method)
 	{

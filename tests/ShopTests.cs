@@ -15,11 +15,6 @@ public class ShopTests
 		return File.ReadAllText(Path.Combine(Path.GetDirectoryName(here), "..", "example", name));
 	}
 
-	static Stubs.GameServer.Request[] Sent(Play play, string api)
-	{
-		return play.Player.Server.Requests.Where(r => r.Path.EndsWith("/" + api)).ToArray();
-	}
-
 	/// <summary>PlayerPrefs that say the age was asked today (the coin shop asks it once a month).</summary>
 	static string AgeAsked(int ageType)
 	{
@@ -34,13 +29,13 @@ public class ShopTests
 		using (var play = new Play())
 		{
 			string screen = play.Run("load 4", OpenShop);
-			Assert.Equal("18", Sent(play, "avatar_shop_list_api").Single().Form["category_id"]);
+			Assert.Equal("18", play.Sent("avatar_shop_list_api").Single().Form["category_id"]);
 			Assert.Contains("ShopAvatarList/ShopAvatarItemList_001/ItemLabel: label \"リボンのワンピース\"", screen);
 			Assert.Contains("ShopAvatarList/ShopAvatarItemList_002/ItemPrice: label \"ペロ:50\\nダイヤ:500\"", screen);
 			Assert.Contains("Anchor/ShopTop/uispriteBtnFashion: sprite IconShopFashon\n", screen);
 
 			screen = play.Run("send ShopTop setShopTypeInterior");
-			Assert.Equal("2", Sent(play, "town_parts_shop_list_api").Single().Form["town_parts_category_type"]);
+			Assert.Equal("2", play.Sent("town_parts_shop_list_api").Single().Form["town_parts_category_type"]);
 			Assert.Contains("Anchor/ShopTop/uispriteBtnInterior: sprite IconShopInterior\n", screen);
 			Assert.Contains("Anchor/ShopTop/uispriteBtnFashion: sprite IconShopFashonG", screen);
 			Assert.Contains("ShopAvatarList/ShopAvatarItemList_001/ItemLabel: label \"木のテーブル\"", screen);
@@ -67,7 +62,7 @@ public class ShopTests
 		using (var play = new Play(null, AgeAsked(3)))
 		{
 			string screen = play.Run("load 4", OpenShop, "send ShopTop setShopTypeJewel");
-			var list = Sent(play, "shop_list_api").Single();
+			var list = play.Sent("shop_list_api").Single();
 			Assert.Equal("3", list.Form["payment_limit_type"]);
 			Assert.Equal("1", list.Form["item_category_type"]);
 			Assert.Contains("ShopCoinListPanel/ShopCoinListGrid/List_001/ItemLabel: label \"ダイヤ100個\"", screen);
@@ -75,8 +70,8 @@ public class ShopTests
 
 			play.Run("send ShopCoinListPanel/ShopCoinListGrid/List_001 OnButton");
 			// 課金プラグインは未払いで答える: 開始APIまでで、付与APIは呼ばれずダイヤも増えない
-			Assert.Single(Sent(play, "new_purchase_start_android_api"));
-			Assert.Empty(Sent(play, "new_purchase_finish_android_api"));
+			Assert.Single(play.Sent("new_purchase_start_android_api"));
+			Assert.Empty(play.Sent("new_purchase_finish_android_api"));
 			Assert.Equal(300, PlayerPrefs.GetInt("exchange_coin"));
 			Assert.False(GameObject.Find("ShopCoin").GetComponent<ShopCoinController>().IsPurchasing);
 		}
@@ -92,7 +87,7 @@ public class ShopTests
 			try
 			{
 				string screen = play.Run("load 4", OpenShop, "send ShopTop setShopTypeJewel", "send ShopCoinListPanel/ShopCoinListGrid/List_001 OnButton");
-				var finish = Sent(play, "new_purchase_finish_android_api").Single();
+				var finish = play.Sent("new_purchase_finish_android_api").Single();
 				Assert.Equal("DATA", finish.Form["purchase_data"]);
 				Assert.Equal("SIG", finish.Form["data_signature"]);
 				Assert.Equal(400, PlayerPrefs.GetInt("exchange_coin"));
@@ -108,12 +103,12 @@ public class ShopTests
 		using (var play = new Play())
 		{
 			play.Run("load 4", OpenShop, "send ShopTop setShopTypeJewel");
-			Assert.Empty(Sent(play, "shop_list_api"));
+			Assert.Empty(play.Sent("shop_list_api"));
 			string screen = play.Run("send ShopTop OnAgeCheckLow");
 			Assert.Contains("必ずお父さんやお母さんのおゆるしを\\nもらってから買ってください", screen);
 			Assert.Equal(1, PlayerPrefs.GetInt("age_type"));
 			play.Run("send ShopTop OnParentCheckPositive");
-			Assert.Equal("1", Sent(play, "shop_list_api").Single().Form["payment_limit_type"]);
+			Assert.Equal("1", play.Sent("shop_list_api").Single().Form["payment_limit_type"]);
 		}
 	}
 
@@ -126,7 +121,7 @@ public class ShopTests
 			string screen = play.Run("send ShopAvatarList/ShopAvatarItemList_001/ShopConfirmButton BtnAvatarConfirmBuy");
 			Assert.Contains("ConfirmLabel: label \"100ダイヤで本当に購入しますか？\"", screen);
 			screen = play.ClickCalling("OnConfirmBuy");
-			var buy = Sent(play, "avatar_shop_api").Single();
+			var buy = play.Sent("avatar_shop_api").Single();
 			Assert.Equal("501", buy.Form["m_self_item_id"]);
 			Assert.Equal("exchange_coin", buy.Form["payment_type"]);
 			Assert.Equal(200, PlayerPrefs.GetInt("exchange_coin"));
@@ -144,7 +139,7 @@ public class ShopTests
 			string screen = play.Run("send ShopAvatarList/ShopAvatarItemList_001/ShopConfirmButton BtnAvatarConfirmBuy");
 			Assert.Contains("[FF69B4]ダイヤが足りません", screen);
 			Assert.DoesNotContain("本当に購入しますか", screen);
-			Assert.Empty(Sent(play, "avatar_shop_api"));
+			Assert.Empty(play.Sent("avatar_shop_api"));
 		}
 	}
 
@@ -201,7 +196,7 @@ public class ShopTests
 			screen = play.Run("send ShopAvatar OnDiamond");
 			Assert.Contains("ダイヤでお部屋を増やしますか？", screen);
 			screen = play.Run("send ShopAvatar OnExtendDiamond");
-			Assert.Equal("exchange_coin", Sent(play, "town_main_expansion_api").Single().Form["payment_type"]);
+			Assert.Equal("exchange_coin", play.Sent("town_main_expansion_api").Single().Form["payment_type"]);
 			Assert.Contains("お部屋が増えたよ！", screen);
 			Assert.Equal(290, PlayerPrefs.GetInt("exchange_coin"));
 		}
@@ -218,13 +213,13 @@ public class ShopTests
 		using (var play = new Play())
 		{
 			string screen = play.Run("load 4", OpenShop, "send ShopTop setShopTypeSpecial");
-			Assert.Equal("109,113,116,136", Sent(play, "coin_exchange_item_list_api").Single().Form["exchange_type"]);
+			Assert.Equal("109,113,116,136", play.Sent("coin_exchange_item_list_api").Single().Form["exchange_type"]);
 			Assert.Contains("ShopAvatarList/ShopSpecialList_001/ItemPurchaseLimit: label \"【お1人様3個まで】\"", screen);
 			Assert.Contains("ShopAvatarList/ShopSpecialList_002/ItemPrice: label \"ペロ:500\"", screen);
 			screen = play.Run("send ShopAvatarList/ShopSpecialList_001 OnButton", "send ShopAvatarList/ShopSpecialList_001/ShopConfirmButton BtnSetItemConfirmBuy");
 			Assert.Contains("DetailLabel: label \"所持数:2\\n値段:100ダイヤ\"", screen);
 			screen = play.ClickCalling("OnItemConfirmBuy");
-			Assert.Equal("31", Sent(play, "coin_exchange_api").Single().Form["m_coin_exchange_item_id"]);
+			Assert.Equal("31", play.Sent("coin_exchange_api").Single().Form["m_coin_exchange_item_id"]);
 			Assert.Contains("ShopChangeStockBoxWindow/ItemLabel: label \"「ラブパス5枚セット」\"", screen);
 			Assert.Equal(299, PlayerPrefs.GetInt("exchange_coin"));
 		}
@@ -250,19 +245,19 @@ public class ShopTests
 		using (var play = new Play())
 		{
 			string screen = play.Run("load 4", OpenShop, "send ShopTop setShopTypeCloset");
-			Assert.Equal("3", Sent(play, "coin_exchange_item_list_api").Single().Form["exchange_type"]);
+			Assert.Equal("3", play.Sent("coin_exchange_item_list_api").Single().Form["exchange_type"]);
 			Assert.Contains("ShopCloset/ShopClosetList/List_001/ItemLabel: label \"5 着分\"", screen);
 			Assert.Contains("ShopCloset/ShopClosetList/List_002/ItemPrice: label \"ダイヤ400 個\"", screen);
 			screen = play.Run("send ShopCloset/ShopClosetList/List_001 OnButton");
 			Assert.Contains("クローゼットを5 拡張しますか？", screen);
 			screen = play.ClickCalling("OnConfirmExchange");
-			Assert.Equal("31", Sent(play, "coin_exchange_api").Single().Form["m_coin_exchange_item_id"]);
+			Assert.Equal("31", play.Sent("coin_exchange_api").Single().Form["m_coin_exchange_item_id"]);
 			Assert.Contains("クローゼットを5 拡張しました", screen);
 
 			// 400ダイヤの枠: 手持ち299では交換せず、ダイヤの購入を勧める
 			screen = play.Run("send ShopCloset/ShopClosetList/List_002 OnButton");
 			Assert.Contains("[FF69B4]ダイヤが足りません", screen);
-			Assert.Single(Sent(play, "coin_exchange_api"));
+			Assert.Single(play.Sent("coin_exchange_api"));
 		}
 	}
 	[Fact]
@@ -274,14 +269,14 @@ public class ShopTests
 			Assert.Contains("ShopStory/seriesGrid/00/labelSeriesTitle: label \"初恋シリーズ\"", screen);
 			Assert.Contains("ShopStory/seriesGrid/01/labelSeriesTitle: label \"夏休みシリーズ\"", screen);
 			screen = play.Run("send ShopStory/seriesGrid/00 OnTap");
-			Assert.Equal("1", Sent(play, "story_shop_list_api").Single().Form["m_story_shop_series_id"]);
+			Assert.Equal("1", play.Sent("story_shop_list_api").Single().Form["m_story_shop_series_id"]);
 			Assert.Contains("ShopStory/scrollList/0011/labelStoryTitle: label \"『約束の場所』\"", screen);
 			Assert.Contains("ShopStory/scrollList/0011/spriteBackground: sprite Bg_BuyStory_G", screen);
 
 			screen = play.Run("send ShopStory/scrollList/0011 OnTap");
 			Assert.Contains("Text: label \"[5c4a54]を　　100で本当に購入しますか？\"", screen);
 			screen = play.Run("send ShopStory SendRequestBuyStory");
-			Assert.Equal("11", Sent(play, "story_shop_receive_api").Single().Form["m_story_shop_id"]);
+			Assert.Equal("11", play.Sent("story_shop_receive_api").Single().Form["m_story_shop_id"]);
 			Assert.Equal(200, PlayerPrefs.GetInt("exchange_coin"));
 			Assert.Contains("ShopStory/scrollList/0011/spriteBackground: sprite Bg_BuyStory\n", screen);
 
@@ -305,7 +300,7 @@ public class ShopTests
 		{
 			string screen = play.Run("load 4", OpenShop, "send ShopTop setShopTypeStory", "send ShopStory/seriesGrid/00 OnTap", "send ShopStory/scrollList/0011 OnTap", "send ShopStory SendRequestBuyStory");
 			Assert.Contains("が不足しています", screen);
-			Assert.Empty(Sent(play, "story_shop_receive_api"));
+			Assert.Empty(play.Sent("story_shop_receive_api"));
 			Assert.Equal(50, PlayerPrefs.GetInt("exchange_coin"));
 		}
 	}
@@ -333,7 +328,7 @@ public class ShopTests
 			Tap(play, "SelfAvatarList/SelfAvatarListBlock(Clone)/Panel/2");
 			Assert.Equal("503", avatar.IsAppliPutDictionary["7"]);
 			play.Run("send SelfAvatarList OnDecisionButton");
-			var sent = Sent(play, "avatar_closet_change_all_api").Single().Form;
+			var sent = play.Sent("avatar_closet_change_all_api").Single().Form;
 			Assert.Equal("0", sent["closet[503]"]);
 			Assert.Equal("1", sent["closet[501]"]);
 			// 保存後はサーバーの着用中(puton_item)で着せ直す
@@ -377,7 +372,7 @@ public class ShopTests
 			play.Run("wait 1");
 			Assert.True(GameObject.Find("PopUpWindowPanel(Clone)/DropButton").GetComponent<BoxCollider>().enabled);
 			string screen = play.Run("send PopUpWindowPanel(Clone) OnDropBtn", "send PopUpWindowPanel(Clone) OnYesBtn");
-			var sent = Sent(play, "avatar_closet_delete_api").Single().Form;
+			var sent = play.Sent("avatar_closet_delete_api").Single().Form;
 			Assert.Equal("503", sent["item_id"]);
 			Assert.Equal("9003", sent["closet_item_id"]);
 			Assert.Equal("2", sent["delete_num"]);

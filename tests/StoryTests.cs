@@ -34,7 +34,7 @@ public class StoryTests
 
 	static string[] Sent(Play play, string api)
 	{
-		return play.Player.Server.Requests.Where(r => r.Path.EndsWith("/" + api)).Select(r => r.Body).ToArray();
+		return play.Sent(api).Select(r => r.Body).ToArray();
 	}
 
 	[Fact]

@@ -11,11 +11,6 @@ public class TownLivingTests
 	const string Bar = "Anchor/StatusBarAndMenuBar(Clone)";
 	const string Talk = "MissionCheckController(Clone)/AnchorParent/CharaConversationPanel";
 
-	static Stubs.GameServer.Request[] Sent(Play play, string api)
-	{
-		return play.Player.Server.Requests.Where(r => r.Path.EndsWith("/" + api)).ToArray();
-	}
-
 	static Town.TownMainConfig.UpdateMode Mode()
 	{
 		return GameObject.Find("TownMainController").GetComponent<Town.Main.TownMainController>().GetUpdateMode();
@@ -50,7 +45,7 @@ public class TownLivingTests
 			sofa.SendMessage("OnPress", true);
 			sofa.SendMessage("OnPress", false);
 			play.Run("click " + Floor + "f3/Interior");
-			var sent = Assert.Single(Sent(play, "town_parts_change_api"));
+			var sent = Assert.Single(play.Sent("town_parts_change_api"));
 			Assert.Equal("101", sent.Form["town_parts_list[0][u_town_parts_id]"]);
 			Assert.Equal("f3", sent.Form["town_parts_list[0][area_name]"]);
 			Assert.Equal("f1", PlayerPrefs.GetString("free_floor_one_area"));
@@ -87,7 +82,7 @@ public class TownLivingTests
 			OpenSofa(play);
 			Assert.Contains("ソファを\\nインテリア倉庫に戻しますか？", play.Run("send " + Sofa + " OnPutButton"));
 			play.ClickCalling("OnPutYes");
-			var sent = Assert.Single(Sent(play, "town_parts_set_api"));
+			var sent = Assert.Single(play.Sent("town_parts_set_api"));
 			Assert.Equal("u_town_parts_status_id=11&area=f1&is_puton=put_off&area_category_type=2&town_open_number=1", sent.Body);
 			Assert.Single(Interiors());
 			Assert.Equal("f1", PlayerPrefs.GetString("free_floor_one_area"));
@@ -100,7 +95,7 @@ public class TownLivingTests
 			OpenSofa(play);
 			play.Run("send " + Sofa + " OnPutButton");
 			Assert.Contains("ItemNameLabel: label \"木のテーブル\"", play.ClickCalling("OnShowItemInterior"));
-			Assert.Empty(Sent(play, "town_parts_set_api"));
+			Assert.Empty(play.Sent("town_parts_set_api"));
 		}
 	}
 
@@ -112,7 +107,7 @@ public class TownLivingTests
 			OpenSofa(play);
 			Assert.Contains("インテリアを売りますか？", play.Run("send " + Sofa + " OnSellButton"));
 			string screen = play.ClickCalling("OnSellYes");
-			Assert.Equal("u_town_parts_id=101", Assert.Single(Sent(play, "town_parts_delete_api")).Body);
+			Assert.Equal("u_town_parts_id=101", Assert.Single(play.Sent("town_parts_delete_api")).Body);
 			Assert.Contains("StatusBar/PtLabel: label \"150\"", screen);
 			Assert.Single(Interiors());
 		}
@@ -128,7 +123,7 @@ public class TownLivingTests
 			play.Run("load 1", "load 37", "send " + Bar + " OnItemBtn", Place);
 			Assert.Equal(Town.TownMainConfig.UpdateMode.Item, Mode());
 			play.Run("click " + Floor + "f2/Interior");
-			var sent = Assert.Single(Sent(play, "town_parts_set_api"));
+			var sent = Assert.Single(play.Sent("town_parts_set_api"));
 			Assert.Equal("501", sent.Form["u_town_parts_id"]);
 			Assert.Equal("f2", sent.Form["area"]);
 			Assert.Equal("put_on", sent.Form["is_puton"]);
@@ -154,7 +149,7 @@ public class TownLivingTests
 			Assert.Contains("TitleLable: label \"[5c4a54]お部屋を拡張しますか？[5c4a54]\"", play.Run("load 1", "load 37", Extend + "OnExtendButton"));
 			Assert.Contains("を5消費します。", play.Run(Extend + "OnDiamond"));
 			string screen = play.ClickCalling("OnExtendDiamond");
-			Assert.Equal("payment_type=exchange_coin", Assert.Single(Sent(play, "town_main_expansion_api")).Body);
+			Assert.Equal("payment_type=exchange_coin", Assert.Single(play.Sent("town_main_expansion_api")).Body);
 			Assert.Contains("お部屋が増えたよ！", screen);
 			Assert.Contains("StatusBar/JewelLabel: label \"290\"", screen);
 			play.ClickCalling("ExtendRoomOk");
@@ -182,7 +177,7 @@ public class TownLivingTests
 		using (var play = new Play())
 		{
 			Assert.Contains("PULabel(Clone): label \"変更しました。\"", ChangeWall(play));
-			Assert.Equal("area_category_type=2&town_open_number=0&is_puton=1&u_town_parts_wall_id=301", Assert.Single(Sent(play, "town_parts_wall_set_api")).Body);
+			Assert.Equal("area_category_type=2&town_open_number=0&is_puton=1&u_town_parts_wall_id=301", Assert.Single(play.Sent("town_parts_wall_set_api")).Body);
 			Assert.Equal(2002, GameObject.Find("TownMainData").GetComponent<Town.Main.TownMainData>().TownWallMHouseItemID);
 		}
 		var refused = new Dictionary<string, string> { { "town_parts_wall_set_api.json", Play.Example("town_parts_wall_set_api.json").Replace("\"is_success\": true", "\"is_success\": false") } };
@@ -242,7 +237,7 @@ public class TownLivingTests
 			play.Run("load 1", "send Top StartButton", "load 33", "send TownMap OnHisRoomSoichi");
 			Assert.NotEmpty(Host.Roots.SelectMany(g => g.GetComponentsInChildren<Transform>()).Where(t => t.name == "HisRoomTutorialPanel(Clone)"));
 			play.ClickCalling("UpdateTutorialStatus");
-			Assert.Equal("tutorial_status_id=13&tutorial_status=1", Assert.Single(Sent(play, "tutorial_status_update_api")).Body);
+			Assert.Equal("tutorial_status_id=13&tutorial_status=1", Assert.Single(play.Sent("tutorial_status_update_api")).Body);
 			Assert.False(UserData.IsFirstCharaRoom);
 			play.Run("load 33", "send TownMap OnHisRoomSoichi");
 			Assert.Empty(Host.Roots.SelectMany(g => g.GetComponentsInChildren<Transform>()).Where(t => t.name == "HisRoomTutorialPanel(Clone)"));

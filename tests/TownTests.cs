@@ -45,7 +45,7 @@ public class TownTests
 			// 掃除は端末のDBに溜まり、画面を出る時にまとめて送られる
 			Assert.DoesNotContain(Paths(play), p => p.EndsWith("/town_parts_count_up_api"));
 			play.Run("load 33");
-			var sent = play.Player.Server.Requests.Single(r => r.Path.EndsWith("/town_parts_count_up_api"));
+			var sent = play.Sent("town_parts_count_up_api").Single();
 			Assert.Equal("101", sent.Form["town_parts_list[0][u_town_parts_id]"]);
 		}
 	}
@@ -125,7 +125,7 @@ public class TownTests
 			// 600秒を300秒のアイテムで縮める: 2個で完成
 			Assert.Contains("UseTimeShortItemPanel(Clone)/MessageLabel: label \"あと2個使用すると完成するよ！\"", screen);
 			play.Run("send " + Popup + "/UseTimeShortItemPanel(Clone) OnUseButton", "click " + Popup + "/UseTimeShortCheckPanel(Clone)/YesButton");
-			var sent = play.Player.Server.Requests.Single(r => r.Path.EndsWith("/time_short_api"));
+			var sent = play.Sent("time_short_api").Single();
 			Assert.Equal("2", sent.Form["count"]);
 			Assert.Equal("41", sent.Form["m_item_id"]);
 			Assert.Equal(((int)Config.TimeShortScreenType.TownAtelier).ToString(), sent.Form["screen_type"]);
@@ -158,7 +158,7 @@ public class TownTests
 			// 収穫: トマトの10ペロ+ランク4
 			Assert.Equal(114, PlayerPrefs.GetInt("appli_point"));
 			play.Run("load 33");
-			var sent = play.Player.Server.Requests.Single(r => r.Path.EndsWith("/town_farm_touch_crop_api"));
+			var sent = play.Sent("town_farm_touch_crop_api").Single();
 			Assert.Equal("1", sent.Form["area[1][area_id]"]);
 			Assert.Equal("14", sent.Form["total_appli_point"]);
 		}
@@ -186,7 +186,7 @@ public class TownTests
 			string screen = play.Run("load 1", "load 35", "click " + Farm + "/Area_003");
 			Assert.Contains("ラブダイヤ【50】", screen);
 			screen = play.Run("click TownFarmController/MenuAnchor/PopUpWindowDNGUI(Clone)/PUYesButton(Clone)");
-			Assert.Equal("exchange_coin", play.Player.Server.Requests.Single(r => r.Path.EndsWith("/town_farm_expansion_api")).Form["payment_type"]);
+			Assert.Equal("exchange_coin", play.Sent("town_farm_expansion_api").Single().Form["payment_type"]);
 			Assert.Contains("label \"畑を拡張しました！\"", screen);
 			Assert.Contains(Farm + "/Area_004: sprite BtnFarmExtend", screen);
 		}
@@ -215,11 +215,11 @@ public class TownTests
 			GameObject dog = GameObject.Find("TownFarmController/PetAreaList0/Dog");
 			pets.OnTouched(dog);
 			play.Run("show");
-			Assert.Single(play.Player.Server.Requests, r => r.Path.EndsWith("/town_farm_touch_pet_api"));
+			Assert.Single(play.Sent("town_farm_touch_pet_api"));
 			// お手伝いのあとはお休み中: 二度目は通信しない
 			pets.OnTouched(dog);
 			play.Run("show");
-			Assert.Single(play.Player.Server.Requests, r => r.Path.EndsWith("/town_farm_touch_pet_api"));
+			Assert.Single(play.Sent("town_farm_touch_pet_api"));
 		}
 	}
 
@@ -238,7 +238,7 @@ public class TownTests
 			Assert.Contains("Anchor/MateMainLabel/MateMainLabelCount: label \"あと2回お手伝い出来るよ。\"", screen);
 			// お手伝いは仲間一覧に戻った時に送られる
 			Assert.StartsWith("scene 5 MateList", play.Run("send TownMainController ToMateList", "wait 3"));
-			var sent = play.Player.Server.Requests.Single(r => r.Path.EndsWith("/mate_town_parts_count_up_api"));
+			var sent = play.Sent("mate_town_parts_count_up_api").Single();
 			Assert.Equal("101", sent.Form["town_parts_list[1][u_town_parts_id]"]);
 		}
 	}
@@ -265,7 +265,7 @@ public class TownTests
 			Assert.DoesNotContain(Paths(play), p => p.EndsWith("/dalsanix_mate_town_farm_touch_crop_api"));
 			string screen = play.Run("click " + MateFarm + "/EventArea_003/FarmPointIcon(Clone)");
 			Assert.Contains("MateFarmLabel/MateMainLabelCount: label \"あと0回お手伝いできるよ\"", screen);
-			var sent = play.Player.Server.Requests.Single(r => r.Path.EndsWith("/dalsanix_mate_town_farm_touch_crop_api"));
+			var sent = play.Sent("dalsanix_mate_town_farm_touch_crop_api").Single();
 			Assert.Equal("703", sent.Form["area_list[2][u_fes_town_farm_id]"]);
 			Assert.Equal(30, PlayerPrefs.GetInt("dalsanix_mate_assist_point"));
 		}
@@ -301,7 +301,7 @@ public class TownTests
 			play.Run("send TownContainer/AvatarArea/1 OnPartyItemIcon", "send TownContainer/AvatarArea/2 OnPartyItemIcon", "send TownContainer/AvatarArea/Doc OnPartyItemIcon");
 			// party_play_limit_time 30秒
 			string screen = play.Run("wait 30");
-			var sent = play.Player.Server.Requests.Single(r => r.Path.EndsWith("/town_home_party_item_receive_api"));
+			var sent = play.Sent("town_home_party_item_receive_api").Single();
 			Assert.Equal("2", sent.Form["town_score"]);
 			Assert.Equal("0", sent.Form["appli_point"]);
 			Assert.Equal("1", sent.Form["pet_item"]);
@@ -343,7 +343,7 @@ public class TownTests
 			Assert.Equal(37, Application.loadedLevel);
 			Assert.False(GameObject.Find(FreeFloor + "/ArrowDown") == null);
 			play.Run("click " + FreeFloor);
-			var sent = play.Player.Server.Requests.Single(r => r.Path.EndsWith("/stock_town_parts_set_api"));
+			var sent = play.Sent("stock_town_parts_set_api").Single();
 			Assert.Equal("f2", sent.Form["area"]);
 			Assert.Equal("1005", sent.Form["m_house_item_id"]);
 			Assert.Equal("102", sent.Form["u_stock_id"]);
@@ -383,7 +383,7 @@ public class TownTests
 			string screen = play.Run("send " + Sofa + "/LivingUpIcon OnGradeUpAchieve");
 			Assert.Contains("CoinInfo: label \"[5c4a54]10でグレードアップできます[5c4a54]\"", screen);
 			play.Run("send " + Sofa + " OnOkGradeUp");
-			Assert.Equal("101", play.Player.Server.Requests.Single(r => r.Path.EndsWith("/town_parts_grade_up_start_api")).Form["u_town_parts_id"]);
+			Assert.Equal("101", play.Sent("town_parts_grade_up_start_api").Single().Form["u_town_parts_id"]);
 			Assert.False(GameObject.Find(Sofa + "/ProgressBarIcon") == null);
 			Assert.Equal(90, PlayerPrefs.GetInt("appli_point"));
 		}
@@ -412,7 +412,7 @@ public class TownTests
 			Host.Frame();
 			Assert.NotEmpty(All<Town.Main.Butterfly>());
 			play.Run("click PinchPanel/Butterfly");
-			Assert.Equal("10", play.Player.Server.Requests.Single(r => r.Path.EndsWith("/town_main_tap_butterfly_api")).Form["town_fever_score"]);
+			Assert.Equal("10", play.Sent("town_main_tap_butterfly_api").Single().Form["town_fever_score"]);
 			Assert.Equal(15f, PlayerPrefs.GetFloat("town_fever_score"));
 		}
 	}

@@ -27,7 +27,7 @@ public class WayInTests
 
 	static Stubs.GameServer.Request Sent(Play play, string api)
 	{
-		return play.Player.Server.Requests.LastOrDefault(r => r.Path == "/" + api);
+		return play.Sent(api).LastOrDefault();
 	}
 
 	[Fact]
