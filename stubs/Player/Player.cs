@@ -25,7 +25,8 @@ namespace Stubs
 		/// <summary>The prefabs that hold scripts (a line "Resources/path[>child...] Script... [Field=N]" in scenes.txt): their placeholders get them;
 		/// Field=N (on a scene line too) fills the script's array field with N child slots (Field0...), as the prefab's saved list would
 		/// (a field that is no array gets the number itself, as a saved value);
-		/// Field=Child[:Script...] points the field at the prefab's child of that name (@Path: the prefab at that Resources path; /Path: the scene's object there), holding those scripts.</summary>
+		/// Field=Child[:Script...] points the field at the prefab's child of that name (@Path: the prefab at that Resources path; /Path: the scene's object there), holding those scripts;
+		/// /Path,/Path... fills an array field with those scene objects; a text or enum field takes the word itself (Field=Text, Field=EnumMember).</summary>
 		readonly List<string[]> prefabs = new List<string[]>();
 
 		/// <summary>The server stand-in that the game talks to.</summary>
@@ -135,12 +136,23 @@ namespace Stubs
 				if (child[0].StartsWith("/"))
 				{
 					Component owner2 = c;
-					Type type2 = f.FieldType;
+					Type type2 = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType;
 					later.Add(() =>
 					{
-						GameObject at = At(child[0]);
-						if (at != null) f.SetValue(owner2, type2 == typeof(GameObject) ? at : (object)at.GetComponent(type2));
+						object[] found = child[0].Split(',').Select(At).Where(at => at != null)
+							.Select(at => type2 == typeof(GameObject) ? at : (object)at.GetComponent(type2)).ToArray();
+						if (!f.FieldType.IsArray && found.Length > 0) f.SetValue(owner2, found[0]);
+						if (!f.FieldType.IsArray) return;
+						Array all = Array.CreateInstance(type2, found.Length);
+						Array.Copy(found, all, found.Length);
+						f.SetValue(owner2, all);
 					});
+					continue;
+				}
+				if (f.FieldType == typeof(string) || f.FieldType.IsEnum)
+				{
+					string text = word.Substring(eq + 1);
+					f.SetValue(c, f.FieldType.IsEnum ? Enum.Parse(f.FieldType, text) : text);
 					continue;
 				}
 				if (!int.TryParse(child[0], out count))
