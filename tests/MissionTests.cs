@@ -234,6 +234,27 @@ public class MissionTests
 		}
 	}
 
+	const string Cleared = Check + "/AnchorParent/RequestMissionPopUpClear(Clone)/";
+
+	[Fact]
+	public void AClearedRequestShowsItsRewardsAndAfterTheTutorialsLastTalkShowsThemAgainUntitled()
+	{
+		string clear = Play.Example("town_mission_clear_api.json").Replace("\"tutorial_finish_flag\": 0", "\"tutorial_finish_flag\": 1, \"sns_id\": \"1000001\", "
+			+ "\"active_mission_list\": {\"1\": {\"comment_list\": {\"1\": {\"chara_id\": 1, \"chara_position\": 2, \"chara_animation\": 1, \"body\": \"ありがとう！\", \"m_route_id\": 1, \"chara_avatar_id\": \"1\"}}}}");
+		using (var play = new Play(new Dictionary<string, string> { { "town_mission_clear_api.json", clear } }))
+		{
+			play.Run("load 37", "send " + Check + " NormalRequestMissionPopUp", "send " + Talk + " ConversationTap", "send " + Talk + " ConversationTap");
+			Assert.Contains(Cleared + "GetItemLabel: label \"[5c4a54]ペロ[f7398e]×50\\n[5c4a54]ダイヤ[f7398e]×5\"", play.Run("click " + Request + "LeftButton"));
+			Assert.Contains("LeftConversationLabel: label \"ありがとう！\"", play.Run("click " + Cleared + "EndButton"));
+			play.Run("send " + Talk + " ConversationTap");
+			Transform again = Host.Roots.SelectMany(g => g.GetComponentsInChildren<Story.Mission.RequestMissionPopUpClear>()).Last().transform;
+			Assert.False(again.Find("GetItemTitleLabel").gameObject.activeSelf);
+			List<int> built = Built();
+			play.Run("click " + Cleared + "MissionCloseButton");
+			Assert.Equal(new[] { 37 }, built);
+		}
+	}
+
 	[Fact]
 	public void ARequestMissionPutsItsIconOverItsCharasAvatarWhichOpensTheRequest()
 	{
