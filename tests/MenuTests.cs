@@ -167,4 +167,19 @@ public class MenuTests
 			Assert.False(bgm.isPlaying);
 		}
 	}
+
+	[Fact]
+	public void ScenesNamedAsTheBgmTablesKeysPlayItsBgm()
+	{
+		using (var play = new Play())
+		{
+			play.Run("load 1");
+			AudioSource bgm = GameObject.Find("sceneBGMObject/BGMPlayer").GetComponent<AudioSource>();
+			foreach (var scene in new[] { (37, "bgm01"), (35, "bgm01"), (56, "bgm08"), (19, "bgm01"), (44, "bgm06"), (8, "bgm06") })
+			{
+				play.Run("load " + scene.Item1);
+				Assert.Equal(scene.Item2, bgm.clip.name);
+			}
+		}
+	}
 }

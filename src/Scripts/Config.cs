@@ -431,17 +431,17 @@ public static class Config
 		GachaSheet = 32,					// コレクションシート
 		TownMap = 33,						// マップ
 		Map = 33,
+		DalsanixCycleType1Farm = 35,		// 文化祭1回戦作業パートトップ（イベント畑 = ファーム）: TownFarm の前に置くと Enum.GetName(35) はシーン名 TownFarm
 		TownFarm = 35,						// ファーム
-		DalsanixCycleType1Farm = 35,		// 文化祭1回戦作業パートトップ（イベント畑 = ファーム）
+		House = 37,							// タウン: TownMain の前に置くと Enum.GetName(37) はシーン名 TownMain
 		TownMain = 37,						// リビング
-		House = 37,							// タウン
 		MateMypage = 38,					// 仲間マイページ
 		CollectionVoiceCharaList = 41,		// ボイス キャラ選択
 		CollectionVoiceList = 42,			// ボイス選択
 		TownMainMate = 43,					// 仲間リビング
 		HouseFriend = 43,					// タウン（仲間）
+		DalsanixCycleType1My = 44,			// DalsanixMypage の前に置くと Enum.GetName(44) はシーン名 DalsanixMypage
 		DalsanixMypage = 44,				// イベントマイページ
-		DalsanixCycleType1My = 44,
 		DalsanixStoryDownLoad = 48,			// イベントストーリーDL
 		DalsanixStoryPlay = 49,				// イベントストーリー再生
 		DalsanixMenu = 52,					// イベントメニュー
