@@ -215,13 +215,31 @@ public class StoryTests
 		}
 	}
 	[Fact]
+	public void EventResultRefillsTheTicketsInTheEventsOwnRefillThenStartsTheNextEventStory()
+	{
+		string start = File.ReadAllText(Example("dalsanix_story_start_api.json"));
+		string none = start.Replace("\"dalsanix_story_status\": 0", "\"dalsanix_story_status\": 1").Replace("\"charge_ticket_count\": 0", "\"charge_ticket_count\": 3");
+		const string EventRefill = "Anchor/DalsanixPopUpWindowDNGUI(Clone)/FillupStoryTicket(Clone)";
+		using (var play = new Play(new Dictionary<string, string> { { "dalsanix_story_start_api.json", none } }, Device("\"reg_step\":10", Named)))
+		{
+			Assert.Contains(EventRefill + "/ChargeTicketCount: label \"1\"", play.Run("load 50", "send Controller OnClickControlButton"));
+			play.Run("send " + EventRefill + " OnClickBtnMinus", "send " + EventRefill + " OnClickBtnOk");
+			Assert.Empty(Sent(play, "charge_ticket_count_api"));
+			play.Run("send " + EventRefill + " OnClickBtnPlus", "send " + EventRefill + " OnClickBtnOk");
+			Assert.Equal(new[] { "charge_ticket_count=1" }, Sent(play, "charge_ticket_count_api"));
+			File.WriteAllText(Path.Combine(play.Data, "dalsanix_story_start_api.json"), start);
+			Assert.StartsWith("scene 49", play.ClickCalling("gotoNextStory"));
+		}
+	}
+
+	[Fact]
 	public void EventResultAfterASecretEndPlaysTheSecretStory()
 	{
 		using (var play = new Play(null, Device("\"reg_step\":10", Named)))
 		{
 			AppData.isDalsanixSecretOpen = true;
 			AppData.dalsanixSecretEndStoryAlbumId = 9;
-			string screen = play.Run("load 50", "send DalsanixStoryResult OnClickControlButton");
+			string screen = play.Run("load 50", "send Controller OnClickControlButton");
 			AppData.isDalsanixSecretOpen = false;
 			Assert.Equal(new[] { "m_story_album_id=9&secret_flag=True" }, Sent(play, "story_collection_play_api"));
 			Assert.StartsWith("scene 49", screen);

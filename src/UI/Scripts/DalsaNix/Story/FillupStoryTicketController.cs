@@ -63,7 +63,7 @@ namespace Dalsanix.Story {
         #region 初期化
         private void Awake() {
             switch (Application.loadedLevel) {
-                case 19:
+                case 50:
                     objStoryResultController = GameObject.Find("Controller").gameObject;
                     break;
 
@@ -270,7 +270,7 @@ namespace Dalsanix.Story {
         #region ストーリーを再生する場合の遷移処理
         private void gotoNextStory() {
             switch (Application.loadedLevel) {
-                case 19:
+                case 50:
                     objStoryResultController.GetComponent<StoryResultController>().OnClickControlButton();
                     break;
 

@@ -247,7 +247,7 @@ public class StoryResultPopupManager : UnityEngine.MonoBehaviour {
 		objPopup.SendMessage( "PUCloseButtonMethodSetter", "OnCloseButton" );
 		objPopup.SendMessage( "PUCloseButtonObjectSetter", gameObject );
 		objPopup.SendMessage("SetSize", "Large");
-		objPopup.SendMessage("PUGameObject", "Story/FillupStoryTicket");
+		objPopup.SendMessage("PUGameObject", "Dalsanix/Story/FillupStoryTicket");
 		objPopup.SendMessage("Active", true);
 	}
 
