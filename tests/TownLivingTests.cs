@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -10,6 +11,7 @@ public class TownLivingTests
 	const string Sofa = Floor + "f1/Interior";
 	const string Bar = "Anchor/StatusBarAndMenuBar(Clone)";
 	const string Talk = "MissionCheckController(Clone)/AnchorParent/CharaConversationPanel";
+	const string Room = "TownHisRoom/HisRoomObject";
 
 	static Town.TownMainConfig.UpdateMode Mode()
 	{
@@ -241,6 +243,32 @@ public class TownLivingTests
 			Assert.False(UserData.IsFirstCharaRoom);
 			play.Run("load 33", "send TownMap OnHisRoomSoichi");
 			Assert.Empty(Host.Roots.SelectMany(g => g.GetComponentsInChildren<Transform>()).Where(t => t.name == "HisRoomTutorialPanel(Clone)"));
+		}
+	}
+
+	[Fact]
+	public void ARoomObjectShowsItsIllustrationDetailAndVoiceAndTheAvatarComesBackButOneWithNoIllustrationStays()
+	{
+		using (var play = new Play())
+		{
+			// ボイスはタイトルのダウンロードが端末の Audio に置いたもの
+			Directory.CreateDirectory(Path.Combine(play.Device, "Audio"));
+			File.WriteAllBytes(Path.Combine(play.Device, "Audio", "v_ks_101.mp3"), new byte[0]);
+			play.Run("load 1", "send Top StartButton", "load 33", "send TownMap OnHisRoomSoichi");
+			Assert.Equal("route_id=2", Assert.Single(play.Sent("town_his_room_top_api")).Body);
+			GameObject avatar = GameObject.Find("CharaAvatar");
+			Assert.Contains(Room + "1/MessageLabel: label \"文化祭で弾いたギター。今でも時々弾いてるんだ。\"", play.Run("click " + Room + "1"));
+			Transform still = GameObject.Find(Room + "1/StillPanel").transform;
+			Assert.NotNull(still.GetComponent<UITexture>().mainTexture);
+			Assert.Equal(new Vector3(150, -60, -110), still.localPosition);
+			Assert.Equal("v_ks_101", GameObject.Find("SEPlayer").GetComponent<AudioSource>().clip.name);
+			Assert.False(avatar.activeSelf);
+			play.Run("send " + Room + "1 StillBackBtn");
+			Assert.True(avatar.activeSelf);
+			// イラストのない本棚はタップしても何も出さず、読み込み中のまま待ち続けない
+			Assert.DoesNotContain("MessageLabel", play.Run("click " + Room + "3"));
+			Assert.DoesNotContain(Host.Roots.SelectMany(g => g.GetComponentsInChildren<Transform>()), t => t.name == "LoadingAnimation(Clone)");
+			Assert.True(avatar.activeSelf);
 		}
 	}
 }

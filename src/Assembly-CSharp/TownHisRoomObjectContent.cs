@@ -332,7 +332,7 @@ public class TownHisRoomObjectContent : MonoBehaviour
     {
 		if (illust != string.Empty)
 		{
-			string illustURL = "http://assets.example/img/hisroom/" + illust + ".png";
+			string illustURL = ApiConfig.ServerUrl + "img/hisroom/" + illust + ".png";
 	        
 			//オブジェクトを取得する
 			UITexture objectIllustTexture = gameObject.transform.FindChild ("StillPanel").GetComponent<UITexture>();
