@@ -89,7 +89,10 @@ public class CollectionTests
 		using (var play = new Play())
 		{
 			Assert.Contains("pager/CurrentPage: label \"1/2\"", play.Run("load 7", "send CollectionIllustCharaList OnButtonIcon @Chara"));
-			Assert.Contains("pager/CurrentPage: label \"2/2\"", play.Run("send CollectionIllustListController setPage 2", "send CollectionIllustListController OnPager"));
+			int before = Sent(play, "illust_collection_list_api").Length;
+			play.Run("click pager/BtnPagerPre");
+			Assert.Equal(before, Sent(play, "illust_collection_list_api").Length);
+			Assert.Contains("pager/CurrentPage: label \"2/2\"", play.Run("click pager/BtnPagerNext"));
 			play.Run("send CollectionIllustListController setPage 3", "send CollectionIllustListController OnPager");
 			play.Run("send CollectionIllustListController OnTabButton @CollectionIllustListController/addTabObj/2");
 			string[] sent = Sent(play, "illust_collection_list_api");
@@ -124,6 +127,19 @@ public class CollectionTests
 			play.Run("send StoryPlay OnClickClearButton", "send StoryPlay OnClickClearButton", "send StoryPlay OnClickChoice2", "send StoryPlay OnClickConfirmYES");
 			Assert.StartsWith("scene 10", play.Run("send StoryPlay OnClickClearButton"));
 			Assert.Empty(Sent(play, "story_end_api"));
+		}
+	}
+
+	[Fact]
+	public void StoryCollectionNextAsksForPageTwoAndPreviousOnPageOneSendsNothing()
+	{
+		using (var play = new Play())
+		{
+			string list = play.Run("load 6", "send CollectionTop StoryCollectionButton", "send CollectionStoryCharaList OnButtonIcon @Chara", "click pager/BtnPagerPre");
+			Assert.Contains("pager/CurrentPage: label \"1/2\"", list);
+			Assert.Equal(new[] { "category_type=1&page=0&m_chara_id=0" }, Sent(play, "story_collection_list_api"));
+			Assert.Contains("pager/CurrentPage: label \"2/2\"", play.Run("click pager/BtnPagerNext"));
+			Assert.Equal("category_type=1&page=1&m_chara_id=0", Sent(play, "story_collection_list_api").Last());
 		}
 	}
 

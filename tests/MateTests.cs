@@ -36,13 +36,31 @@ public class MateTests
 		}
 	}
 
+	/// <summary>Previous on page 1 sends nothing; Next asks for page 2 and the pager shows it.</summary>
+	static void PagesToPageTwo(Play play, string pager, string api)
+	{
+		int sent = play.Sent(api).Length;
+		Assert.Contains(pager + "CurrentPage: label \"1/2\"", play.Run("click " + pager + "BtnPagerPre"));
+		Assert.Equal(sent, play.Sent(api).Length);
+		string screen = play.Run("click " + pager + "BtnPagerNext");
+		Assert.Equal("2", play.Sent(api).Last().Form["page"]);
+		Assert.Contains(pager + "CurrentPage: label \"2/2\"", screen);
+	}
+
 	[Fact]
-	public void MateListPageAsksForThatPage()
+	public void MateListsEventMateListRankingAndGiftListPageToPageTwo()
 	{
 		using (var play = new Play())
 		{
-			play.Run("load 5", "send MateListController OnPagerButton 2");
-			Assert.Equal("sort_type=0&search_condition_type=0&page=2", play.Player.Server.Requests.Last().Body);
+			play.Run("load 5");
+			PagesToPageTwo(play, "MateListBase(Clone)/PagerPanel/Pager/", "mate_list_api");
+			Assert.Equal("sort_type=0&search_condition_type=0&page=2", play.Sent("mate_list_api").Last().Body);
+			play.Run("load 55");
+			PagesToPageTwo(play, "MateListBase(Clone)/PagerPanel/Pager/", "dalsanix_mate_list_api");
+			play.Run("load 45");
+			PagesToPageTwo(play, "RankListBase/PagerPanel/Pager/", "dalsanix_ranking_mate_list_api");
+			OpenGiftList(play);
+			PagesToPageTwo(play, "ItemRequestMateListPanel(Clone)/PagerPanel/ItemRequestMateListPager/", "mate_list_api");
 		}
 	}
 

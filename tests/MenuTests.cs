@@ -71,7 +71,7 @@ public class MenuTests
 			string screen = play.Run("load 30");
 			Assert.Contains("List_000/item_name: label \"ラブダイヤ×100\"", screen);
 			Assert.Contains("List_001/buy_price: label \"100円\"", screen);
-			Assert.Contains("Pager/CurrentPage: label \"1/1\"", screen);
+			Assert.Contains("Pager/CurrentPage: label \"1/2\"", screen);
 			Assert.Contains("[f7398e]150[424e4c]個", screen);
 			Assert.False(GameObject.Find("NoItemMessage").GetComponent<UILabel>().enabled);
 			Assert.Equal("page=0", play.Player.Server.Requests.First(r => r.Path.EndsWith("payment_history_api")).Body);
@@ -80,6 +80,22 @@ public class MenuTests
 		{
 			Assert.DoesNotContain("List_000", play.Run("load 30"));
 			Assert.True(GameObject.Find("NoItemMessage").GetComponent<UILabel>().enabled);
+		}
+	}
+
+	[Fact]
+	public void PurchaseHistoryNextAsksForPageTwoAndShowsItAndPreviousOnPageOneSendsNothing()
+	{
+		using (var play = new Play())
+		{
+			play.Run("load 30", "click Pager/BtnPagerPre");
+			Assert.Equal(new[] { "page=0" }, play.Sent("payment_history_api").Select(r => r.Body));
+			System.IO.File.WriteAllText(System.IO.Path.Combine(play.Data, "payment_history_api.json"),
+				Play.Example("payment_history_api.json").Replace("\"page\": 1", "\"page\": 2").Replace("ラブダイヤ×100", "ラブダイヤ×500"));
+			string screen = play.Run("click Pager/BtnPagerNext");
+			Assert.Equal("page=2", play.Sent("payment_history_api").Last().Body);
+			Assert.Contains("Pager/CurrentPage: label \"2/2\"", screen);
+			Assert.Contains("List_000/item_name: label \"ラブダイヤ×500\"", screen);
 		}
 	}
 

@@ -201,6 +201,20 @@ public class MypageTests
 	}
 
 	[Fact]
+	public void InformationBannerTapOpensItsPageAndOneWithoutAPageOpensNothing()
+	{
+		const string Banners = "Anchor/PortalPopUp(Clone)/InformationPanel(Clone)/TabList/InfoList/00_Header/bannerListContainer/BannerList/Child0/";
+		using (var play = new Play())
+		{
+			string screen = play.Run("load 4", "send Controller OnNews", "click " + Banners + "001/BannerSprite");
+			Assert.Contains(Banners + "000/BannerSprite: sprite", screen);
+			Assert.True(GameObject.Find("PUWebview") == null);
+			play.Run("click " + Banners + "000/BannerSprite");
+			Assert.Equal("http://portal.example/webview/event_info.php", GameObject.Find("PUWebview").GetComponent<UniWebView>().url);
+		}
+	}
+
+	[Fact]
 	public void AnEmptyInformationListShowsNoNoticeAndNoPager()
 	{
 		using (var play = new Play(new Dictionary<string, string> { { "information_list_api.json", "{ \"result\": true, \"max_page\": 0, \"information_list\": [] }" } }))

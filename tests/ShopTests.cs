@@ -104,11 +104,15 @@ public class ShopTests
 		{
 			play.Run("load 4", OpenShop, "send ShopTop setShopTypeJewel");
 			Assert.Empty(play.Sent("shop_list_api"));
-			string screen = play.Run("send ShopTop OnAgeCheckLow");
+			string screen = play.Run("click Anchor/ShopCommonPopupWindow/PopUpWindowAgeChack(Clone)/ButtonAgeLow");
 			Assert.Contains("必ずお父さんやお母さんのおゆるしを\\nもらってから買ってください", screen);
 			Assert.Equal(1, PlayerPrefs.GetInt("age_type"));
-			play.Run("send ShopTop OnParentCheckPositive");
+			play.Run("click Anchor/ShopCommonPopupWindow/PopUpWindowCautionInner(Clone)/ButtonOk");
 			Assert.Equal("1", play.Sent("shop_list_api").Single().Form["payment_limit_type"]);
+			// 年齢は月に一度: チケットのタブは聞き直さずに一覧へ
+			play.Run("send ShopTop setShopTypeTicket");
+			Assert.Equal("2", play.Sent("shop_list_api").Last().Form["item_category_type"]);
+			Assert.Equal("1", play.Sent("shop_list_api").Last().Form["payment_limit_type"]);
 		}
 	}
 
@@ -266,6 +270,8 @@ public class ShopTests
 		using (var play = new Play())
 		{
 			string screen = play.Run("load 4", OpenShop, "send ShopTop setShopTypeStory");
+			Assert.DoesNotContain("ShopAvatarItemList_", screen);
+			Assert.DoesNotContain("DressButton", screen);
 			Assert.Contains("ShopStory/seriesGrid/00/labelSeriesTitle: label \"初恋シリーズ\"", screen);
 			Assert.Contains("ShopStory/seriesGrid/01/labelSeriesTitle: label \"夏休みシリーズ\"", screen);
 			screen = play.Run("send ShopStory/seriesGrid/00 OnTap");

@@ -25,8 +25,8 @@ namespace Stubs
 		/// <summary>The prefabs that hold scripts (a line "Resources/path[>child...] Script... [Field=N]" in scenes.txt): their placeholders get them;
 		/// Field=N (on a scene line too) fills the script's array field with N child slots (Field0...), as the prefab's saved list would
 		/// (a field that is no array gets the number itself, as a saved value);
-		/// Field=Child[:Script...] points the field at the prefab's child of that name (@Path: the prefab at that Resources path; /Path: the scene's object there), holding those scripts;
-		/// /Path,/Path... fills an array field with those scene objects; a text or enum field takes the word itself (Field=Text, Field=EnumMember).</summary>
+		/// Field=Child[:Script...] points the field at the prefab's child of that name (A/B: a deeper one; "..": the parent; ".": the object itself; @Path: the prefab at that Resources path; /Path: the scene's object there), holding those scripts;
+		/// /Path,/Path... fills an array field with those scene objects, Child,Child... with those children; a text or enum field takes the word itself (Field=Text, Field=EnumMember).</summary>
 		readonly List<string[]> prefabs = new List<string[]>();
 
 		/// <summary>The server stand-in that the game talks to.</summary>
@@ -155,9 +155,22 @@ namespace Stubs
 					f.SetValue(c, f.FieldType.IsEnum ? Enum.Parse(f.FieldType, text) : text);
 					continue;
 				}
+				if (f.FieldType.IsArray && typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType.GetElementType()) && !int.TryParse(child[0], out count))
+				{
+					string[] names = child[0].Split(',');
+					Type kind = f.FieldType.GetElementType();
+					Array parts = Array.CreateInstance(kind, names.Length);
+					for (int i = 0; i < names.Length; i++)
+					{
+						GameObject part = Part(owner, names[i]);
+						parts.SetValue(kind == typeof(GameObject) ? part : (object)part.GetComponent(kind), i);
+					}
+					f.SetValue(c, parts);
+					continue;
+				}
 				if (!int.TryParse(child[0], out count))
 				{
-					GameObject part = child[0].StartsWith("@") ? (GameObject)Resources.Load(child[0].Substring(1)) : owner.transform.Find(child[0]).gameObject;
+					GameObject part = child[0].StartsWith("@") ? (GameObject)Resources.Load(child[0].Substring(1)) : Part(owner, child[0]);
 					foreach (string script in child.Skip(1)) part.GetComponent(Script(script));
 					f.SetValue(c, f.FieldType == typeof(GameObject) ? part : (object)part.GetComponent(f.FieldType));
 					continue;
@@ -178,6 +191,15 @@ namespace Stubs
 				}
 				f.SetValue(c, slots);
 			}
+		}
+
+		/// <summary>The object at that path from the owner: a child's (A, or A/B deeper), ".." the parent (../A a sibling), "." the owner itself.</summary>
+		static GameObject Part(GameObject owner, string path)
+		{
+			Transform at = owner.transform;
+			for (; path == "." || path == ".." || path.StartsWith("../"); path = path.Length > 2 ? path.Substring(3) : "")
+				if (path.StartsWith("..")) at = at.parent;
+			return (path.Length == 0 ? at : at.Find(path)).gameObject;
 		}
 
 		static Type Script(string name)
