@@ -38,6 +38,21 @@ public class MypageTests
 		}
 	}
 
+	/// <summary>As in Unity, a reply is in only in a frame after its request's (handled inside the command that sent it, my page's came before its bar's Start).</summary>
+	[Fact]
+	public void AReplyIsInOnlyAFrameAfterItsRequest()
+	{
+		using (var play = new Play())
+		{
+			var www = new WWW(ApiConfig.ServerUrl + "mypage_api");
+			System.Threading.Thread.Sleep(500);
+			Assert.False(www.isDone);
+			Host.Frame();
+			Assert.True(www.isDone);
+			Assert.Single(play.Sent("mypage_api"));
+		}
+	}
+
 	[Fact]
 	public void OneCollectionOpensTheGachaDirectly()
 	{

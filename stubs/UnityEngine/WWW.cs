@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): WWW, WWWForm, AssetBundle — real HTTP through HttpClient, and file://; the host waits for each request at the start of a frame.
+// Stand-in for the Unity engine (UnityEngine): WWW, WWWForm, AssetBundle — real HTTP through HttpClient, and file://; the host waits for each request at the start of a frame, and a request is done no sooner than the next frame, as in Unity.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -21,6 +21,7 @@ namespace UnityEngine
 
 		static readonly HttpClient client = new HttpClient();
 		readonly Task<Reply> request;
+		readonly int frame = Time.frameCount;
 
 		public string url { get; private set; }
 
@@ -79,11 +80,12 @@ namespace UnityEngine
 			return reply;
 		}
 
-		Reply Done { get { return request.IsCompleted ? request.Result : new Reply(); } }
+		Reply Done { get { return isDone ? request.Result : new Reply(); } }
 
 		public override bool keepWaiting { get { return !isDone; } }
 
-		public bool isDone { get { return request.IsCompleted; } }
+		/// <summary>True once the reply is in and a frame has passed since the request (never within the frame or command that sent it).</summary>
+		public bool isDone { get { return request.IsCompleted && Time.frameCount > frame; } }
 
 		public float progress { get { return isDone ? 1f : 0f; } }
 
