@@ -47,6 +47,30 @@ public class MenuTests
 		}
 	}
 
+	static AudioSource Bgm()
+	{
+		return GameObject.Find("sceneBGMObject").GetComponent<SceneBGMManager>().GetSoundPlayerInstance().GetBGMPlayer().GetComponent<AudioSource>();
+	}
+
+	[Fact]
+	public void OptionSlidersSetTheVolumesHeardNowAndAtTheNextLaunch()
+	{
+		string device;
+		using (var play = new Play())
+		{
+			device = play.Device;
+			play.Run("load 1", "load 27", "slide BGMVolume/Slider 0.8", "slide SEVolume/Slider 0.5");
+			Assert.Equal(0.8f, Bgm().volume);
+			play.Run("send OthersOption BtnBack");
+		}
+		using (var play = new Play(device: device))
+		{
+			play.Run("load 1");
+			Assert.Equal(0.8f, Bgm().volume);
+			Assert.Equal(0.5f, PlayerPrefs.GetFloat("se_bolume"));
+		}
+	}
+
 	[Fact]
 	public void SupportKeepsTheInviteCodeOnlyFromASuccessfulReply()
 	{

@@ -55,6 +55,24 @@ public class TownLivingTests
 		}
 	}
 
+	[Fact]
+	public void SwappingTwoInteriorsSendsBothOnTheirNewFloors()
+	{
+		// 木のテーブル(ソファと同じ1マス)が f3 に、時計は小フロア s1(別のエリアなので入れ替えない)
+		string top = Play.Example("town_main_top_api.json");
+		string sofa = top.Split('\n').First(l => l.Contains("\"f1\":")).Trim().TrimEnd(',');
+		string table = sofa.Replace("\"f1\"", "\"f3\"").Replace("101", "103").Replace(": 11,", ": 13,").Replace("1001", "1003").Replace("ソファ", "木のテーブル");
+		using (var play = new Play(new Dictionary<string, string> { { "town_main_top_api.json", top.Replace(sofa + ",", sofa + ",\n" + table + ",") } }))
+		{
+			OpenSofa(play);
+			play.Run("send " + Sofa + " OnChangeButton", "click PinchPanel/InteriorArea/TownContainer/SmallFloor/s1", "click " + Floor + "f3");
+			var sent = Assert.Single(play.Sent("town_parts_change_api"));
+			Assert.Equal(new[] { "101", "f3", "103", "f1" }, new[] { "[0][u_town_parts_id]", "[0][area_name]", "[1][u_town_parts_id]", "[1][area_name]" }.Select(k => sent.Form["town_parts_list" + k]));
+			Assert.Equal(1001, GameObject.Find(Floor + "f3/Interior").GetComponent<Town.Main.DragDropInterior>().MHouseItemId);
+			Assert.Equal(Town.TownMainConfig.UpdateMode.Normal, Mode());
+		}
+	}
+
 	/// <summary>A living whose big floors are all taken: a sofa on each of the town's 14 and the garden's 6.</summary>
 	static Dictionary<string, string> FullRoom()
 	{

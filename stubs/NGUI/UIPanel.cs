@@ -1,4 +1,4 @@
-// Stand-in for NGUI (2.x): UIPanel and the scrolling and dragging components (UIDraggablePanel, UIScrollBar, UISlider, ...); nothing is drawn or dragged.
+// Stand-in for NGUI (2.x): UIPanel and the scrolling and dragging components (UIDraggablePanel, UIScrollBar, UISlider, ...); nothing is drawn or dragged (a slider's value is set by the player's `slide`).
 using UnityEngine;
 
 public class UIPanel : MonoBehaviour
@@ -67,14 +67,24 @@ public class UIScrollBar : MonoBehaviour
 	}
 }
 
+/// A new value (the player's or the game's) goes to eventReceiver's functionName, as NGUI's slider sends it.
 public class UISlider : MonoBehaviour
 {
+	public GameObject eventReceiver;
+	public string functionName = "OnSliderChange";
+
 	float mValue = 1f;
 
 	public float sliderValue
 	{
 		get { return mValue; }
-		set { mValue = Mathf.Clamp01(value); }
+		set
+		{
+			float before = mValue;
+			mValue = Mathf.Clamp01(value);
+			if (mValue != before && eventReceiver != null && !string.IsNullOrEmpty(functionName))
+				eventReceiver.SendMessage(functionName, mValue, SendMessageOptions.DontRequireReceiver);
+		}
 	}
 }
 

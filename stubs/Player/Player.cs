@@ -1,7 +1,7 @@
 // Stand-in for the Unity player: starts the game's server stand-in on a data folder, points the game at it, builds
 // each scene from its lines in scenes.txt (a root object a line, holding its scripts; a prefab's line gives its
 // placeholder its scripts), runs the frames, plays
-// the typed commands (click, send, text, wait, load, show, quit) and prints the screen after each.
+// the typed commands (click, tap, send, text, slide, wait, load, show, quit) and prints the screen after each.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -26,7 +26,8 @@ namespace Stubs
 		/// Field=N (on a scene line too) fills the script's array field with N child slots (Field0...), as the prefab's saved list would
 		/// (a field that is no array gets the number itself, as a saved value);
 		/// Field=Child[:Script...] points the field at the prefab's child of that name (A/B: a deeper one; "..": the parent; ".": the object itself; @Path: the prefab at that Resources path; /Path: the scene's object there), holding those scripts;
-		/// /Path,/Path... fills an array field with those scene objects, Child,Child... with those children; a text or enum field takes the word itself (Field=Text, Field=EnumMember).</summary>
+		/// /Path,/Path... fills an array field with those scene objects, Child,Child... with those children; a text or enum field takes the word itself (Field=Text, Field=EnumMember);
+		/// Field=X,Y,Z sets a vector field or property (the script Transform: the object's own, localPosition=X,Y,Z; BoxCollider size=X,Y,Z).</summary>
 		readonly List<string[]> prefabs = new List<string[]>();
 
 		/// <summary>The server stand-in that the game talks to.</summary>
@@ -92,7 +93,13 @@ namespace Stubs
 				{
 					int slash = line[0].LastIndexOf('/');
 					GameObject go = new GameObject(line[0].Substring(slash + 1));
-					if (slash > 0) go.transform.parent = GameObject.Find(line[0].Substring(0, slash)).transform;
+					if (slash > 0)
+					{
+						// placed in its parent as a scene holds it (its own local place, not the world's)
+						go.transform.parent = GameObject.Find(line[0].Substring(0, slash)).transform;
+						go.transform.localPosition = Vector3.zero;
+						go.transform.localScale = Vector3.one;
+					}
 					Scripts(go, line.Skip(1), true);
 				}
 			foreach (Action set in later) set();
@@ -127,10 +134,18 @@ namespace Stubs
 				{
 					Type type = Script(word);
 					if (type == null) Console.Error.WriteLine("scenes.txt: " + owner.name + ": no script " + word);
-					else c = scene ? owner.AddComponent(type) : owner.GetComponent(type);
+					else c = type == typeof(Transform) ? owner.transform : scene ? owner.AddComponent(type) : owner.GetComponent(type);
 					continue;
 				}
 				FieldInfo f = c.GetType().GetField(word.Substring(0, eq), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+				PropertyInfo property = f == null ? c.GetType().GetProperty(word.Substring(0, eq)) : null;
+				Vector3 vector;
+				if ((f != null ? f.FieldType : property.PropertyType) == typeof(Vector3) && Vector(word.Substring(eq + 1), out vector))
+				{
+					if (f != null) f.SetValue(c, vector);
+					else property.SetValue(c, vector);
+					continue;
+				}
 				string[] child = word.Substring(eq + 1).Split(':');
 				int count;
 				if (child[0].StartsWith("/"))
@@ -202,10 +217,23 @@ namespace Stubs
 			return (path.Length == 0 ? at : at.Find(path)).gameObject;
 		}
 
+		/// <summary>X,Y,Z: three numbers.</summary>
+		static bool Vector(string text, out Vector3 vector)
+		{
+			float[] xyz = new float[3];
+			string[] parts = text.Split(',');
+			bool all = parts.Length == 3;
+			for (int i = 0; all && i < 3; i++)
+				all = float.TryParse(parts[i], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out xyz[i]);
+			vector = new Vector3(xyz[0], xyz[1], xyz[2]);
+			return all;
+		}
+
+		/// <summary>A game script by its name (or full name), or an engine's or NGUI's component (Transform, BoxCollider, UISlider).</summary>
 		static Type Script(string name)
 		{
 			Assembly game = typeof(ApiConfig).Assembly;
-			Type type = game.GetType(name) ?? typeof(GameObject).Assembly.GetType(name);
+			Type type = game.GetType(name) ?? typeof(GameObject).Assembly.GetType(name) ?? typeof(GameObject).Assembly.GetType("UnityEngine." + name);
 			if (type == null)
 			{
 				Type[] all;
@@ -224,22 +252,35 @@ namespace Stubs
 			switch (verb)
 			{
 				case "click":
+				case "tap":
 					GameObject target = GameObject.Find(Last(rest));
 					UIButton button = target.GetComponents<UIButton>().FirstOrDefault();
-					if ((button == null || button.isEnabled) && target.GetComponents<Collider>().All(c => c.enabled)) target.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+					if ((button != null && !button.isEnabled) || !target.GetComponents<Collider>().All(c => c.enabled)) break;
+					if (verb == "tap")
+					{
+						target.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+						target.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+					}
+					target.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 					break;
 				case "send":
 					string path = Next(ref rest), method = Next(ref rest), arg = Last(rest);
 					int number;
 					float real;
+					bool truth;
 					object value = arg.Length == 0 ? null : int.TryParse(arg, out number) ? (object)number
-						: float.TryParse(arg, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out real) ? (object)real : arg;
+						: float.TryParse(arg, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out real) ? (object)real
+						: bool.TryParse(arg, out truth) ? (object)truth : arg;
 					if (arg.StartsWith("@")) value = GameObject.Find(arg.Substring(1));
 					GameObject.Find(path).SendMessage(method, value, SendMessageOptions.DontRequireReceiver);
 					break;
 				case "text":
 					string at = Next(ref rest);
 					GameObject.Find(at).GetComponent<UIInput>().text = Last(rest);
+					break;
+				case "slide":
+					string slider = Next(ref rest);
+					GameObject.Find(slider).GetComponent<UISlider>().sliderValue = float.Parse(Last(rest), System.Globalization.CultureInfo.InvariantCulture);
 					break;
 				case "wait":
 					Wait(float.Parse(Last(rest), System.Globalization.CultureInfo.InvariantCulture));
@@ -253,7 +294,7 @@ namespace Stubs
 				case "quit":
 					return null;
 				default:
-					Console.Error.WriteLine("unknown command: " + verb + " (click, send, text, wait, load, show, quit)");
+					Console.Error.WriteLine("unknown command: " + verb + " (click, tap, send, text, slide, wait, load, show, quit)");
 					break;
 			}
 			Host.RunUntilIdle(IdleSeconds);
