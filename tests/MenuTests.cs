@@ -137,6 +137,19 @@ public class MenuTests
 	}
 
 	[Fact]
+	public void EventMenuLeadsToTheSupportAndBackToTheEventMyPage()
+	{
+		using (var play = new Play())
+		{
+			play.Run("load 1", "send Top StartButton", "load 55");
+			Assert.Contains("DalsanixMenu/SupportButton: button", play.Run("send Anchor/StatusBarAndMenuBar(Clone) OnDalsanixMenuBtn"));
+			Assert.StartsWith("scene 54", play.Run("click DalsanixMenu/SupportButton"));
+			Assert.StartsWith("scene 52", play.Run("send DalsanixOthersSupport BtnBack"));
+			Assert.StartsWith("scene 44 DalsanixMypage", play.Run("click DalsanixMenu/ReturnButton"));
+		}
+	}
+
+	[Fact]
 	public void BarShowsThePlayersStatusAndGraysLockedButtons()
 	{
 		using (var play = new Play())

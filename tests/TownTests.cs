@@ -416,4 +416,22 @@ public class TownTests
 			Assert.Equal(15f, PlayerPrefs.GetFloat("town_fever_score"));
 		}
 	}
+
+	[Fact]
+	public void PartyButtonShowsOnceTheFeverIsFullAndOpensTheParty()
+	{
+		const string Party = "LeftInfoPanel/TownInfoBar(Clone)/PartyButton";
+		using (var play = new Play())
+		{
+			// フィーバー 10/100: ボタンは出ず、押しても何も起きない
+			Assert.DoesNotContain(Party, play.Run("load 1", "send Top StartButton", "load 37"));
+			Assert.StartsWith("scene 37", play.Run("click " + Party));
+		}
+		string top = Example("town_main_top_api.json").Replace("\"town_fever_score\": 10,", "\"town_fever_score\": 100,");
+		using (var play = new Play(new Dictionary<string, string> { { "town_main_top_api.json", top } }))
+		{
+			Assert.Contains(Party + ": button", play.Run("load 1", "send Top StartButton", "load 37"));
+			Assert.StartsWith("scene 56 TownParty", play.Run("click " + Party));
+		}
+	}
 }

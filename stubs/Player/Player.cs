@@ -254,6 +254,11 @@ namespace Stubs
 				case "click":
 				case "tap":
 					GameObject target = GameObject.Find(Last(rest));
+					if (target == null)
+					{
+						Console.Error.WriteLine(verb + ": " + Last(rest) + " is not active");
+						break;
+					}
 					UIButton button = target.GetComponents<UIButton>().FirstOrDefault();
 					if ((button != null && !button.isEnabled) || !target.GetComponents<Collider>().All(c => c.enabled)) break;
 					if (verb == "tap")
