@@ -185,6 +185,19 @@ public class CollectionTests
 	}
 
 	[Fact]
+	public void TooFewDiamondsYesOpensTheShopOnItsStories()
+	{
+		using (var play = new Play(Reply("story_collection_sale_check_api.json", "\"exchange_coin\": 300", "\"exchange_coin\": 30")))
+		{
+			play.Run("load 1", "send Top StartButton", "load 6", "send CollectionTop StoryCollectionButton", "send CollectionStoryCharaList OnButtonIcon @Chara",
+				"send CollectionStoryList OnTabButton @CollectionStoryList/addTabObj/4", "click CollectionStoryList/grid/00");
+			string screen = play.Run("click " + DDialog + "PUYesButton(Clone)");
+			Assert.Contains("Anchor/ShopTop/ShopStory/seriesGrid/00/labelSeriesTitle: label \"初恋シリーズ\"", screen);
+			Assert.StartsWith("scene 10", screen);
+		}
+	}
+
+	[Fact]
 	public void VoicePlaysAndMarksANewOneHeard()
 	{
 		using (var play = new Play())

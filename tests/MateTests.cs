@@ -170,6 +170,20 @@ public class MateTests
 	}
 
 	[Fact]
+	public void MatePageFillsTheMenuBarsNameBar()
+	{
+		using (var play = new Play())
+		{
+			PlayerPrefs.SetString("town_mate_sns_id", "1000011");
+			string screen = play.Run("load 1", "load 38");
+			Assert.Contains("MenuBar/MenuButtonPanel/MultiButton/Background: sprite BtnMypageMenu", screen);
+			Transform bar = Assert.Single(Host.Roots.SelectMany(g => g.GetComponentsInChildren<Transform>(true)), t => t.name == "MateNameBar(Clone)");
+			Assert.Single(bar.parent.parent.GetComponents<OnlyMenuBarController>());
+			Assert.Equal("さくら さん", bar.Find("UserNameLabel").GetComponent<UILabel>().text);
+		}
+	}
+
+	[Fact]
 	public void MatePageOfAClosedLivingGraysItsDoor()
 	{
 		var replies = new Dictionary<string, string> { ["mate_mypage_api.json"] = "{\"result\":true,\"mate_list\":{\"message_number\":1,\"first_name\":\"さくら\",\"town_open_flag\":false}}" };

@@ -434,4 +434,27 @@ public class TownTests
 			Assert.StartsWith("scene 56 TownParty", play.Run("click " + Party));
 		}
 	}
+
+	[Fact]
+	public void AtelierAndCharactersRoomAreLeftByTheMenuBar()
+	{
+		const string Bar = "Anchor/StatusBarAndMenuBar(Clone)";
+		using (var play = new Play())
+		{
+			Assert.Contains("MenuBar/MenuButtonPanel/MypageButton", play.Run("load 1", "send Top StartButton", "load 33", "send TownMap OnAtelierBtn"));
+			Assert.StartsWith("scene 4", play.Run("send " + Bar + " OnMypageBtn"));
+			Assert.StartsWith("scene 36", play.Run("load 33", "send TownMap OnHisRoomSoichi"));
+			Assert.StartsWith("scene 4", play.Run("send " + Bar + " OnMypageBtn"));
+		}
+	}
+
+	[Fact]
+	public void MatesFarmGoesBackToTheEventMateList()
+	{
+		using (var play = new Play())
+		{
+			Assert.StartsWith("scene 57", play.Run("load 1", "load 55", "send MateListPanel/MateListBase(Clone)/DraggablePanel/Grid/Mate_00 OnVisitButton"));
+			Assert.StartsWith("scene 55", play.Run("send TownFarmMateController ToMateList"));
+		}
+	}
 }
