@@ -1,6 +1,9 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
 using Xunit;
 
-/// <summary>The closet: a garment put on by a tap, one dropped from the popup that a hold opens.</summary>
+/// <summary>The closet: a garment put on by a tap, one dropped from the popup that a hold opens; its first-time tutorial.</summary>
 public class ClosetTests
 {
 	const string Thumb = "SelfAvatarList/SelfAvatarListBlock(Clone)/Panel/";
@@ -18,6 +21,21 @@ public class ClosetTests
 			Assert.Contains(Popup + "/AvatarName", play.Run("send " + Thumb + "1 OnPress true", "send " + Thumb + "1 OnPress false"));
 			play.Run("send " + Popup + " OnDropBtn", "send " + Popup + " OnYesBtn");
 			Assert.Equal("item_id=502&closet_item_id=9002&delete_num=1", Assert.Single(play.Sent("avatar_closet_delete_api")).Body);
+		}
+	}
+
+	[Fact]
+	public void ClosetExplainsItselfTheFirstTime()
+	{
+		string top = Play.Example("top_api.json");
+		top = top.Substring(0, top.LastIndexOf('}')) + ", \"is_first_closet_flag\": true }";
+		using (var play = new Play(new Dictionary<string, string> { { "top_api.json", top } }))
+		{
+			play.Run("load 1", "send Top StartButton", "load 14");
+			Assert.Contains(Host.Roots.SelectMany(g => g.GetComponentsInChildren<Transform>()), t => t.name == "TutorialCloset(Clone)");
+			play.ClickCalling("UpdateTutorialStatus");
+			Assert.Equal("tutorial_status_id=12&tutorial_status=1", Assert.Single(play.Sent("tutorial_status_update_api")).Body);
+			Assert.False(UserData.IsFirstCloset);
 		}
 	}
 }

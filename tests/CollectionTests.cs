@@ -239,6 +239,21 @@ public class CollectionTests
 	}
 
 	[Fact]
+	public void ReceiveBoxExplainsItselfTheFirstTime()
+	{
+		string top = Play.Example("top_api.json");
+		top = top.Substring(0, top.LastIndexOf('}')) + ", \"is_first_mission_avatar_receieve_flag\": true }";
+		using (var play = new Play(new Dictionary<string, string> { { "top_api.json", top } }))
+		{
+			string screen = play.Run("load 1", "send Top StartButton", "load 12");
+			Assert.Contains(DDialog + "PULabel(Clone): label \"プレゼントでもらったアイテムは\\n受け取りBOXに届くよ♪", screen);
+			play.ClickCalling("UpdateTutorialStatus");
+			Assert.Equal("tutorial_status_id=11&tutorial_status=1", Assert.Single(play.Sent("tutorial_status_update_api")).Body);
+			Assert.DoesNotContain("受け取りBOXに届くよ", play.Run("load 12"));
+		}
+	}
+
+	[Fact]
 	public void ReceivingOneSendsItsIdAndOffersTheCloset()
 	{
 		using (var play = new Play(Reply("stock_list_api.json", "\"stock_status\": 0", "\"stock_status\": 1")))

@@ -457,4 +457,29 @@ public class TownTests
 			Assert.StartsWith("scene 55", play.Run("send TownFarmMateController ToMateList"));
 		}
 	}
+
+	[Fact]
+	public void MatesLivingTakesThreeHelpsAndClearsTheRestOfTheDust()
+	{
+		// ほこりは f1, f2, s1, f3 の四つ、お手伝いは三回
+		var top = System.Text.Json.Nodes.JsonNode.Parse(Example("mate_town_main_top_api.json"));
+		var parts = top["town_parts_status"].AsObject();
+		for (int area = 2; area <= 3; area++)
+		{
+			var more = parts["f1"].DeepClone();
+			more["u_town_parts_id"] = 100 + area * 10;
+			more["area_id"] = area;
+			parts["f" + area] = more;
+		}
+		using (var play = new Play(new Dictionary<string, string> { { "mate_town_main_top_api.json", top.ToJsonString() } }))
+		{
+			play.Run("load 1", "load 43", "click TownContainer/Floor/f1/Interior/CleanIcon", "click TownContainer/Floor/f2/Interior/CleanIcon");
+			string screen = play.Run("click TownContainer/SmallFloor/s1/Interior/CleanIcon");
+			Assert.Contains("MateMainLabelCount: label \"あと0回お手伝い出来るよ。\"", screen);
+			Assert.Empty(All<Town.MateMain.CleanIcon>());
+			Assert.DoesNotContain("あと-1回", play.Run("click TownContainer/SmallFloor/f3/Interior/CleanIcon"));
+			play.Run("send TownMainController ToMateList", "wait 3");
+			Assert.Equal("3", play.Sent("mate_town_parts_count_up_api").Single().Form["town_parts_list[assist_cnt]"]);
+		}
+	}
 }
