@@ -310,6 +310,18 @@ public class MateTests
 	}
 
 	[Fact]
+	public void EventMateRequestIsAcceptedByItsFesId()
+	{
+		using (var play = new Play())
+		{
+			play.Run("load 1", "load 55", "send MateListController OnApproveRequestTabButton", "send " + Grid + "Mate_00 OnAcceptButton");
+			string screen = play.Run("click Anchor/DalsanixPopUpWindowDNGUI(Clone)/PUYesButton(Clone)");
+			Assert.Equal("708", play.Sent("dalsanix_mate_request_accept_api").Single().Form["update_id"]);
+			Assert.Contains("りくさんからの\\n仲間申請を承認しました", screen);
+		}
+	}
+
+	[Fact]
 	public void EventMateListOffersAMainStoryMateTheFes()
 	{
 		using (var play = new Play())
@@ -367,6 +379,18 @@ public class MateTests
 			string screen = play.Run("send RankListController OnMyDataButton");
 			Assert.Contains("Anchor/PopupMyData(Clone)/MateRank/MateRankLabel: label \"3\"", screen);
 			Assert.Contains("Anchor/PopupMyData(Clone)/AllRank/AllRankLabel: label \"圏外\"", screen);
+		}
+	}
+	[Fact]
+	public void RankingShowsThePointsOfOtherRanks()
+	{
+		const string Other = "Anchor/DalsanixPopUpWindowDNGUI(Clone)/PopUpOtherRankPanel(Clone)/OtherRankList/Grid/OtherRankListObject_0";
+		using (var play = new Play())
+		{
+			string screen = play.Run("load 1", "load 45", "send RankListController OnMyDataButton", "send RankListController OnOtherRankButton");
+			Assert.Equal("stage_type=0", play.Sent("dalsanix_ranking_other_list_api").Single().Body);
+			Assert.Contains(Other + "2/RankLabel: label \"10位\"", screen);
+			Assert.Contains(Other + "2/FarmPointLabel: label \"収穫pt 1800\"", screen);
 		}
 	}
 	const string Hunt = "HuntRankingController/";

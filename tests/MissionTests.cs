@@ -332,6 +332,24 @@ public class MissionTests
 	}
 
 	[Fact]
+	public void TheEventFarmsAvatarMissionPopupShowsTheDressAndTheCharacter()
+	{
+		// example/ のアバターミッション（一つ目だけ）: 画面のキャラは chara_avatar_id の絵
+		var replies = EventFarm(60);
+		string mission = Play.Example("dalsanix_story_mission_api.json");
+		replies["dalsanix_story_mission_api.json"] = mission.Substring(0, mission.IndexOf(",\n  {\"m_fes_story_condition_id\": 22")) + "\n ]}";
+		using (var play = new Play(replies, Device("\"is_dalsanix_mission\": 1, \"dalsanix_mission_type\": 1")))
+		{
+			Assert.Contains(FesCheck + "MissionListPanel/Grid/01_MissionListButton/Background: sprite IconEveMissionAvatar", play.Run("load 1", "load 35"));
+			string screen = play.Run("click " + FesCheck + "MissionListPanel/Grid/01_MissionListButton");
+			Assert.Contains("MissionPopUpAvatar(Clone)/MissionLabel: label \"[424e4c]「星のドレス」\"", screen);
+			Transform chara = Host.Roots.SelectMany(g => g.GetComponentsInChildren<Transform>()).Single(t => t.name == "RequestMissionPopupAvatar");
+			Assert.Equal("2", chara.GetComponent<AvatarCharaController>().CharaSnsId);
+			Assert.Equal(-30f, chara.localPosition.y);
+		}
+	}
+
+	[Fact]
 	public void TheLivingsMissionIconShowsTheStoryMissionsAndOpensTheirListButNotForAnUnknownMissionType()
 	{
 		using (var play = new Play(device: Device("\"is_mission\": 1, \"mission_type\": 1")))

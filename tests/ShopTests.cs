@@ -177,6 +177,24 @@ public class ShopTests
 	}
 
 	[Fact]
+	public void InteriorPlacedFromTheShopIsBoughtInTheLiving()
+	{
+		var replies = new Dictionary<string, string> { { "town_parts_shop_list_api.json", Example("town_parts_shop_list_api.json").Replace("\"appli_point\": 300,", "\"appli_point\": 50,") } };
+		using (var play = new Play(replies))
+		{
+			play.Run("load 1", "send Top StartButton", OpenShop, "send ShopTop setShopTypeInterior", "send ShopAvatarList/ShopAvatarItemList_001 OnButton",
+				"send ShopAvatarList/ShopAvatarItemList_001/ShopConfirmButton BtnInteriorConfirmPuton");
+			Assert.Contains("50ペロで本当に購入しますか？", play.Run("click PinchPanel/InteriorArea/TownContainer/Floor/f2/Interior"));
+			string screen = play.ClickCalling("OnConfirmBuy");
+			var buy = play.Sent("town_parts_shop_api").Single().Form;
+			Assert.Equal("1101", buy["m_house_item_id"]);
+			Assert.Equal("f2", buy["area"]);
+			Assert.Contains("『木のテーブル 』\\nを購入しました！", screen);
+			Assert.Contains("StatusBar/PtLabel: label \"50\"", screen);
+		}
+	}
+
+	[Fact]
 	public void InteriorWithNoFreePlaceOffersTheRoomInstead()
 	{
 		string device = Directory.CreateTempSubdirectory("device-").FullName;

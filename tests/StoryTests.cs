@@ -233,6 +233,18 @@ public class StoryTests
 	}
 
 	[Fact]
+	public void EventSpecialStoryListShowsTheSecondRoutesPictures()
+	{
+		using (var play = new Play())
+		{
+			play.Run("load 1", "load 61", "send DalsanixSpecialStoryCharaList OnRight", "send DalsanixSpecialStoryCharaList OnDetailButton");
+			Assert.Contains(play.Player.Server.Requests, r => r.Path.EndsWith("/special_story_select/stand/stand3.png"));
+			// 二つ目のルート（キャラ3、ルート202）の絵はどれも返る
+			foreach (var r in play.Player.Server.Requests.Where(r => r.Path.Contains("/special_story_select/")))
+				Assert.True(File.Exists(Path.Combine(play.Data, Path.GetFileName(r.Path))), r.Path);
+		}
+	}
+	[Fact]
 	public void EventResultAfterASecretEndPlaysTheSecretStory()
 	{
 		using (var play = new Play(null, Device("\"reg_step\":10", Named)))
