@@ -269,10 +269,9 @@ public class TownLivingTests
 	{
 		using (var play = new Play())
 		{
-			// ボイスはタイトルのダウンロードが端末の Audio に置いたもの
-			Directory.CreateDirectory(Path.Combine(play.Device, "Audio"));
-			File.WriteAllBytes(Path.Combine(play.Device, "Audio", "v_ks_101.mp3"), new byte[0]);
-			play.Run("load 1", "send Top StartButton", "load 33", "send TownMap OnHisRoomSoichi");
+			// ボイスはボイスコレクションが端末の Audio にダウンロードしたもの
+			play.Run("load 1", "send Top StartButton", "load 6", "send CollectionTop VoiceCollectionButton", "send CollectionVoiceCharaList CharaButton2");
+			play.Run("load 33", "send TownMap OnHisRoomSoichi");
 			Assert.Equal("route_id=2", Assert.Single(play.Sent("town_his_room_top_api")).Body);
 			GameObject avatar = GameObject.Find("CharaAvatar");
 			Assert.Contains(Room + "1/MessageLabel: label \"文化祭で弾いたギター。今でも時々弾いてるんだ。\"", play.Run("click " + Room + "1"));
