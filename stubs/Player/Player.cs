@@ -151,16 +151,11 @@ namespace Stubs
 				if (child[0].StartsWith("/"))
 				{
 					Component owner2 = c;
-					Type type2 = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType;
 					later.Add(() =>
 					{
-						object[] found = child[0].Split(',').Select(At).Where(at => at != null)
-							.Select(at => type2 == typeof(GameObject) ? at : (object)at.GetComponent(type2)).ToArray();
-						if (!f.FieldType.IsArray && found.Length > 0) f.SetValue(owner2, found[0]);
-						if (!f.FieldType.IsArray) return;
-						Array all = Array.CreateInstance(type2, found.Length);
-						Array.Copy(found, all, found.Length);
-						f.SetValue(owner2, all);
+						GameObject[] found = child[0].Split(',').Select(At).Where(at => at != null).ToArray();
+						if (f.FieldType.IsArray) f.SetValue(owner2, Objects(f.FieldType.GetElementType(), found));
+						else if (found.Length > 0) f.SetValue(owner2, As(found[0], f.FieldType));
 					});
 					continue;
 				}
@@ -172,22 +167,14 @@ namespace Stubs
 				}
 				if (f.FieldType.IsArray && typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType.GetElementType()) && !int.TryParse(child[0], out count))
 				{
-					string[] names = child[0].Split(',');
-					Type kind = f.FieldType.GetElementType();
-					Array parts = Array.CreateInstance(kind, names.Length);
-					for (int i = 0; i < names.Length; i++)
-					{
-						GameObject part = Part(owner, names[i]);
-						parts.SetValue(kind == typeof(GameObject) ? part : (object)part.GetComponent(kind), i);
-					}
-					f.SetValue(c, parts);
+					f.SetValue(c, Objects(f.FieldType.GetElementType(), child[0].Split(',').Select(name => Part(owner, name)).ToArray()));
 					continue;
 				}
 				if (!int.TryParse(child[0], out count))
 				{
 					GameObject part = child[0].StartsWith("@") ? (GameObject)Resources.Load(child[0].Substring(1)) : Part(owner, child[0]);
 					foreach (string script in child.Skip(1)) part.GetComponent(Script(script));
-					f.SetValue(c, f.FieldType == typeof(GameObject) ? part : (object)part.GetComponent(f.FieldType));
+					f.SetValue(c, As(part, f.FieldType));
 					continue;
 				}
 				if (!f.FieldType.IsArray)
@@ -195,17 +182,24 @@ namespace Stubs
 					f.SetValue(c, Convert.ChangeType(count, f.FieldType));
 					continue;
 				}
-				Type element = f.FieldType.GetElementType();
 				Array have = (Array)f.GetValue(c);
 				if (have != null && have.Length > 0) continue;
-				Array slots = Array.CreateInstance(element, count);
-				for (int i = 0; i < slots.Length; i++)
-				{
-					GameObject slot = owner.transform.Find(f.Name + i).gameObject;
-					slots.SetValue(element == typeof(GameObject) ? slot : (object)slot.GetComponent(element), i);
-				}
-				f.SetValue(c, slots);
+				f.SetValue(c, Objects(f.FieldType.GetElementType(), Enumerable.Range(0, count).Select(i => owner.transform.Find(f.Name + i).gameObject).ToArray()));
 			}
+		}
+
+		/// <summary>The object itself for a GameObject field, else its component of the field's type.</summary>
+		static object As(GameObject go, Type type)
+		{
+			return type == typeof(GameObject) ? go : (object)go.GetComponent(type);
+		}
+
+		/// <summary>An array field's value: the objects (or their components) in order.</summary>
+		static Array Objects(Type element, GameObject[] objects)
+		{
+			Array all = Array.CreateInstance(element, objects.Length);
+			for (int i = 0; i < objects.Length; i++) all.SetValue(As(objects[i], element), i);
+			return all;
 		}
 
 		/// <summary>The object at that path from the owner: a child's (A, or A/B deeper), ".." the parent (../A a sibling), "." the owner itself.</summary>
