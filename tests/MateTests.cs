@@ -248,6 +248,13 @@ public class MateTests
 		mypage["mate_assist_display_flag"] = true;
 		mypage["mate_assist_list"] = JsonNode.Parse("[{\"mate_name\":\"さくら\",\"mate_sns_id\":\"1000011\",\"01_u_town_parts_name\":\"ソファ\",\"01_assist_type\":1,\"02_assist_type\":0,\"03_assist_type\":0,\"town_score\":30,\"time_short_count\":2,\"pet_type\":1,\"avatar_pet_id\":1},"
 			+ "{\"mate_name\":\"ゆうた\",\"mate_sns_id\":\"1000012\",\"01_u_town_parts_name\":\"テーブル\",\"01_assist_type\":2,\"02_assist_type\":0,\"03_assist_type\":0,\"town_score\":10,\"time_short_count\":1,\"pet_type\":2,\"avatar_pet_id\":1}]");
+		// 五人で一ページ: 六人目は二ページ目
+		for (int i = 3; i <= 6; i++)
+		{
+			JsonNode more = JsonNode.Parse(mypage["mate_assist_list"][0].ToJsonString());
+			more["mate_name"] = "仲間" + i;
+			mypage["mate_assist_list"].AsArray().Add(more);
+		}
 		using (var play = new Play(new Dictionary<string, string> { ["mypage_api.json"] = mypage.ToJsonString() }))
 		{
 			string screen = play.Run("load 4", "send LoginBonus Close", "send Controller PopUpClose", "send Controller PopUpClose", "send Controller PopUpClose");
@@ -255,6 +262,13 @@ public class MateTests
 			Assert.Contains(Row + "0/name: label \"さくら\"", screen);
 			Assert.Contains(Row + "1/name: label \"ゆうた\"", screen);
 			Assert.Contains(Row + "1/Interior1_icon: sprite IconFriendHelpTime", screen);
+			// ページを変えると、ドラッグで動いたリストは一行目の位置に戻る
+			Transform scroll = GameObject.Find("Anchor/MateAssistHistoryPopUp/ScrollList").transform;
+			Vector3 first = scroll.localPosition;
+			scroll.localPosition = first + new Vector3(0, 200, 0);
+			Assert.Contains(Row + "0/name: label \"仲間6\"", play.Run("send MateAssistHistory PagerIncrement"));
+			Assert.Equal(first, scroll.localPosition);
+			play.Run("send MateAssistHistory PagerDecrement");
 			Assert.StartsWith("scene 38", play.Run("click " + Row + "1/BtnPlay"));
 			Assert.Equal("1000012", PlayerPrefs.GetString("town_mate_sns_id"));
 		}
@@ -297,15 +311,19 @@ public class MateTests
 	{
 		using (var play = new Play())
 		{
-			string screen = play.Run("load 55");
+			string screen = play.Run("load 1", "load 55");
 			Assert.Contains("PageTitlePanel: label \"イベント仲間\"", screen);
 			Assert.Contains(Grid + "Mate_00/BasePanel/FarmPointLabel: label \"120\"", screen);
 			Assert.Contains(Grid + "Mate_00/ButtonPanel/Button1/ButtonLabel: label \"遊びに行く\"", screen);
 			Assert.Contains(Grid + "Mate_01/BasePanel/MateNameLabel: label \"ゆうた\"", screen);
 			Assert.DoesNotContain(Grid + "Mate_01/ButtonPanel/Button1", screen);
-			Assert.StartsWith("scene 57", play.Run("send " + Grid + "Mate_00 OnVisitButton"));
+			screen = play.Run("send " + Grid + "Mate_00 OnVisitButton");
+			Assert.StartsWith("scene 57", screen);
 			Assert.Equal("1000011", PlayerPrefs.GetString("dalsanix_town_mate_sns_id"));
 			Assert.Equal(55, AppData.ReturnScene);
+			// 文化祭のバーが名前付きで出て、返答のあとの更新で例外にならない
+			Assert.Contains("DalsanixUserNameBar(Clone)/UserNameLabel: label \"花子\"", screen);
+			Assert.DoesNotContain("Exception", play.Log.ToString());
 		}
 	}
 

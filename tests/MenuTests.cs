@@ -146,6 +146,9 @@ public class MenuTests
 			Assert.StartsWith("scene 54", play.Run("click DalsanixMenu/SupportButton"));
 			Assert.StartsWith("scene 52", play.Run("send DalsanixOthersSupport BtnBack"));
 			Assert.StartsWith("scene 44 DalsanixMypage", play.Run("click DalsanixMenu/ReturnButton"));
+			// 文化祭マイページのバーから出られる
+			Assert.StartsWith("scene 52", play.Run("send " + Bar + " OnDalsanixMenuBtn"));
+			Assert.StartsWith("scene 33", play.Run("click DalsanixMenu/ReturnButton", "send " + Bar + " OnMapBtn"));
 		}
 	}
 

@@ -18,6 +18,8 @@ public sealed class Play : IDisposable
 {
 	public readonly Player Player;
 	public readonly string Data, Device;
+	/// <summary>What the game and the stand-ins logged (stderr) while this player ran.</summary>
+	public readonly StringWriter Log = new StringWriter();
 
 	/// <param name="replies">file name → its new text; null removes the file</param>
 	static Play()
@@ -53,6 +55,7 @@ public sealed class Play : IDisposable
 				if (reply.Value == null) File.Delete(Path.Combine(Data, reply.Key));
 				else File.WriteAllText(Path.Combine(Data, reply.Key), reply.Value);
 		Device = device ?? Directory.CreateTempSubdirectory("device-").FullName;
+		Console.SetError(TextWriter.Synchronized(Log));
 		Player = new Player(Data, Device);
 	}
 
@@ -88,5 +91,6 @@ public sealed class Play : IDisposable
 	public void Dispose()
 	{
 		Player.Dispose();
+		Console.SetError(new StreamWriter(Console.OpenStandardError()) { AutoFlush = true });
 	}
 }

@@ -141,9 +141,10 @@ public class StoryTests
 		using (var play = new Play(new Dictionary<string, string> { { "story_start_api.json", NoTickets(0, 3) } }, Device("\"reg_step\":10", Named)))
 		{
 			Assert.Contains(Refill + "/ChargeTicketCount: label \"3\"", play.Run("load 19", "send Controller OnClickControlButton"));
-			play.Run("send " + Refill + " OnClickBtnMinus", "send " + Refill + " OnClickBtnOk");
+			string screen = play.Run("send " + Refill + " OnClickBtnMinus", "send " + Refill + " OnClickBtnOk");
 			Assert.Equal(new[] { "charge_ticket_count=2" }, Sent(play, "charge_ticket_count_api"));
 			Assert.Equal(3, PlayerPrefs.GetInt("ticket_count"));
+			Assert.Contains("StatusBar/TicketLabel: label \"3/5\"", screen);
 		}
 	}
 
@@ -225,8 +226,9 @@ public class StoryTests
 			Assert.Contains(EventRefill + "/ChargeTicketCount: label \"1\"", play.Run("load 50", "send Controller OnClickControlButton"));
 			play.Run("send " + EventRefill + " OnClickBtnMinus", "send " + EventRefill + " OnClickBtnOk");
 			Assert.Empty(Sent(play, "charge_ticket_count_api"));
-			play.Run("send " + EventRefill + " OnClickBtnPlus", "send " + EventRefill + " OnClickBtnOk");
+			string screen = play.Run("send " + EventRefill + " OnClickBtnPlus", "send " + EventRefill + " OnClickBtnOk");
 			Assert.Equal(new[] { "charge_ticket_count=1" }, Sent(play, "charge_ticket_count_api"));
+			Assert.Contains("StatusBar/TicketLabel: label \"3/5\"", screen);
 			File.WriteAllText(Path.Combine(play.Data, "dalsanix_story_start_api.json"), start);
 			Assert.StartsWith("scene 49", play.ClickCalling("gotoNextStory"));
 		}

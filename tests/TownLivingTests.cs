@@ -183,12 +183,41 @@ public class TownLivingTests
 		}
 	}
 
+	/// <summary>The item box's wall tab, the wallpaper in that slot tried on.</summary>
+	static void TryWall(Play play, int slot)
+	{
+		play.Run("send " + Bar + " OnItemBtn", "send " + Bar + " OnWallButton",
+			"send " + Bar + " DisplayDetailInfo @Anchor/ItemPanel(Clone)/ItemPanelGrid/" + slot + "_ItemThumbnailPanel/ItemIconButton");
+		play.Run("click Anchor/ItemPanel(Clone)/ItemDetailPanel(Clone)/ItemButton1");
+	}
+
 	/// <summary>The item box over the living, its wall tab, the first wallpaper tried on, then the change asked for.</summary>
 	static string ChangeWall(Play play)
 	{
-		play.Run("load 1", "load 37", "send " + Bar + " OnItemBtn", "send " + Bar + " OnWallButton");
-		play.Run("click Anchor/ItemPanel(Clone)/ItemDetailPanel(Clone)/ItemButton1");
+		play.Run("load 1", "load 37");
+		TryWall(play, 0);
 		return play.Run("click Anchor/WallChangePanel(Clone)/ExcuteButton");
+	}
+
+	[Fact]
+	public void TryingAWallpaperTurnsTheCameraToItsWall()
+	{
+		using (var play = new Play())
+		{
+			play.Run("load 1", "load 37");
+			Transform camera = GameObject.Find("ViewCamera").transform;
+			// 中庭(水玉)は Garden_0、ルーム(木目)は Room_0 の位置へ
+			TryWall(play, 2);
+			Assert.Equal(-1800f, camera.localPosition.x);
+			play.Run("send TownMainController OnCancelButton");
+			TryWall(play, 3);
+			Assert.Equal(1708f, camera.localPosition.x);
+			// カテゴリ2(コードではペット)はカメラを x 0 に戻す
+			play.Run("send TownMainController OnCancelButton");
+			TryWall(play, 0);
+			Assert.Equal(0f, camera.localPosition.x);
+			Assert.DoesNotContain("Exception", play.Log.ToString());
+		}
 	}
 
 	[Fact]
