@@ -20,6 +20,7 @@ public sealed class Play : IDisposable
 	public readonly string Data, Device;
 	/// <summary>What the game and the stand-ins logged (stderr) while this player ran.</summary>
 	public readonly StringWriter Log = new StringWriter();
+	static readonly TextWriter StandardError = Console.Error;
 
 	/// <param name="replies">file name → its new text; null removes the file</param>
 	static Play()
@@ -91,6 +92,6 @@ public sealed class Play : IDisposable
 	public void Dispose()
 	{
 		Player.Dispose();
-		Console.SetError(new StreamWriter(Console.OpenStandardError()) { AutoFlush = true });
+		Console.SetError(StandardError);
 	}
 }
