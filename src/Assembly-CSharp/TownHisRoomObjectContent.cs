@@ -122,7 +122,7 @@ public class TownHisRoomObjectContent : MonoBehaviour
 
 		//スマホのアバタを再表示
 		AvatarEvent(true);
-		_cloneSEPlayer.SetActive(false);
+		if(_cloneSEPlayer) _cloneSEPlayer.SetActive(false);
 		_statusBar.SetActive(true);
 		_label.SetActive(true);
 
