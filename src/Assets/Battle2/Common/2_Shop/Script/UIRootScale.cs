@@ -101,8 +101,6 @@ public class UIRootScale : MonoBehaviour
         rate = Math.Floor( ( (float)Screen.width / (float)Screen.height * dCoef ) ) / dCoef;
 
         mRate = ( (float)manualHeight * rate ) / manualWidth;
-
-        manualWidth = Convert.ToInt32( manualWidth * mRate );
     }
 
     /// <summary>
