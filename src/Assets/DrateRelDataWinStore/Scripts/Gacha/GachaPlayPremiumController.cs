@@ -105,8 +105,8 @@ public class GachaPlayPremiumController : MonoBehaviour {
 	private IEnumerator OnButtonAvatarPlay()
 	{
 		callApi = "collection_gacha_search_exchangeable_avatar_api";
-		send_data_arr.Add("rare", 2);
-		send_data_arr.Add("is_puton", 0);
+		send_data_arr["rare"] = 2;
+		send_data_arr["is_puton"] = 0;
 		yield return StartCoroutine (GetAPIData ());
 	}
 
@@ -141,11 +141,10 @@ public class GachaPlayPremiumController : MonoBehaviour {
 		
 		IDictionary receive_data_arr = DataTranceiverPrefClone? DataTranceiverPrefClone.GetComponent<DataTranceiver>().getReceiveData() as IDictionary: null;
 		if (null != receive_data_arr) {
+			DataTranceiverPrefClone.GetComponent<DataTranceiver>().DestroyTranceiver();
+			Destroy(DataTranceiverPrefClone);
 			if((bool)receive_data_arr["result"])
 			{
-				DataTranceiverPrefClone.GetComponent<DataTranceiver>().DestroyTranceiver();
-				Destroy(DataTranceiverPrefClone);
-				
 				switch(callApi){
 				// ガチャプレイ_アバター選択
 				case "collection_gacha_search_exchangeable_avatar_api":
