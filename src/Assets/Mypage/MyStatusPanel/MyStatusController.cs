@@ -87,6 +87,8 @@ namespace Mypage
 		private UILabel routeLabel;
 		// ルートゲーム成績ラベル
 		private UILabel storyRouteScoreLabel;
+		// ラベルの書式
+		private string myNameFormat, commentFormat, rankFormat, charmFormat, mateFormat, routeFormat, storyRouteScoreFormat, petNameFormat, petLevelFormat;
 
 		// ペット
 		private GameObject petObject;
@@ -145,21 +147,23 @@ namespace Mypage
 			myStatusInfoData = myStatusDataAccess.Status;
 			
 			if(myStatusInfoData != null) {
-				myNameLabel.text = string.Format(myNameLabel.text, myStatusInfoData.LastName, myStatusInfoData.FirstName);
-				commentLabel.text = string.Format(commentLabel.text, myStatusInfoData.Comment);
-				rankLabel.text = string.Format(rankLabel.text, myStatusInfoData.RankName);
-				charmLabel.text = string.Format(charmLabel.text, myStatusInfoData.Charm.ToString());
-				mateLabel.text = string.Format(mateLabel.text, myStatusInfoData.MateCount.ToString(), myStatusInfoData.MateMaxCount.ToString());
+				myNameLabel.text = string.Format(myNameFormat, myStatusInfoData.LastName, myStatusInfoData.FirstName);
+				commentLabel.text = string.Format(commentFormat, myStatusInfoData.Comment);
+				rankLabel.text = string.Format(rankFormat, myStatusInfoData.RankName);
+				charmLabel.text = string.Format(charmFormat, myStatusInfoData.Charm.ToString());
+				mateLabel.text = string.Format(mateFormat, myStatusInfoData.MateCount.ToString(), myStatusInfoData.MateMaxCount.ToString());
 				selectMessageNumber = myStatusInfoData.MessageNum;
 				Debug.Log("DisplayMyStatusData : " + selectMessageNumber);
 				
 				if(!string.IsNullOrEmpty(myStatusInfoData.RouteName)) {
 					routeLabel.gameObject.SetActive(true);
-					routeLabel.text = string.Format(routeLabel.text, myStatusInfoData.RouteName);
-					storyRouteScoreLabel.text = string.Format(storyRouteScoreLabel.text, myStatusInfoData.StoryGameScore.ToString());
+					storyRouteScoreLabel.gameObject.SetActive(true);
+					routeLabel.text = string.Format(routeFormat, myStatusInfoData.RouteName);
+					storyRouteScoreLabel.text = string.Format(storyRouteScoreFormat, myStatusInfoData.StoryGameScore.ToString());
 					
 					UISprite sprite = charaAvatar.GetComponent<UISprite>();
 					if(myStatusInfoData.CharaId > 0) {
+						this.charaAvatar.SetActive(true);
 						sprite.spriteName = string.Format(SpritePrefixCharaFormat, myStatusInfoData.CharaId+1);
 					} else {
 						this.charaAvatar.SetActive(false);
@@ -173,8 +177,8 @@ namespace Mypage
 				// ペットを保有している場合
 				if(myStatusInfoData.PetId != 0) {
 					petObject.SetActive(true);
-					petNameLabel.text = string.Format(petNameLabel.text, myStatusInfoData.PetName);
-					petLevelLabel.text = string.Format(petLevelLabel.text, myStatusInfoData.PetLevel.ToString());
+					petNameLabel.text = string.Format(petNameFormat, myStatusInfoData.PetName);
+					petLevelLabel.text = string.Format(petLevelFormat, myStatusInfoData.PetLevel.ToString());
 					
 					// テイムペットアイコン変更処理
 					UISprite sprite = petAvatar.GetComponent<UISprite>();
@@ -227,6 +231,13 @@ namespace Mypage
 				mateLabel    = myStatusPanel.transform.FindChild(ObjectMateLabel).GetComponent<UILabel>();
 				routeLabel   = myStatusPanel.transform.FindChild(ObjectRouteLabel).GetComponent<UILabel>();
 				storyRouteScoreLabel = myStatusPanel.transform.Find(ObjectRouteGameScoreLabel).GetComponent<UILabel>();
+				myNameFormat = myNameLabel.text;
+				commentFormat = commentLabel.text;
+				rankFormat = rankLabel.text;
+				charmFormat = charmLabel.text;
+				mateFormat = mateLabel.text;
+				routeFormat = routeLabel.text;
+				storyRouteScoreFormat = storyRouteScoreLabel.text;
 				// Avatar
 				this.charaAvatar = myStatusPanel.transform.FindChild(ObjectCharaAvatar).gameObject;
 				this.charaAvatarMoveHandler = charaAvatar.GetComponent<MoveObjectHandler>();
@@ -235,6 +246,8 @@ namespace Mypage
 				this.petObject = myStatusPanel.transform.FindChild(ObjectPet).gameObject;
 				this.petNameLabel = petObject.transform.FindChild(ObjectPetNameLabel).GetComponent<UILabel>();
 				this.petLevelLabel = petObject.transform.FindChild(ObjectPetLevelLabel).GetComponent<UILabel>();
+				petNameFormat = petNameLabel.text;
+				petLevelFormat = petLevelLabel.text;
 				this.petAvatar = petObject.transform.FindChild(ObjectPetAvatar).gameObject;
 				this.petAvatarMoveHandler = petAvatar.GetComponent<MoveObjectHandler>();
 				
