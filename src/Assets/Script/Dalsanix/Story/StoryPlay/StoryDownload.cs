@@ -222,6 +222,7 @@ namespace Dalsanix.Story
 						{
 							Debug.Log(e.Message);
 							Application.LoadLevel((int)SCENE_ID.TOP);
+							return;
 						}
 						download();
 						break;
