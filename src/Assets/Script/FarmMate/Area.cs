@@ -27,7 +27,7 @@ namespace Dalsanix.FarmMate
 			this.AppliPoint = appliPoint;
 			this.State = state;
 			this.RemainTime = remainTime;
-			this.RemainTimeDateTime = new DateTime(DateTime.Now.Ticks + System.Convert.ToInt32(remainTime));
+			this.RemainTimeDateTime = DateTime.Now.AddSeconds(remainTime);
 			this.EffectPoint = effectPoint;
 			this.OpenState = openState;
 			this.RankPoint = rankPoint;
