@@ -471,10 +471,12 @@ public class ShopInteriorBuyController : MonoBehaviour {
 		}
 		
 		if (receiveDataArr != null) {
+			Object.Destroy(dataTranceiverPrefClone);
+			dataTranceiverPrefClone = null;
 			if((bool)receiveDataArr["result"]) {
-				Object.Destroy(dataTranceiverPrefClone);
-				dataTranceiverPrefClone = null;
 				AvatarShopAPIFinish(receiveDataArr);
+			} else {
+				OnNoticeRegist("購入に失敗しました");
 			}
 			receiveDataArr = null;
 		}
