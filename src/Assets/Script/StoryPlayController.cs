@@ -663,7 +663,7 @@ public class StoryPlayController : MonoBehaviour {
             try {
                 if (_scenario_id != _prevScenarioNo || _Player.TextNo != _prevTextNo || _LineNo != _prevlineNo) {
                     string seKeyWork = string.Format("{0}_{1}_{2}", _Player.ScenarioNo, _Player.TextNo, _LineNo);
-                    if (_seDic.ContainsKey(seKeyWork)) {
+                    if (_seDic != null && _seDic.ContainsKey(seKeyWork)) {
                         _SeSoundPlayer.Play(_seDic[seKeyWork], SoundPlayer.UseType.ExclusiveSE);
                         Debug.Log(string.Format("play one shot!! key = {0}, value = {1}", seKeyWork, _seDic[seKeyWork]));
                     }
@@ -1107,6 +1107,8 @@ public class StoryPlayController : MonoBehaviour {
                 //2択の場合
                 if (choices.Count == 2) {
                     _btnChoice3.gameObject.SetActive(false);
+                } else {
+                    _btnChoice3.gameObject.SetActive(true);
                 }
 
                 if (PlayerPrefs.GetInt("total_story_game_score") == 0) {
