@@ -26,7 +26,7 @@ public class CSVReader {
 		StreamReader sr = new StreamReader( filePath, Encoding.GetEncoding( charSet ) );
 		while( !sr.EndOfStream ){
 			string line = sr.ReadLine();
-			if(line.Substring(0,1) == STR_SKIP){continue;}
+			if(line.Length == 0 || line.Substring(0,1) == STR_SKIP){continue;}
 
 			string[] fields = line.Split( _separator );
 			_arrayList.Add( fields );
@@ -60,7 +60,7 @@ public class CSVReader {
 		StreamReader sr = new StreamReader( filePath, Encoding.GetEncoding( charSet ) );
 		while( !sr.EndOfStream ){
 			string line = sr.ReadLine();
-			if(line.Substring(0,1) == STR_SKIP){continue;}
+			if(line.Length == 0 || line.Substring(0,1) == STR_SKIP){continue;}
 			
 			string[] fields = line.Split( _separator );
 			_arrayList.Add( fields );
