@@ -58,7 +58,7 @@ public class TextFormatCheck
     /// 指定した文字列がからか判定する
     ///</summary>
     ///<param name="target">チェック文字列</param>
-    ///<return>errorしたらfalse</return>
+    ///<return>空ならtrue</return>
     public bool checkNullOrEmpty(string target)
     {
         Debug.Log("TextFormatCheck checkEmpty strart");
@@ -67,7 +67,7 @@ public class TextFormatCheck
         if (string.IsNullOrEmpty(target))
         {
             Debug.Log("TextFormatCheck target is null or empty charactor string!!");
-            return false;
+            return true;
         }
         Debug.Log("TextFormatCheck checkEmpty end");
         return rv;
