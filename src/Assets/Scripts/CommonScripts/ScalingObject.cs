@@ -70,7 +70,7 @@ public class ScalingObject : MonoBehaviour
     void Update()
     {
         if( isScaling ){
-            this.angle += (PERIOD_VALUE / this.m_period) * Time.deltaTime;
+            this.angle += (PERIOD_VALUE * Mathf.PI / this.m_period) * Time.deltaTime;
 
             Vector3 temp = baseSize + this.differenceSize * Mathf.Sin(this.angle);
 
