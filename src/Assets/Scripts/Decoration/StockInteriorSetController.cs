@@ -170,7 +170,9 @@ public class StockInteriorSetController : MonoBehaviour
 								//コンボデータのAPI通信
 								TownMainData.RequestTownPartsComboApi (sendComboData);
 						} else {//APIが失敗した時の処理
-								//何もしない
+								//通信オブジェクトを破棄して再試行できるようにする
+								Destroy (dataTranceiverPrefClone);
+								dataTranceiverPrefClone = null;
 						}
 			
 						receiveDataArr = null;
