@@ -95,6 +95,9 @@ public class SoundPlayer
 		case SoundPlayer.UseType.BGM:
 			this._audio_clips.Add(keyName, new SoundPlayer.AudioClipInfo(aResourceName, aTtype, aClip));
 			break;
+		case SoundPlayer.UseType.ExclusiveSE:
+			this._audio_clips.Add(keyName, new SoundPlayer.AudioClipInfo(aResourceName, aTtype, aClip));
+			break;
 		default:
 			UnityEngine.Debug.Log("type not found : " + aTtype.ToString());
 			break;
@@ -161,7 +164,7 @@ public class SoundPlayer
 			while (enumerator.MoveNext())
 			{
 				System.Collections.Generic.KeyValuePair<string, SoundPlayer.AudioClipInfo> current = enumerator.Current;
-				if (current.Key != text)
+				if (current.Key != text && current.Value.type == SoundPlayer.UseType.BGM && current.Value != this._bgm_playing)
 				{
 					if (current.Value.clip != null)
 					{
