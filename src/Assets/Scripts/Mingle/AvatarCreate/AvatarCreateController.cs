@@ -255,10 +255,10 @@ public class AvatarCreateController : MonoBehaviour
         if (receive_data_arr != null)
         {
             // 通信成功.
+            Destroy(DataTranceiverPrefClone);
+            DataTranceiverPrefClone = null;
             if ((bool)receive_data_arr["result"])
             {
-                Destroy(DataTranceiverPrefClone);
-                DataTranceiverPrefClone = null;
                 PlayerPrefs.SetInt("ticket_count", (int)Convert.ToDouble(receive_data_arr["ticket_count"]));
 
                 switch (callApi)
@@ -468,6 +468,7 @@ public class AvatarCreateController : MonoBehaviour
         if (picDownloader.isError())
         {
             Debug.Log(string.Format("load error : {0} ", request_url));
+            displayUserAvatar();
         }
         else
         {
