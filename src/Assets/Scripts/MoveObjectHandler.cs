@@ -161,7 +161,7 @@ public class MoveObjectHandler : MonoBehaviour
             }
 
             // ポジションを再調整
-            float num = _timer - _startTimePosition;
+            float num = Mathf.Min(_timer - _startTimePosition, (float)_runTimePosition);
 
             if (num >= 0.0f)
             {
