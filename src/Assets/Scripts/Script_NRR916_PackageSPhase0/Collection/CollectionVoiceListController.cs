@@ -65,8 +65,9 @@ public class CollectionVoiceListController : MonoBehaviour
 	private void Awake()
 	{
 		GameObject collectionVoiceManager = GameObject.Find("CollectionVoiceManager");
-		if(null != collectionVoiceManager){
+		if(null == collectionVoiceManager){
 			NGUIFadeInAndOut.FadeOutApplicationLoadLevel(41);
+			return;
 		}
 
 		CollectionVoiceManager collectionVoiceManagerController = collectionVoiceManager.GetComponent<CollectionVoiceManager>();
@@ -441,6 +442,14 @@ public class CollectionVoiceListController : MonoBehaviour
 	/// </summary>
 	private IEnumerator UpdateOpenFlag()
 	{
+		int voice_album_id = m_voice_album_id;
+		while(DataTranceiverPrefClone && !DataTranceiverPrefClone.GetComponent<DataTranceiver>().isDone()) {
+			yield return null;
+		}
+		if(DataTranceiverPrefClone) {
+			Destroy(DataTranceiverPrefClone);
+			DataTranceiverPrefClone = null;
+		}
 		DataTranceiver dataTranceiver = null;
 		if(!DataTranceiverPrefClone) {
 			DataTranceiverPrefClone = Instantiate(DataTranceiverPref) as GameObject;
@@ -449,7 +458,7 @@ public class CollectionVoiceListController : MonoBehaviour
 			dataTranceiver.setApi("voice_collection_update_api");
 
 			IDictionary send_data_arr = new Dictionary<string, object>();
-			send_data_arr["m_voice_album_id"] = m_voice_album_id;
+			send_data_arr["m_voice_album_id"] = voice_album_id;
 
 			dataTranceiver.setSendData(send_data_arr);
 			dataTranceiver.startTranceive(false);
@@ -458,14 +467,16 @@ public class CollectionVoiceListController : MonoBehaviour
 				yield return null;
 			}
 		}
-		if(DataTranceiverPrefClone)
+		if(dataTranceiver != null)
 		{
 			IDictionary receive_data_arr = dataTranceiver.getReceiveData();
 			if(receive_data_arr != null) {
 				if((bool)receive_data_arr["result"])
 				{
-					Destroy(DataTranceiverPrefClone);
-					DataTranceiverPrefClone = null;
+					Destroy(dataTranceiver.gameObject);
+					if(DataTranceiverPrefClone == dataTranceiver.gameObject) {
+						DataTranceiverPrefClone = null;
+					}
 				}
 				else
 				{
