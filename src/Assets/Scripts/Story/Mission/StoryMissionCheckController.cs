@@ -1411,7 +1411,11 @@ namespace Story.Mission
             if (requestMissionType == (int)DefinitionModel.RequestMissionType.GACHA)
             {
                 if (Application.loadedLevel == (int)GameState.SCENE_This.SC37_TownMain) {
-                    popUpWindow.SendMessage("Close");
+                    popUpRequestMissionBase.SendMessage("Close");
+                    if (requestDetailPanel != null)
+                    {
+                        Destroy(requestDetailPanel);
+                    }
                     Destroy(charaAvatar);
                 } else {
                     NGUIFadeInAndOut.FadeOutApplicationLoadLevel((int)GameState.SCENE_This.SC37_TownMain);
