@@ -126,7 +126,7 @@ public class StoryResultController : MonoBehaviour
 
         PlayerPrefs.DeleteKey("story_status");
         PlayerPrefs.DeleteKey("total_story_game_score");
-        if (objLoveCheck && PlayerPrefs.GetInt("choice_story_game_score") > 0) {
+        if (objLoveCheck && choiceStoryGameScore > 0) {
             objLoveCheck.SendMessage("DeleteLoveCheckKey");
         }
     }
