@@ -175,6 +175,7 @@ public class StoryDownload : MonoBehaviour
 					} catch (Exception e) {
 						Debug.Log (e.Message);
 						Application.LoadLevel (1);
+						return;
 					}
 
 					download ();
