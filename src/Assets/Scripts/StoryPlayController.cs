@@ -629,7 +629,7 @@ namespace Dalsanix.Story
                     {
                         string saveKey = string.Format("{0}_{1}_{2}", _Player.ScenarioNo, _Player.TextNo, _LineNo);
 
-                        if (_seDic.ContainsKey(saveKey))
+                        if (_seDic != null && _seDic.ContainsKey(saveKey))
                         {
                             _SeSoundPlayer.Play(_seDic[saveKey], SoundPlayer.UseType.ExclusiveSE);
                             Debug.Log(string.Format("play one shot!! key = {0}, value = {1}", saveKey, _seDic[saveKey]));
@@ -1317,10 +1317,7 @@ namespace Dalsanix.Story
                         }
                     }
 
-                    if (list.Count == 2)
-                    {
-                        _btnChoice3.gameObject.SetActive(false);
-                    }
+                    _btnChoice3.gameObject.SetActive(list.Count != 2);
 
                     if (PlayerPrefs.GetInt("total_story_game_score") == 0 && (choiceType == (int)StoryPlayController.SelectorType.Nomal))
                     {
