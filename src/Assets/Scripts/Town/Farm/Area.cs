@@ -34,7 +34,7 @@ namespace Town.Farm
 			this.AppliPoint = appliPoint;
 			this.State = state;
 			this.RemainTime = remainTime;
-			this.RemainTimeDateTime = new System.DateTime( System.DateTime.Now.Ticks + System.Convert.ToInt32( remainTime ) );
+			this.RemainTimeDateTime = System.DateTime.Now.AddSeconds( System.Convert.ToInt32( remainTime ) );
 			this.EffectPoint = effectPoint;
 			this.OpenState = openState;
 			this.RankPoint = rankPoint;
