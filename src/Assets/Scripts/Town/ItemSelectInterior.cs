@@ -293,8 +293,10 @@ namespace Town.Main
 			}
 			townMainController.ItemInteriorSet(interiorObj);
 			townMainCamera.setStartPosition();
-			townMainCamera.SetWorldPosition(interiorObj.transform.position);
-			townComboAnimationSetter.ComboAnimationCheck(beforeContainer, selectAreaSize, System.Convert.ToInt32(itemSelectData["m_house_item_id"]), beforeFloorName);
+			if(interiorObj != null) {
+				townMainCamera.SetWorldPosition(interiorObj.transform.position);
+				townComboAnimationSetter.ComboAnimationCheck(beforeContainer, selectAreaSize, System.Convert.ToInt32(itemSelectData["m_house_item_id"]), beforeFloorName);
+			}
 		}
 
 		// ポップアップを表示する
