@@ -222,7 +222,7 @@ public class DalsanixSpecialStoryCharaListController : MonoBehaviour
         detailCollider = buttonContainer.transform.FindChild(ObjectNameBonusButton).GetComponent<BoxCollider>();
 
         // 通信用データアクセスクラスを取得
-        if (null != this.dataAccess)
+        if (null == this.dataAccess)
         {
             this.dataAccess = this.gameObject.GetComponent<DalsanixSpecialStoryCharaListDataAccess>();
         }
@@ -711,7 +711,7 @@ public class DalsanixSpecialStoryCharaListController : MonoBehaviour
             }
 
             // ルートメッセージ処理
-            if(!Helper.IsEmpty(routeData, KeyRouteId) && charaList.Count != 2 )
+            if(!Helper.IsEmpty(routeData, KeyRouteId) && (null == charaList || charaList.Count != 2) )
             {
                 messageSprite.SetActive(true);
                 table.Reposition();
