@@ -117,6 +117,11 @@ public class PopUpWindowController : MonoBehaviour
 			else
 			{
 				alpha = 1;
+				if(close && !scale_on)
+				{
+					alpha = 0;
+					active = false;
+				}
 			}
 
 			Move();
@@ -132,7 +137,7 @@ public class PopUpWindowController : MonoBehaviour
 
 		PopUpWindowPanel.alpha = alpha;
 
-		if(!active)
+		if(!active && !close)
 		{
 			Wall_Sprite.color = new Color(0f, 0f, 0f, 0.3f);
 		}
