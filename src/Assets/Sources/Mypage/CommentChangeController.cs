@@ -184,6 +184,9 @@ namespace Mypage {
 					gameObject.GetComponent<MyStatusController>().ResetComment(selectCommentID-1);
 					gameObject.GetComponent<MyStatusDataAccess>().Status.MessageNum = selectCommentID;
 					gameObject.GetComponent<MyStatusController>().SelectMessageNumber = selectCommentID;
+				} else {
+					Destroy(DataTranceiverPrefClone);
+					DataTranceiverPrefClone = null;
 				}
 				receive_data_arr = null;
 				commentChangePopUp.SendMessage("Active", false);
