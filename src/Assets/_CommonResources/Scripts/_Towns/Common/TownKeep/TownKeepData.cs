@@ -316,6 +316,9 @@ namespace Town
 
 				IDictionary sendData = new Dictionary<string, object>();
 				for( int i=0; i<cnt; i++ ){
+					if( updateInterior[i] == null ){
+						continue;
+					}
 					sendData.Add("town_parts_list["+ i +"][" + TownMainConfig.CLEAN_TAP_SEND_DATA_COLUMN.u_town_parts_id.ToString() + "]",	updateInterior[i][TownMainConfig.CLEAN_TAP_SEND_DATA_COLUMN.u_town_parts_id.ToString()]);
 					sendData.Add("town_parts_list["+ i +"][" + TownMainConfig.CLEAN_TAP_SEND_DATA_COLUMN.level.ToString() + "]",				updateInterior[i][TownMainConfig.CLEAN_TAP_SEND_DATA_COLUMN.level.ToString()]);
 					sendData.Add("town_parts_list["+ i +"][" + TownMainConfig.CLEAN_TAP_SEND_DATA_COLUMN.last_tap_date.ToString() + "]",		updateInterior[i][TownMainConfig.CLEAN_TAP_SEND_DATA_COLUMN.last_tap_date.ToString()]);
