@@ -192,6 +192,17 @@ namespace Town
 					receiveData = null;
 				}
 
+				if (this.tranceiveQueueSet.ContainsKey(tranceiverKey) && this.tranceiveQueueSet[tranceiverKey] == inQueueTranceiver) {
+					if (inQueueTranceiver) {
+						inQueueTranceiver.DestroyTranceiver();
+					}
+					this.apiQueue.Dequeue();
+					this.tranceiveQueueSet.Remove(tranceiverKey);
+					if (this.apiQueue.Count > 0) {
+						this.StartCoroutine( this.processQueue() );
+					}
+				}
+
 				yield return null;
 			}
 			
