@@ -193,13 +193,13 @@ public class OnlyMenuBarController : MonoBehaviour
 	private void OnMenuBar(){
 		// メニューリストを表示
 		MenuButtonPanel.transform.localPosition = new Vector3(300f,50f,0f);
-		BarButton.transform.localRotation = new Quaternion(0f,0f,90f,0f);
+		BarButton.transform.localRotation = Quaternion.Euler(0f,0f,90f);
 		isMenuOpen = true;
 	}
 	private void OffMenuBar(){
 		// メニューリストを非表示
 		MenuButtonPanel.transform.localPosition = new Vector3(300f,400f,0f);
-		BarButton.transform.localRotation = new Quaternion(0f,0f,0f,0f);
+		BarButton.transform.localRotation = Quaternion.identity;
 		isMenuOpen = false;
 	}
 
@@ -214,7 +214,7 @@ public class OnlyMenuBarController : MonoBehaviour
 	private void OnDalsanixMenuBar(){
 		// メニューリストを表示
 		dalsanixMenuButtonPanel.transform.localPosition = new Vector3(300f,10f,0f);
-		dalsanixBarButton.transform.localRotation = new Quaternion(0f,0f,90f,0f);
+		dalsanixBarButton.transform.localRotation = Quaternion.Euler(0f,0f,90f);
 		dalsanixBarButton.GetComponent<BoxCollider>().center   = new Vector3( 300f,-150f,-1.25f );
 		dalsanixBarButton.GetComponent<BoxCollider>().size = new Vector3( 900f, 650f,0.0f );
 		isMenuOpen = true;
@@ -222,7 +222,7 @@ public class OnlyMenuBarController : MonoBehaviour
 	private void OffDalsanixMenuBar(){
 		dalsanixMenuButtonPanel.transform.localPosition = new Vector3(300f,400f,0f);
 		if(dalsanixBarButton){
-			dalsanixBarButton.transform.localRotation = new Quaternion(0f,0f,0f,0f);
+			dalsanixBarButton.transform.localRotation = Quaternion.identity;
 			dalsanixBarButton.GetComponent<BoxCollider>().center   = new Vector3( 0f,0f,-1.25f );
 			dalsanixBarButton.GetComponent<BoxCollider>().size = new Vector3( 84f, 40f ,0.0f);
 		}
