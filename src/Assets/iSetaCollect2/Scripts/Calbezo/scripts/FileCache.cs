@@ -63,12 +63,14 @@ namespace Calbezo {
       }
 
       try {
-        CacheStatus status = this.GetStatus(item.Name);
-        if (status == CacheStatus.Ready || status == CacheStatus.Requesting) {
-          return;
-        }
+        lock (this._StatusTable) {
+          CacheStatus status = this.GetStatus(item.Name);
+          if (status == CacheStatus.Ready || status == CacheStatus.Requesting) {
+            return;
+          }
 
-        _StatusTable[item.Name] = CacheStatus.Requesting;
+          _StatusTable[item.Name] = CacheStatus.Requesting;
+        }
 
         var request = (HttpWebRequest)WebRequest.Create(item.Url);
         request.Timeout = 3000;
@@ -183,7 +185,9 @@ namespace Calbezo {
       var target = new List<byte>();
       target.AddRange(Encoding.UTF8.GetBytes(HASH_SEED));
       target.AddRange(bytes);
-      return this._Sha1.ComputeHash(target.ToArray());
+      lock (this._Sha1) {
+        return this._Sha1.ComputeHash(target.ToArray());
+      }
     }
 
     private string GetPath(string name) {
