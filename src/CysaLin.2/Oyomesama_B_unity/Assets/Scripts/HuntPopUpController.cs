@@ -197,7 +197,11 @@ public class HuntPopUpController : MonoBehaviour
             collectionManagerObj = new GameObject();
         }
 
-        CollectionStoryManager collectionManager = collectionManagerObj.AddComponent<CollectionStoryManager>();
+        CollectionStoryManager collectionManager = collectionManagerObj.GetComponent<CollectionStoryManager>();
+        if (collectionManager == null)
+        {
+            collectionManager = collectionManagerObj.AddComponent<CollectionStoryManager>();
+        }
 
         collectionManagerObj.name = "CollectionStoryManager_Remain";
         collectionManager.mCharaId = this.charaId;
