@@ -747,8 +747,8 @@ public class NGUIDynamicPopUpWindowController : MonoBehaviour {
 			puOkButton.transform.localPosition = new Vector3(0f,-120f,-5f);
 		}
 		if(puYesButton || puNoButton){
-			puYesButton.transform.localPosition = new Vector3(-100f,-120f,-5f);
-			puNoButton.transform.localPosition = new Vector3(100f,-120f,-5f);
+			if(puYesButton) puYesButton.transform.localPosition = new Vector3(-100f,-120f,-5f);
+			if(puNoButton) puNoButton.transform.localPosition = new Vector3(100f,-120f,-5f);
 		}
 	}
 	
@@ -770,8 +770,8 @@ public class NGUIDynamicPopUpWindowController : MonoBehaviour {
 			puOkButton.transform.localPosition = new Vector3(0f,-85f,-5f);
 		}
 		if(puYesButton || puNoButton){
-			puYesButton.transform.localPosition = new Vector3(-100f,-85f,-5f);
-			puNoButton.transform.localPosition = new Vector3(100f,-85f,-5f);
+			if(puYesButton) puYesButton.transform.localPosition = new Vector3(-100f,-85f,-5f);
+			if(puNoButton) puNoButton.transform.localPosition = new Vector3(100f,-85f,-5f);
 		}
 	}
 	
@@ -793,8 +793,8 @@ public class NGUIDynamicPopUpWindowController : MonoBehaviour {
 			puOkButton.transform.localPosition = new Vector3(0f,-50f,-5f);
 		}
 		if(puYesButton || puNoButton){
-			puYesButton.transform.localPosition = new Vector3(-100f,-50f,-5f);
-			puNoButton.transform.localPosition = new Vector3(100f,-50f,-5f);
+			if(puYesButton) puYesButton.transform.localPosition = new Vector3(-100f,-50f,-5f);
+			if(puNoButton) puNoButton.transform.localPosition = new Vector3(100f,-50f,-5f);
 		}
 	}
 	
@@ -820,8 +820,8 @@ public class NGUIDynamicPopUpWindowController : MonoBehaviour {
 			puOkButton.SetActive(false);
 		}
 		if(puYesButton || puNoButton){
-			puYesButton.SetActive(false);
-			puNoButton.SetActive(false);
+			if(puYesButton) puYesButton.SetActive(false);
+			if(puNoButton) puNoButton.SetActive(false);
 		}
 	}
 	
@@ -847,8 +847,8 @@ public class NGUIDynamicPopUpWindowController : MonoBehaviour {
 			puOkButton.SetActive(false);
 		}
 		if(puYesButton || puNoButton){
-			puYesButton.SetActive(false);
-			puNoButton.SetActive(false);
+			if(puYesButton) puYesButton.SetActive(false);
+			if(puNoButton) puNoButton.SetActive(false);
 		}
 }
 	
@@ -862,6 +862,7 @@ public class NGUIDynamicPopUpWindowController : MonoBehaviour {
 		wLoading.StartLoadAnimation(new Vector3(0,0,this.gameObject.transform.localPosition.z-50f));
 		
 		int count = 0;
+		itemLoadCount = 0;
 		imgSprite = new GameObject[itemList.Count];
 		GameObject BasePanel = (GameObject)Instantiate(Resources.Load(BasePanelPath), Vector3.zero, Quaternion.identity);
 		BasePanel.layer = 0;
@@ -924,22 +925,22 @@ public class NGUIDynamicPopUpWindowController : MonoBehaviour {
 			switch (sizeStatus){
 				case SizeStatus.LARGE:
 					BasePanel.GetComponent<UIPanel>().clipRange = new Vector4(0,0,640,400);
-					Grid.transform.localPosition = new Vector3(0,200-imgSprite[0].transform.localScale.y/2f,0);
+					Grid.transform.localPosition = new Vector3(0,200-(imgSprite.Length > 0 ? imgSprite[0].transform.localScale.y/2f : 0f),0);
 				break;
 				
 				case SizeStatus.MEDIUM:
 					BasePanel.GetComponent<UIPanel>().clipRange = new Vector4(0,0,640,400);
-					Grid.transform.localPosition = new Vector3(0,200-imgSprite[0].transform.localScale.y/2f,0);
+					Grid.transform.localPosition = new Vector3(0,200-(imgSprite.Length > 0 ? imgSprite[0].transform.localScale.y/2f : 0f),0);
 				break;
 				
 				case SizeStatus.SMALL:
 					BasePanel.GetComponent<UIPanel>().clipRange = new Vector4(0,0,640,240);
-					Grid.transform.localPosition = new Vector3(0,120-imgSprite[0].transform.localScale.y/2f,0);
+					Grid.transform.localPosition = new Vector3(0,120-(imgSprite.Length > 0 ? imgSprite[0].transform.localScale.y/2f : 0f),0);
 				break;
 				
 				default:
 					BasePanel.GetComponent<UIPanel>().clipRange = new Vector4(0,0,640,400);
-					Grid.transform.localPosition = new Vector3(0,200-imgSprite[0].transform.localScale.y/2f,0);
+					Grid.transform.localPosition = new Vector3(0,200-(imgSprite.Length > 0 ? imgSprite[0].transform.localScale.y/2f : 0f),0);
 				break;
 			}
 			
