@@ -323,6 +323,7 @@ public class CollectionIllustListController : MonoBehaviour
 			else
 			{
 				Debug.Log("ERROR_CODE:" + receive_data_arr["ERROR_CODE"]);
+				UnityEngine.Object.Destroy(DataTranceiverPrefClone);
 			}
 			receive_data_arr = null;
 		}
