@@ -192,7 +192,7 @@ namespace Story.Common
 		/// <param name="key">Key.</param>
 		public static bool isEmpty(IDictionary checkData, string key)
 		{
-			if(checkData != null && checkData.Contains(key) && checkData != null)
+			if(checkData != null && checkData.Contains(key) && checkData[key] != null)
 			{
 				return false;
 			}
