@@ -200,13 +200,13 @@ public class ClosetAvatarUtility : MonoBehaviour {
 			
 			FileInfo file = new FileInfo( checkFilePath );		// 指定ファイルパス
 			// ファイルの存在確認
-			if (file.Exists)
+			if (file.Exists && picGetter.error == null)
 			{
 				// 既存ファイルを削除
 				file.Delete();
 			}
 			FileInfo tmpFile = new FileInfo( tmpSavePath );
-			if (tmpFile.Exists)
+			if (tmpFile.Exists && picGetter.error == null)
 			{
 				//　指定のパスの名前にファイルを移動
 				tmpFile.MoveTo(checkFilePath);
@@ -218,10 +218,17 @@ public class ClosetAvatarUtility : MonoBehaviour {
 		{
 			byte[] image = new byte[]{};
 			
-			image = System.IO.File.ReadAllBytes( checkFilePath );
+			if (File.Exists(checkFilePath))
+			{
+				image = System.IO.File.ReadAllBytes( checkFilePath );
+			}
 			
 			// 画像の宣言
 			Texture2D imageTex = new Texture2D(_normalPicHouseWidth, _normalPicHouseWidth, TextureFormat.DXT1, false);
+			if (image.Length > 0)
+			{
+				imageTex.LoadImage(image);
+			}
 			
 			// 送信データを格納
 			IDictionary saveData = new Dictionary<string, Texture2D>();
