@@ -108,7 +108,7 @@ public class ClosetCarouselController : MonoBehaviour
 				bannerConvergenceX = -GRID_WIDTH * (bannerDisplayNum - 1);
 			}
 			// 要素位置合わせの場合の処理
-			else if(panelPosX <= (CONVERGENCE_WALL_WIDTH * (bannerDisplayNum - 2)))
+			else if(panelPosX <= (CONVERGENCE_WALL_WIDTH * (bannerDisplayNumNum - 2)))
 			{
 				bannerConvergenceX = -GRID_WIDTH * bannerDisplayNum;	
 			}
@@ -125,7 +125,7 @@ public class ClosetCarouselController : MonoBehaviour
 			}
 			// 要素位置合わせの場合の処理
 			else if(panelPosX > (CONVERGENCE_WALL_WIDTH * bannerDisplayNumNum)
-				&& panelPosX <= (CONVERGENCE_WALL_WIDTH * (bannerDisplayNum - 2))
+				&& panelPosX <= (CONVERGENCE_WALL_WIDTH * (bannerDisplayNumNum - 2))
 			){
 				bannerConvergenceX = -GRID_WIDTH * bannerDisplayNum;
 			}
