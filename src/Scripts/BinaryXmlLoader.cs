@@ -248,9 +248,9 @@ namespace Calbezo
 						vs.Mode = VStory.Text.ScreenMode.FullScreen;
 					
 					string blind = ParseString(textNode, "text_blind");
-					if (blind == "IN")
+					if (string.Equals(blind, "IN", StringComparison.OrdinalIgnoreCase))
 						vs.Blind = VStory.Text.Effect.In;
-					if (blind == "OUT")
+					if (string.Equals(blind, "OUT", StringComparison.OrdinalIgnoreCase))
 						vs.Blind = VStory.Text.Effect.Out;
 
 					vs.IsEnd = "YES" == ParseString(textNode, "text_end");
