@@ -290,17 +290,19 @@ public class AvatarClosetTopDataAccess : BaseDataAccess
                 int _partsId = AvatarConfig.SelfBaseAvatar [basePartsId];
                 string _saveDirPath = "/SelfItems/" + _partsId + "/Parts/";
 
-                PutOnItem putItem = new PutOnItem ();
-                putItem.ItemKey = _partsId;
-                putItem.PartsSaveDirPath = _saveDirPath;
                 IList _layerName = AvatarConfig.SelfAvatarPartsId [_itemKey];
-                putItem.LayerName = _layerName [0].ToString ();
-                putItem.PartsId = _itemKey;
-                putItem.Count = 1;
+                for (int i = 0; i < _layerName.Count; ++i) {
+                    PutOnItem putItem = new PutOnItem ();
+                    putItem.ItemKey = _partsId;
+                    putItem.PartsSaveDirPath = _saveDirPath;
+                    putItem.LayerName = _layerName [i].ToString ();
+                    putItem.PartsId = _itemKey;
+                    putItem.Count = 1;
 
-                avatarController.SetParam (putItem, false);
+                    avatarController.SetParam (putItem, false);
 
-                layerItemData.Add (putItem.LayerName, putItem);
+                    layerItemData.Add (putItem.LayerName, putItem);
+                }
 
                 putonItem.Add (basePartsId, layerItemData);
             
