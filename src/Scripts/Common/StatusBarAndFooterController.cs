@@ -411,7 +411,7 @@ public class StatusBarAndFooterController : MonoBehaviour
             {
                 if (FooterOn && FooterMoveFlag)
                 {
-					Footer.transform.localPosition = new Vector3(0, footer_pos_y * 0.9f);
+					Footer.transform.localPosition = new Vector3(0, footer_pos_y + (fotter_pos_low_Y - footer_pos_y) * 0.1f);
                 }
             }
         }
@@ -494,6 +494,11 @@ public class StatusBarAndFooterController : MonoBehaviour
                 PlayerPrefs.SetInt("appli_point", (int)Convert.ToDouble(receive_data_arr["appli_point"])); //レッスンポイント
 
                 StatusUpdate();
+            }
+            else
+            {
+                Destroy(DataTranceiverPrefClone);
+                DataTranceiverPrefClone = null;
             }
 
             receive_data_arr = null;
