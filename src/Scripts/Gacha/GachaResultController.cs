@@ -483,11 +483,20 @@ public class GachaResultController : MonoBehaviour
             }
             else
             {
+                dataTranceiverPrefClone.GetComponent<DataTranceiver>().DestroyTranceiver();
+                // オブジェクト削除
+                Destroy(dataTranceiverPrefClone);
                 isGachaPlay = true;
             }
 
             receive_data_arr = null;
         } else {
+            if (null != dataTranceiverPrefClone)
+            {
+                dataTranceiverPrefClone.GetComponent<DataTranceiver>().DestroyTranceiver();
+                // オブジェクト削除
+                Destroy(dataTranceiverPrefClone);
+            }
             isGachaPlay = true;
         }
     }
@@ -616,7 +625,9 @@ public class GachaResultController : MonoBehaviour
         GameObject collection = GameObject.Find("CollectionStoryManager_Remain");
         if (collection == null)
             collection = new GameObject();
-        CollectionStoryManager csm = collection.AddComponent<CollectionStoryManager>();
+        CollectionStoryManager csm = collection.GetComponent<CollectionStoryManager>();
+        if (csm == null)
+            csm = collection.AddComponent<CollectionStoryManager>();
         collection.name = "CollectionStoryManager_Remain";
         // ガチャ抽選後データのキャラID
         int charaId = keepData.GetDataGachaPlayResultItemCharaId();
