@@ -168,16 +168,20 @@ namespace Mypage
 				(DataTranceiverPrefClone) ?
 					DataTranceiverPrefClone.GetComponent<DataTranceiver>().getReceiveData() :
 						null;
+
+			// 通信クラスを破棄
+			if(DataTranceiverPrefClone && DataTranceiverPrefClone.GetComponent<DataTranceiver>().isDone())
+			{
+				Destroy(DataTranceiverPrefClone);
+				DataTranceiverPrefClone = null;
+			}
 			
 			// Null チェックは必要
 			if(receive_data_arr != null)
 			{
-				if ((bool)receive_data_arr["result"])
+				bool isSuccess = (bool)receive_data_arr["result"];
+				if (isSuccess)
 				{
-					// 通信クラスを破棄
-					Destroy(DataTranceiverPrefClone);
-					DataTranceiverPrefClone = null;
-
 					// ペットの名前の更新
 					gameObject.GetComponent<MyStatusController>().ResetPetName(petNameLabel.text);
 					PlayerPrefs.SetString("pet_name", petNameLabel.text);
@@ -188,7 +192,10 @@ namespace Mypage
 
 				// ポップアップ非表示
 				petNameChangePopUp.SendMessage ("Active", false);
-				DisplayCompletePopup();
+				if (isSuccess)
+				{
+					DisplayCompletePopup();
+				}
 			}
 			yield return null;	
 		}
