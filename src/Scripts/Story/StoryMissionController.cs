@@ -666,7 +666,7 @@ public class StoryMissionController : MonoBehaviour
 			float half = ((float)bannerDisplayNum * 2) + 1;
 			if(CONVERGENCE_WALL_WIDTH * ( half - 2 ) < BannerPanelPos_x && BannerPanelPos_x <= CONVERGENCE_WALL_WIDTH * ( half - 4 )) {
 				bannerConvergenceX = (GRID_WIDTH * -( bannerDisplayNum - 1 ));
-			} else if(BannerPanelPos_x <= CONVERGENCE_WALL_WIDTH * ( bannerDisplayNum - 2 )) {
+			} else if(BannerPanelPos_x <= CONVERGENCE_WALL_WIDTH * ( half - 2 )) {
 				bannerConvergenceX = ( GRID_WIDTH * -bannerDisplayNum );
 			}
 
@@ -674,7 +674,7 @@ public class StoryMissionController : MonoBehaviour
 			float half = ((float)bannerDisplayNum * 2) + 1;
 			if(CONVERGENCE_WALL_WIDTH * ( half - 2 ) < BannerPanelPos_x && BannerPanelPos_x <= CONVERGENCE_WALL_WIDTH * ( half - 4 )) {
 				bannerConvergenceX = ( GRID_WIDTH * -( bannerDisplayNum - 1 ) );
-			} else if(CONVERGENCE_WALL_WIDTH * half < BannerPanelPos_x && BannerPanelPos_x <= CONVERGENCE_WALL_WIDTH * ( bannerDisplayNum - 2 )) {
+			} else if(CONVERGENCE_WALL_WIDTH * half < BannerPanelPos_x && BannerPanelPos_x <= CONVERGENCE_WALL_WIDTH * ( half - 2 )) {
 				bannerConvergenceX = ( GRID_WIDTH * -bannerDisplayNum );
 			} else if(CONVERGENCE_WALL_WIDTH * ( half + 2 ) < BannerPanelPos_x && BannerPanelPos_x <= CONVERGENCE_WALL_WIDTH * half) {
 				bannerConvergenceX = ( GRID_WIDTH * -( bannerDisplayNum + 1 ) );
