@@ -62,6 +62,9 @@ namespace Town.Farm
 			}
 			else {
 				processQueue();
+				if (apiQueue.Count == 0) {
+					tranceiver.StartTranceive();
+				}
 			}
 			
 			apiQueue.Enqueue(tranceiver);
@@ -71,7 +74,9 @@ namespace Town.Farm
 		{
 			unUsedTranceiver.Clear();
 			var tranceiver = (DataTranceiverSendOnly)apiQueue.Peek();
-			while(tranceiver.IsDone()){
+			int remaining = apiQueue.Count;
+			while(remaining > 0 && tranceiver.IsDone()){
+				remaining--;
 				tranceiver = (DataTranceiverSendOnly)apiQueue.Dequeue();
 				if (tranceiver.TranceiveStatus == TranceiveStatus.Success) {
 					tranceiver.DestoyTranceiver();
@@ -81,6 +86,9 @@ namespace Town.Farm
 					apiQueue.Enqueue(tranceiver);
 				}
 				
+				if (apiQueue.Count == 0) {
+					return;
+				}
 				tranceiver = (DataTranceiverSendOnly)apiQueue.Peek();
 			}
 			
