@@ -140,8 +140,13 @@ public class ShortageLovepassControler : MonoBehaviour
 				_dataTranceiverPrefClone = null;
 			}else{
 				Debug.Log( "ERROR_CODE:" + receive_data_arr["ERROR_CODE"]);
+				Destroy(_dataTranceiverPrefClone);
+				_dataTranceiverPrefClone = null;
 			}
 			receive_data_arr = null;
+		}else if(_dataTranceiverPrefClone && _dataTranceiverPrefClone.GetComponent<DataTranceiver>().isDone()){
+			Destroy(_dataTranceiverPrefClone);
+			_dataTranceiverPrefClone = null;
 		}
 		yield return null;
     }
@@ -182,11 +187,11 @@ public class ShortageLovepassControler : MonoBehaviour
 
 				if(Application.loadedLevel == 4)
 				{
-					obj = GameObject.Find("HeaderFooter").gameObject;
+					obj = GameObject.Find("HeaderFooter");
 				}
 				else
 				{
-					obj = GameObject.Find("BaseWindowController").gameObject;
+					obj = GameObject.Find("BaseWindowController");
 				}
 
 
