@@ -811,6 +811,7 @@ public class NGUIPopUpWindowController : MonoBehaviour
         waitLoading.StartLoadAnimation(new Vector3(0, 0, base.gameObject.transform.localPosition.z - 50));
         
         int count = 0;
+        itemLoadCount = 0;
         //UIAnchorの下にuiDragを付けたGameObject作成
         imgSprite = new GameObject[itemList.Count];
         GameObject BasePanel =(GameObject) Instantiate(Resources.Load (BasePanelPath), Vector3.zero, Quaternion.identity);
@@ -890,22 +891,22 @@ public class NGUIPopUpWindowController : MonoBehaviour
             {
                 case SizeStatus.LARGE:
                     BasePanel.GetComponent<UIPanel>().clipRange = new Vector4(0, 0, 640f, 400f);
-                    Grid.transform.localPosition = new Vector3(0, 200f - (imgSprite[0].transform.localScale.y/2), 0);
+                    Grid.transform.localPosition = new Vector3(0, 200f - (imgSprite.Length > 0 ? imgSprite[0].transform.localScale.y/2 : 0f), 0);
                     break;
                 
                 case SizeStatus.MEDIUM:
                     BasePanel.GetComponent<UIPanel>().clipRange = new Vector4(0, 0, 640f, 400f);
-                    Grid.transform.localPosition = new Vector3(0, 200f - (imgSprite[0].transform.localScale.y/2), 0);
+                    Grid.transform.localPosition = new Vector3(0, 200f - (imgSprite.Length > 0 ? imgSprite[0].transform.localScale.y/2 : 0f), 0);
                     break;
                 
                 case SizeStatus.SMALL:
                     BasePanel.GetComponent<UIPanel>().clipRange = new Vector4(0, 0, 640f, 240f);
-                    Grid.transform.localPosition = new Vector3(0, 120f - (imgSprite[0].transform.localScale.y/2), 0);
+                    Grid.transform.localPosition = new Vector3(0, 120f - (imgSprite.Length > 0 ? imgSprite[0].transform.localScale.y/2 : 0f), 0);
                     break;
                 
                 default:
                     BasePanel.GetComponent<UIPanel>().clipRange = new Vector4(0, 0, 640f, 400f);
-                    Grid.transform.localPosition = new Vector3(0, 200f - (imgSprite[0].transform.localScale.y/2), 0);
+                    Grid.transform.localPosition = new Vector3(0, 200f - (imgSprite.Length > 0 ? imgSprite[0].transform.localScale.y/2 : 0f), 0);
                     break;
             }
             yield return StartCoroutine(PUDragImageList_PositionSetter());
