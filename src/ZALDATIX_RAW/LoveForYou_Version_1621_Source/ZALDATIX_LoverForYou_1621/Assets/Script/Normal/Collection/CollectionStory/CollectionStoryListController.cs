@@ -686,6 +686,8 @@ public class CollectionStoryListController : MonoBehaviour {
         //レスポンス内容が空で受け取りがうまくいかなかったときはエラー
         if ((receive_data_arr == null) || (!receive_data_arr.Contains("result")) || (receive_data_arr["result"] == null))
         {
+            Destroy(dataTranceiverPrefClone);
+            dataTranceiverPrefClone              = null;
             yield break;
         }
         
@@ -1170,10 +1172,17 @@ public class CollectionStoryListController : MonoBehaviour {
             }
             else
             {
+                Destroy(dataTranceiverPrefClone);
+                dataTranceiverPrefClone               = null;
                 Debug.Log("ERROR_CODE:" + receive_data_arr["ERROR_CODE"]);						
             }
 
             receive_data_arr = null;
+        }
+        else if (dataTranceiverPrefClone && dataTranceiverPrefClone.GetComponent<DataTranceiver>().isDone())
+        {
+            Destroy(dataTranceiverPrefClone);
+            dataTranceiverPrefClone                       = null;
         }
 
         yield return null;
@@ -1257,10 +1266,17 @@ public class CollectionStoryListController : MonoBehaviour {
             }
             else
             {
+                Destroy(dataTranceiverPrefClone);
+                dataTranceiverPrefClone                      = null;
                 Debug.Log("ERROR_CODE:" + receive_data_arr["ERROR_CODE"]);						
             }
 
             receive_data_arr = null;
+        }
+        else if (dataTranceiverPrefClone && dataTranceiverPrefClone.GetComponent<DataTranceiver>().isDone())
+        {
+            Destroy(dataTranceiverPrefClone);
+            dataTranceiverPrefClone                          = null;
         }
 
         yield return null;
@@ -1340,10 +1356,17 @@ public class CollectionStoryListController : MonoBehaviour {
             }
             else
             {
+                Destroy(dataTranceiverPrefClone);
+                dataTranceiverPrefClone = null;
                 Debug.Log("ERROR_CODE:" + receive_data_arr["ERROR_CODE"]);						
             }
 
             receive_data_arr = null;
+        }
+        else if (dataTranceiverPrefClone && dataTranceiverPrefClone.GetComponent<DataTranceiver>().isDone())
+        {
+            Destroy(dataTranceiverPrefClone);
+            dataTranceiverPrefClone = null;
         }
 
         yield return null;
