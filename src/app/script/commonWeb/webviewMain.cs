@@ -211,6 +211,7 @@ public class WebviewMain : MonoBehaviour {
 			}
 			TimeSpan timeSpan = DateTime.UtcNow - new DateTime(1970, 1, 1);
 			var timeStamp = String.Format("{0:D}", Convert.ToInt32(timeSpan.TotalSeconds));
+			string baseUrl = Url;
 			Url = (Url +"?" + timeStamp);
 			string appId = "YOUR_APP_ID";
 			string appSecret = "YOUR_APP_SECRET";
@@ -227,6 +228,7 @@ public class WebviewMain : MonoBehaviour {
 			}
 			Url = String.Format(Url + "&v={0}",46);
 			webViewObject.LoadURL (Url);
+			Url = baseUrl;
 			SetMargin();
 			webViewObject.SetVisibility (onload_view);
 			now_visible = onload_view;
