@@ -51,7 +51,7 @@ public class ObjectPoolManager : MonoBehaviour {
 		GameObject instanceObject = (GameObject)Instantiate(Resources.Load(resourcesPath),Vector3.zero,Quaternion.identity);
 		
 		instanceObject.transform.parent = this._objectPool.transform;
-		instanceObject.name = this.gameObject.name;
+		instanceObject.name = Resources.Load(resourcesPath).name;
 		instanceObject.transform.localScale = new Vector3(1f,1f,1f);
 		instanceObject.transform.localPosition = Vector3.zero;
 		
