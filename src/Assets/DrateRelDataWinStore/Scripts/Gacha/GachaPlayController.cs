@@ -192,10 +192,10 @@ public class GachaPlayController : MonoBehaviour {
         IDictionary receive_data_arr = dataTranceiverPrefClone? dataTranceiverPrefClone.GetComponent<DataTranceiver>().getReceiveData() as IDictionary: null;
         if (null != receive_data_arr)
         {
+            dataTranceiverPrefClone.GetComponent<DataTranceiver>().DestroyTranceiver();
+            Destroy(dataTranceiverPrefClone);
             if ((bool)receive_data_arr["result"])
             {
-                dataTranceiverPrefClone.GetComponent<DataTranceiver>().DestroyTranceiver();
-                Destroy(dataTranceiverPrefClone);
                 PlayerPrefs.SetInt("appli_point", System.Convert.ToInt32(receive_data_arr["appli_point"]));
                 PlayerPrefs.SetInt("exchange_coin", System.Convert.ToInt32(receive_data_arr["exchange_coin"]));
                 switch (CallApi)
@@ -225,6 +225,11 @@ public class GachaPlayController : MonoBehaviour {
         }
         else
         {
+            if (dataTranceiverPrefClone && dataTranceiverPrefClone.GetComponent<DataTranceiver>().isDone())
+            {
+                dataTranceiverPrefClone.GetComponent<DataTranceiver>().DestroyTranceiver();
+                Destroy(dataTranceiverPrefClone);
+            }
             isGachaPlay = true;
         }
     }
