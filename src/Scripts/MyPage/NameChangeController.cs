@@ -202,15 +202,19 @@ namespace Mypage
 					DataTranceiverPrefClone.GetComponent<DataTranceiver>().getReceiveData() :
 						null;
 
+			// 通信クラスを破棄
+			if(DataTranceiverPrefClone && DataTranceiverPrefClone.GetComponent<DataTranceiver>().isDone())
+			{
+				Destroy(DataTranceiverPrefClone);
+				DataTranceiverPrefClone = null;
+			}
+
 			// Null チェックは必要
 			if(receive_data_arr != null)
 			{
-				if ((bool)receive_data_arr["result"])
+				bool isSuccess = (bool)receive_data_arr["result"];
+				if (isSuccess)
 				{
-					// 通信クラスを破棄
-					Destroy(DataTranceiverPrefClone);
-					DataTranceiverPrefClone = null;
-					
 					// チケットカウント保存
 					PlayerPrefs.SetString("first_name", firstNameLabel.text);
 					PlayerPrefs.SetString("last_name", lastNameLabel.text);
@@ -229,7 +233,10 @@ namespace Mypage
 				
 				receive_data_arr = null;
 				nameChangePopUp.SendMessage ("Active", false);
-				DisplayCompletePopup();
+				if (isSuccess)
+				{
+					DisplayCompletePopup();
+				}
 			}
 			yield return null;	
 		}
