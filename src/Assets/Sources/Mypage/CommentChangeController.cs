@@ -178,7 +178,8 @@ namespace Mypage {
 			IDictionary receive_data_arr = DataTranceiverPrefClone ? DataTranceiverPrefClone.GetComponent<DataTranceiver>().getReceiveData() : null;
 	
 			if(receive_data_arr != null){
-				if((bool)receive_data_arr["result"]){
+				bool isSuccess = (bool)receive_data_arr["result"];
+				if(isSuccess){
 					Destroy(DataTranceiverPrefClone);
 					DataTranceiverPrefClone = null;
 					gameObject.GetComponent<MyStatusController>().ResetComment(selectCommentID-1);
@@ -190,7 +191,9 @@ namespace Mypage {
 				}
 				receive_data_arr = null;
 				commentChangePopUp.SendMessage("Active", false);
-				DisplayCompletePopup();
+				if(isSuccess){
+					DisplayCompletePopup();
+				}
 			}
 			
 			yield return null;
