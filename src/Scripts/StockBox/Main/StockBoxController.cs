@@ -460,10 +460,10 @@ public class StockBoxController : MonoBehaviour
 		// 受信データ
 		IDictionary receive_data_arr = DataTranceiverPrefClone ? DataTranceiverPrefClone.GetComponent<DataTranceiver>().getReceiveData() : null;
 		if(receive_data_arr != null) {
+			// クローンを削除
+			DataTranceiverPrefClone.GetComponent<DataTranceiver>().DestroyTranceiver();
+			Destroy(DataTranceiverPrefClone);
 			if((bool)receive_data_arr["result"]) {
-				// クローンを削除
-				DataTranceiverPrefClone.GetComponent<DataTranceiver>().DestroyTranceiver();
-				Destroy(DataTranceiverPrefClone);
 
 				var stock_list = (IList)receive_data_arr["stock_list"];
 				int beforeFarmPoint = 0;
