@@ -674,11 +674,11 @@ namespace Mypage
 				null;
 			if(receive_data_arr != null)
 			{
+				//通信用オブジェクト削除
+				_dataTranceiverPrefClone.GetComponent<DataTranceiver>().DestroyTranceiver();
+				Destroy(_dataTranceiverPrefClone);
 				if((bool)receive_data_arr["result"])
 				{
-					//通信用オブジェクト削除
-					_dataTranceiverPrefClone.GetComponent<DataTranceiver>().DestroyTranceiver();
-					Destroy(_dataTranceiverPrefClone);
 					if(_CallApi == ApiStoryStart)
 					{
 						PlayerPrefs.SetInt(Config.PREFSKEYS_TICKET_COUNT,int.Parse(receive_data_arr[Config.ApiReceiveDataKeyTicketCount].ToString()));
@@ -1310,11 +1310,11 @@ namespace Mypage
 			receive_data_arr = _dataTranceiverPrefClone ? _dataTranceiverPrefClone.GetComponent<DataTranceiver>().getReceiveData() : null;
 			if(receive_data_arr != null)
 			{
+				//通信用オブジェクト削除
+				_dataTranceiverPrefClone.GetComponent<DataTranceiver>().DestroyTranceiver();
+				Destroy(_dataTranceiverPrefClone);
 				if((bool)receive_data_arr["result"])
 				{
-					//通信用オブジェクト削除
-					_dataTranceiverPrefClone.GetComponent<DataTranceiver>().DestroyTranceiver();
-					Destroy(_dataTranceiverPrefClone);
 
 					PlayerPrefs.SetInt(Config.PREFSKEYS_TICKET_COUNT,int.Parse(receive_data_arr[Config.ApiReceiveDataKeyTicketCount].ToString()));
 					PlayerPrefs.SetInt(Config.PREFSKEYS_CHARGE_TICKET_COUNT,int.Parse(receive_data_arr[Config.ApiReceiveDataKeyChargeTicketCount].ToString()));
