@@ -603,7 +603,7 @@ public class StatusBarAndMenuBarController : MonoBehaviour
 	private void OnMenuBar ()
 	{
 		MenuButtonPanel.transform.localPosition = new Vector3 (300f, 10f, 0f);
-		BarButton.transform.localRotation = new Quaternion (0f, 0f, 90f, 0f);
+		BarButton.transform.localRotation = Quaternion.Euler (0f, 0f, 90f);
 		BarButton.GetComponent<BoxCollider>().center = new Vector3 (300, -150, -1.25f);
 		BarButton.GetComponent<BoxCollider>().size = new Vector3 (900, 650, 0);
 		if (multiButtonFingerIcon) {
@@ -617,7 +617,7 @@ public class StatusBarAndMenuBarController : MonoBehaviour
 	{
 		MenuButtonPanel.transform.localPosition = new Vector3 (300f, 400f, 0f);
 		if (BarButton) {
-			BarButton.transform.localRotation = new Quaternion (0f, 0f, 0f, 0f);
+			BarButton.transform.localRotation = Quaternion.identity;
 			BarButton.GetComponent<BoxCollider>().center = new Vector3 (0, 0, -1.25f);
 			BarButton.GetComponent<BoxCollider>().size = new Vector3 (84, 40, 0);
 		}
@@ -645,7 +645,7 @@ public class StatusBarAndMenuBarController : MonoBehaviour
 	private void OnDalsanixMenuBar ()
 	{
 		dalsanixMenuButtonPanel.transform.localPosition = new Vector3 (300f, 10f, 0f);
-		dalsanixBarButton.transform.localRotation = new Quaternion (0f, 0f, 90f, 0f);
+		dalsanixBarButton.transform.localRotation = Quaternion.Euler (0f, 0f, 90f);
 		dalsanixBarButton.GetComponent<BoxCollider>().center = new Vector3 (300, -150, -1.25f);
 		dalsanixBarButton.GetComponent<BoxCollider>().size = new Vector3 (900, 650, 0);
 		isMenuOpen = true;
@@ -656,7 +656,7 @@ public class StatusBarAndMenuBarController : MonoBehaviour
 	{
 		dalsanixMenuButtonPanel.transform.localPosition = new Vector3 (300f, 400f, 0f);
 		if (dalsanixBarButton) {
-			dalsanixBarButton.transform.localRotation = new Quaternion (0f, 0f, 0f, 0f);
+			dalsanixBarButton.transform.localRotation = Quaternion.identity;
 			dalsanixBarButton.GetComponent<BoxCollider>().center = new Vector3 (0, 0, -1.25f);
 			dalsanixBarButton.GetComponent<BoxCollider>().size = new Vector3 (84, 40, 0);
 		}
