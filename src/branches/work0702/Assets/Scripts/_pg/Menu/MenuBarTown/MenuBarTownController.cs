@@ -51,7 +51,7 @@ public class MenuBarTownController : MonoBehaviour
          // メニューバーの位置を動かす
          MenuBarTown.transform.localPosition = new Vector3(350, 14, 0);
          // バーのボタン部分を回転させる
-         BarButton.transform.localRotation = new Quaternion(0, 0, 90, 0);
+         BarButton.transform.localRotation = Quaternion.Euler(0, 0, 90);
          // フラグを立たせる
          MenuBar_flag = true;
       }
@@ -60,7 +60,7 @@ public class MenuBarTownController : MonoBehaviour
          // メニューバーの位置を動かす
          MenuBarTown.transform.localPosition = new Vector3(350, 429, 0);
          // バーのボタン部分を回転させる
-         BarButton.transform.localRotation = new Quaternion(0, 0, 0, 0);
+         BarButton.transform.localRotation = Quaternion.identity;
          // フラグを戻す
          MenuBar_flag = false;
       }
