@@ -283,6 +283,7 @@ namespace Town.Main {
 			default:
 				break;
 			}
+			if (interiorObj == null) { return; }
 			
 			interiorObj.GetComponent<DragDropInterior> ().AreaId = type;
 			interiorObj.GetComponent<DragDropInterior>().MHouseItemId = System.Convert.ToInt32(stockItemSelectList[ShopAvatarConfig.EInOutAvatar.ID]);
