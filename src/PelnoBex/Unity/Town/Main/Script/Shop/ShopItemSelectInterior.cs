@@ -420,6 +420,7 @@ public class ShopItemSelectInterior : MonoBehaviour
 			
         	break;
 		}
+		if(interiorObj == null){ return; }
 		interiorObj.GetComponent<DragDropInterior>().AreaId = Convert.ToInt16(shopItemSelectList[Shop.Avatar.ShopAvatarConfig.EInOutAvatar.TYPE]);
 		
 		ShopInteriorBuyController.SetBeforeInteriorParent(interiorObj.transform.parent);
