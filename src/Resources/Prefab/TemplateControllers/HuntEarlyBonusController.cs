@@ -282,7 +282,11 @@ public class HuntEarlyBonusController : MonoBehaviour
                 collectionObj 					    = new GameObject();
             }
 
-            CollectionStoryManager collectionManager        = collectionObj.AddComponent<CollectionStoryManager>();
+            CollectionStoryManager collectionManager        = collectionObj.GetComponent<CollectionStoryManager>();
+            if (null == collectionManager)
+            {
+                collectionManager                           = collectionObj.AddComponent<CollectionStoryManager>();
+            }
 
             collectionObj.name     						    = _objCollectionStoryManagerRemainName;
 	        collectionManager.mCharaId 					    = charaId;
