@@ -18,6 +18,9 @@ public class ClosetTests
 			play.Run("load 1", "load 14", "tap " + Thumb + "2", "send Avatar(Closet) DecisionParam");
 			var changed = Assert.Single(play.Sent("avatar_closet_change_all_api")).Form;
 			Assert.Equal(new[] { "closet[503]", "closet[501]" }, changed.Keys);
+			// 外した基本の髪は三枚の層すべてを着け直す
+			var access = Host.Roots.SelectMany(g => g.GetComponentsInChildren<AvatarClosetTopDataAccess>()).Single();
+			Assert.Equal(new[] { "HairBack", "HairMiddle", "HairFront" }, access.PutonItem["3"].Keys);
 			Assert.Contains(Popup + "/AvatarName", play.Run("send " + Thumb + "1 OnPress true", "send " + Thumb + "1 OnPress false"));
 			play.Run("send " + Popup + " OnDropBtn", "send " + Popup + " OnYesBtn");
 			Assert.Equal("item_id=502&closet_item_id=9002&delete_num=1", Assert.Single(play.Sent("avatar_closet_delete_api")).Body);

@@ -94,6 +94,16 @@ public class GachaTests
 		}
 	}
 
+	[Fact]
+	public void AFailedPlayIsSentAgainOnTheNextPress()
+	{
+		using (var play = new Play(new Dictionary<string, string> { { "collection_gacha_play_api.json", "{ \"result\": false }" } }))
+		{
+			play.Run("load 22", ChooseNormal, PlayIt, PlayIt);
+			Assert.Equal(2, play.Sent("collection_gacha_play_api").Length);
+		}
+	}
+
 	[Theory]
 	[InlineData(1, 100, "appli_point", "OnTownFarmButton")]
 	[InlineData(2, 0, "exchange_coin", "OnPurchaseButton")]

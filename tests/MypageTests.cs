@@ -136,6 +136,20 @@ public class MypageTests
 	}
 
 	[Fact]
+	public void MyStatusOpenedAgainAfterARouteIsChosenShowsTheRouteAndItsCharacter()
+	{
+		string detail = Play.Example("mypage_detail_status_api.json");
+		using (var play = new Play(new Dictionary<string, string> { { "mypage_detail_status_api.json", detail.Replace("\"route_name\": \"はじまりの朝\"", "\"route_name\": \"\"") } }))
+		{
+			Assert.DoesNotContain("CharaAvatar", play.Run("load 4", "send Controller OnMyAvatar"));
+			System.IO.File.WriteAllText(System.IO.Path.Combine(play.Data, "mypage_detail_status_api.json"), detail);
+			string screen = play.Run("send Anchor/MyStatusPanel(Clone) Close", "send Controller OnMyAvatar");
+			Assert.Contains("MyStatusPanel(Clone)/StoryGameScoreLabel", screen);
+			Assert.Contains("CharaAvatar: sprite IconStatusChara2", screen);
+		}
+	}
+
+	[Fact]
 	public void AnOverLongOrNgWordNameIsNotSent()
 	{
 		string device = System.IO.Directory.CreateTempSubdirectory("device-").FullName;
@@ -148,6 +162,9 @@ public class MypageTests
 			Assert.Null(Sent(play, "user_name_update_api"));
 			Assert.Contains("苗字は1 - 5文字以内で入力してください", screen);
 			Assert.Contains("名前にNGワードが含まれております", screen);
+			screen = play.Run("text " + NamePopUp + "/LastNameInputBox \"\"", "text " + NamePopUp + "/FirstNameInputBox 愛", "send Controller OnNameChangeOKButton");
+			Assert.Null(Sent(play, "user_name_update_api"));
+			Assert.Contains("苗字が入力されておりません", screen);
 		}
 	}
 
@@ -163,6 +180,19 @@ public class MypageTests
 			screen = play.Run("send Controller OnCommentChangeButton", "send Controller ChangeSelectedLabel いらっしゃい", "send Controller OnCommentChangeOKButton");
 			Assert.Equal("3", Sent(play, "user_message_update_api").Form["message_number"]);
 			Assert.Contains("CommentLabel: label \"いらっしゃい\"", screen);
+		}
+	}
+
+	[Fact]
+	public void AFailedCommentChangeSaysNoCompletionAndIsSentAgain()
+	{
+		using (var play = new Play(new Dictionary<string, string> { { "user_message_update_api.json", "{ \"result\": false }" } }))
+		{
+			string screen = play.Run("load 4", "send Controller OnMyAvatar");
+			for (int n = 0; n < 2; n++)
+				screen = play.Run("send Controller OnCommentChangeButton", "send Controller ChangeSelectedLabel いらっしゃい", "send Controller OnCommentChangeOKButton");
+			Assert.DoesNotContain("コメント変更が完了しました", screen);
+			Assert.Equal(2, play.Sent("user_message_update_api").Length);
 		}
 	}
 

@@ -195,6 +195,22 @@ public class ShopTests
 	}
 
 	[Fact]
+	public void AFailedInteriorPurchaseSaysSoAndCanBeTriedAgain()
+	{
+		var replies = new Dictionary<string, string> { { "town_parts_shop_list_api.json", Example("town_parts_shop_list_api.json").Replace("\"appli_point\": 300,", "\"appli_point\": 50,") },
+			{ "town_parts_shop_api.json", "{ \"result\": false }" } };
+		using (var play = new Play(replies))
+		{
+			play.Run("load 1", "send Top StartButton", OpenShop, "send ShopTop setShopTypeInterior", "send ShopAvatarList/ShopAvatarItemList_001 OnButton",
+				"send ShopAvatarList/ShopAvatarItemList_001/ShopConfirmButton BtnInteriorConfirmPuton", "click PinchPanel/InteriorArea/TownContainer/Floor/f2/Interior");
+			Assert.Contains("購入に失敗しました", play.ClickCalling("OnConfirmBuy"));
+			play.Run("click PinchPanel/InteriorArea/TownContainer/Floor/f2/Interior");
+			play.ClickCalling("OnConfirmBuy");
+			Assert.Equal(2, play.Sent("town_parts_shop_api").Length);
+		}
+	}
+
+	[Fact]
 	public void InteriorWithNoFreePlaceOffersTheRoomInstead()
 	{
 		string device = Directory.CreateTempSubdirectory("device-").FullName;

@@ -315,6 +315,9 @@ public class TownLivingTests
 			Assert.DoesNotContain("MessageLabel", play.Run("click " + Room + "3"));
 			Assert.DoesNotContain(Host.Roots.SelectMany(g => g.GetComponentsInChildren<Transform>()), t => t.name == "LoadingAnimation(Clone)");
 			Assert.True(avatar.activeSelf);
+			// 二つ目の品から戻っても落ちずにステータスバーを戻す
+			play.Run("click " + Room + "2", "send " + Room + "2 StillBackBtn");
+			Assert.DoesNotContain("StillBackBtn", play.Log.ToString());
 		}
 	}
 }

@@ -87,8 +87,19 @@ public class WayInTests
 			string screen = play.Run("load 2", "send TopDownload OnClickBgTopDownload");
 			Assert.StartsWith("scene 2 ", screen);
 			Assert.Contains("PULabel(Clone): label \"通信エラー\\n\\n電波の良い所で再度試してください\\n\"", screen);
+			// 落とせなかったファイルは次の起動でまた一覧に載る
+			Assert.NotEqual("2026-12-01 10:00:00", PlayerPrefs.GetString("last_update_date"));
 			play.Run("click Anchor/PopUpWindowDNGUI(Clone)/PUOkButton(Clone)");
 			Assert.Equal(new[] { "/data/missing.csv", "/data/missing.csv" }, Fetched(play));
+		}
+	}
+
+	[Fact]
+	public void ATitleReplyWithResultFalseShowsTheErrorToRetry()
+	{
+		using (var play = new Play(new Dictionary<string, string> { { "top_api.json", "{ \"result\": false }" } }))
+		{
+			Assert.Contains("PULabel(Clone): label \"通信エラー\\n\\n電波の良い所で再度試してください\\n\"", play.Run("load 2"));
 		}
 	}
 
@@ -116,6 +127,17 @@ public class WayInTests
 			Assert.StartsWith("scene 13 ", play.Run("load 13", AvatarOk, "wait 3"));
 			Assert.False(PlayerPrefs.HasKey("reg_step"));
 			Assert.Null(Sent(play, "user_avatar_tutorial_api"));
+		}
+	}
+
+	[Fact]
+	public void AnAvatarImageThatFailsToDownloadStillEndsTheRegistration()
+	{
+		string info = Play.Example("user_avatar_info_api.json").Replace("\"1000001\"", "\"missing\"");
+		using (var play = new Play(new Dictionary<string, string> { { "user_avatar_info_api.json", info } }))
+		{
+			play.Run("load 13", AvatarOk, "wait 3", AvatarOk, "send " + Avatar + " OnBtnFinish", "wait 3");
+			Assert.StartsWith("scene 19 ", play.Run(AvatarOk));
 		}
 	}
 
