@@ -193,26 +193,12 @@ public class TopDownload : MonoBehaviour
 					finishDownloadFlag = true;
 
 				}else{
-					if(!ErrorPopup){
-						ErrorPopup = (GameObject)Instantiate( Resources.Load("Prefab/PopUpWindowDNGUI"),Vector3.zero,Quaternion.identity);
-						ErrorPopup.layer = 0;
-						ErrorPopup.transform.parent = GameObject.Find("Anchor").gameObject.transform;
-						ErrorPopup.transform.localPosition		= new Vector3 (0, 0, -300);
-						ErrorPopup.transform.localScale			= new Vector3 (1, 1, 1);
-					}
+					instantiateErrorPopup();
 
 					if( isDownloadError == true ) {
 						DownloadErrorPopup();
 					}else {
-						ErrorPopup.SendMessage("Active",false,SendMessageOptions.RequireReceiver);
-						ErrorPopup.SendMessage("PULabel","通信エラー",SendMessageOptions.RequireReceiver);
-						ErrorPopup.SendMessage("PULabel",string.Empty,SendMessageOptions.RequireReceiver);
-						ErrorPopup.SendMessage("PULabel","電波の良い所で再度試してください",SendMessageOptions.RequireReceiver);
-						ErrorPopup.SendMessage("PUOkButtonMethodSetter","DownloadRetry",SendMessageOptions.RequireReceiver);
-						ErrorPopup.SendMessage("PUOkButton",gameObject,SendMessageOptions.RequireReceiver);
-						ErrorPopup.SendMessage("CloseButtonDelete",SendMessageOptions.RequireReceiver);
-						ErrorPopup.SendMessage("SetSize","Small",SendMessageOptions.RequireReceiver);
-						ErrorPopup.SendMessage("Active",true,SendMessageOptions.RequireReceiver);
+						ConnectionErrorPopup();
 					}
 				}
 				if( total_dl_file_count == downloaded_file_count ) {
@@ -220,22 +206,8 @@ public class TopDownload : MonoBehaviour
 				}
 				Debug.Log("(string)System.Convert.ToString( receive_data_arr[Config.PREFSKEYS_LAST_FILE_UPDATE_DATE] )="+System.Convert.ToString( receive_data_arr["last_update_date"] ));
 			}else{
-				if(!ErrorPopup){
-					ErrorPopup = (GameObject)Instantiate( Resources.Load("Prefab/PopUpWindowDNGUI"),Vector3.zero,Quaternion.identity);
-					ErrorPopup.layer = 0;
-					ErrorPopup.transform.parent = GameObject.Find("Anchor").gameObject.transform;
-					ErrorPopup.transform.localPosition		= new Vector3 (0, 0, -300);
-					ErrorPopup.transform.localScale			= new Vector3 (1, 1, 1);
-				}
-				ErrorPopup.SendMessage("Active",false,SendMessageOptions.RequireReceiver);
-				ErrorPopup.SendMessage("PULabel","通信エラー",SendMessageOptions.RequireReceiver);
-				ErrorPopup.SendMessage("PULabel",string.Empty,SendMessageOptions.RequireReceiver);
-				ErrorPopup.SendMessage("PULabel","電波の良い所で再度試してください",SendMessageOptions.RequireReceiver);
-				ErrorPopup.SendMessage("PUOkButtonMethodSetter","DownloadRetry",SendMessageOptions.RequireReceiver);
-				ErrorPopup.SendMessage("PUOkButton",gameObject,SendMessageOptions.RequireReceiver);
-				ErrorPopup.SendMessage("CloseButtonDelete",SendMessageOptions.RequireReceiver);
-				ErrorPopup.SendMessage("SetSize","Small",SendMessageOptions.RequireReceiver);
-				ErrorPopup.SendMessage("Active",true,SendMessageOptions.RequireReceiver);
+				instantiateErrorPopup();
+				ConnectionErrorPopup();
 			}
 			if( result == true && is_readed_tutorial_tips_flag == true ) {
 				loadLevel();
@@ -551,6 +523,17 @@ private IEnumerator DownLoadexcecute(string filename ){
 		}
 	}
 
+	private void instantiateErrorPopup()
+	{
+		if(!ErrorPopup){
+			ErrorPopup = (GameObject)Instantiate( Resources.Load("Prefab/PopUpWindowDNGUI"),Vector3.zero,Quaternion.identity);
+			ErrorPopup.layer = 0;
+			ErrorPopup.transform.parent = GameObject.Find("Anchor").gameObject.transform;
+			ErrorPopup.transform.localPosition		= new Vector3 (0, 0, -300);
+			ErrorPopup.transform.localScale			= new Vector3 (1, 1, 1);
+		}
+	}
+
 	private GameObject PopUpWindowClone;
 	private GameObject ErrorPopup;
 
@@ -574,6 +557,19 @@ private IEnumerator DownLoadexcecute(string filename ){
 		ErrorPopup.SendMessage("SetSize","Small",SendMessageOptions.RequireReceiver);
 		ErrorPopup.SendMessage("Active",true,SendMessageOptions.RequireReceiver);
 
+	}
+
+	private void ConnectionErrorPopup()
+	{
+		ErrorPopup.SendMessage("Active",false,SendMessageOptions.RequireReceiver);
+		ErrorPopup.SendMessage("PULabel","通信エラー",SendMessageOptions.RequireReceiver);
+		ErrorPopup.SendMessage("PULabel",string.Empty,SendMessageOptions.RequireReceiver);
+		ErrorPopup.SendMessage("PULabel","電波の良い所で再度試してください",SendMessageOptions.RequireReceiver);
+		ErrorPopup.SendMessage("PUOkButtonMethodSetter","DownloadRetry",SendMessageOptions.RequireReceiver);
+		ErrorPopup.SendMessage("PUOkButton",gameObject,SendMessageOptions.RequireReceiver);
+		ErrorPopup.SendMessage("CloseButtonDelete",SendMessageOptions.RequireReceiver);
+		ErrorPopup.SendMessage("SetSize","Small",SendMessageOptions.RequireReceiver);
+		ErrorPopup.SendMessage("Active",true,SendMessageOptions.RequireReceiver);
 	}
 
 	public	void OnGUI()
