@@ -483,22 +483,16 @@ public class StatusBarAndFooterController : MonoBehaviour
 
         if (receive_data_arr != null)
         {
+            Destroy(DataTranceiverPrefClone);
+            DataTranceiverPrefClone = null;
 
             if ((bool)receive_data_arr["result"] == true)
             {
-                Destroy(DataTranceiverPrefClone);
-                DataTranceiverPrefClone = null;
-
                 PlayerPrefs.SetInt("ticket_count", (int)Convert.ToDouble(receive_data_arr["ticket_count"])); //チケット
                 PlayerPrefs.SetInt("exchange_coin", (int)Convert.ToDouble(receive_data_arr["exchange_coin"])); //ジュエル
                 PlayerPrefs.SetInt("appli_point", (int)Convert.ToDouble(receive_data_arr["appli_point"])); //レッスンポイント
 
                 StatusUpdate();
-            }
-            else
-            {
-                Destroy(DataTranceiverPrefClone);
-                DataTranceiverPrefClone = null;
             }
 
             receive_data_arr = null;

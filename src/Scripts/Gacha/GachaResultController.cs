@@ -432,13 +432,12 @@ public class GachaResultController : MonoBehaviour
         //データを取得できた
         if (null != receive_data_arr)
         {
+            dataTranceiverPrefClone.GetComponent<DataTranceiver>().DestroyTranceiver();
+            // オブジェクト削除
+            Destroy(dataTranceiverPrefClone);
             // 通信できた
             if ((bool)receive_data_arr["result"])
             {
-                dataTranceiverPrefClone.GetComponent<DataTranceiver>().DestroyTranceiver();
-                // オブジェクト削除
-                Destroy(dataTranceiverPrefClone);
-                
                 PlayerPrefs.SetInt("appli_point", Convert.ToInt32(receive_data_arr["appli_point"]));
                 PlayerPrefs.SetInt("exchange_coin", Convert.ToInt32(receive_data_arr["exchange_coin"]));
 
@@ -483,9 +482,6 @@ public class GachaResultController : MonoBehaviour
             }
             else
             {
-                dataTranceiverPrefClone.GetComponent<DataTranceiver>().DestroyTranceiver();
-                // オブジェクト削除
-                Destroy(dataTranceiverPrefClone);
                 isGachaPlay = true;
             }
 

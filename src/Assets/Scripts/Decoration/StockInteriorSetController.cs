@@ -160,19 +160,16 @@ public class StockInteriorSetController : MonoBehaviour
 				IDictionary receiveDataArr = dataTranceiverPrefClone ? dataTranceiverPrefClone.GetComponent<DataTranceiver> ().getReceiveData () : null;
 		
 				if (receiveDataArr != null) {
+						Destroy (dataTranceiverPrefClone);
+						dataTranceiverPrefClone = null;
 						if ((bool)receiveDataArr ["result"] == true) {//APIが成功した時の処理
-								Destroy (dataTranceiverPrefClone);
-								dataTranceiverPrefClone = null;
-				
 								//ポイントと服の追加処理等
 								AvatarShopAPIFinish (receiveDataArr);
 				
 								//コンボデータのAPI通信
 								TownMainData.RequestTownPartsComboApi (sendComboData);
 						} else {//APIが失敗した時の処理
-								//通信オブジェクトを破棄して再試行できるようにする
-								Destroy (dataTranceiverPrefClone);
-								dataTranceiverPrefClone = null;
+								//何もしない
 						}
 			
 						receiveDataArr = null;

@@ -178,16 +178,13 @@ namespace Mypage {
 			IDictionary receive_data_arr = DataTranceiverPrefClone ? DataTranceiverPrefClone.GetComponent<DataTranceiver>().getReceiveData() : null;
 	
 			if(receive_data_arr != null){
+				Destroy(DataTranceiverPrefClone);
+				DataTranceiverPrefClone = null;
 				bool isSuccess = (bool)receive_data_arr["result"];
 				if(isSuccess){
-					Destroy(DataTranceiverPrefClone);
-					DataTranceiverPrefClone = null;
 					gameObject.GetComponent<MyStatusController>().ResetComment(selectCommentID-1);
 					gameObject.GetComponent<MyStatusDataAccess>().Status.MessageNum = selectCommentID;
 					gameObject.GetComponent<MyStatusController>().SelectMessageNumber = selectCommentID;
-				} else {
-					Destroy(DataTranceiverPrefClone);
-					DataTranceiverPrefClone = null;
 				}
 				receive_data_arr = null;
 				commentChangePopUp.SendMessage("Active", false);
