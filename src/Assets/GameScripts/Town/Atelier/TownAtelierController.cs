@@ -201,7 +201,7 @@ namespace Town{
 										//	アトリエ状態を無しに変更
 										atelierStatusType = (int)EAtelierStatusType.None;
 										//	応援ポイント獲得演出
-										DisplayAppliPointGetIcon();
+										DisplayAppliPointGetIcon(Convert.ToInt32(receiveData[ApiRecieveDataKeyGetAppliPoint]));
 								}
 						}
 			
@@ -309,13 +309,14 @@ namespace Town{
 						/// <summary>
 						/// 応援ポイント獲得演出.
 						/// </summary>
-						private void DisplayAppliPointGetIcon(){
+						private void DisplayAppliPointGetIcon(int appliPoint){
 				
 								GameObject appliPointGetIcon = (GameObject)Instantiate (Resources.Load (ResourcesPathAppliPointGetIcon), Vector3.zero, Quaternion.identity);
 								appliPointGetIcon.layer = 0;
 								appliPointGetIcon.transform.parent = eventIcon.transform;
 								appliPointGetIcon.transform.localPosition = new Vector3 (0, 0, -2);
 								appliPointGetIcon.transform.localScale = new Vector3 (1, 1, 1);
+								appliPointGetIcon.GetComponent<AppliPointGetIconController>().SetAppliPoint(appliPoint);
 		
 						}
 			
