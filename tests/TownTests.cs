@@ -100,6 +100,18 @@ public class TownTests
 			play.Run("load 1", "load 34", "click TouchArea/CharaAvatar/EventIcon");
 			Assert.Contains(Paths(play), p => p.EndsWith("/town_atelier_complete_api"));
 			Assert.False(GameObject.Find("TouchArea/CharaAvatar/EventIcon/AppliPointGetIcon(Clone)") == null);
+			// 完了の get_appli_point が獲得演出に出る
+			Assert.Equal("30", GameObject.Find("TouchArea/CharaAvatar/EventIcon/AppliPointGetIcon(Clone)/GetAppliPointLabel").GetComponent<UILabel>().text);
+		}
+	}
+
+	[Fact]
+	public void AFailedAtelierCompletionIsSentAgainOnTheNextTap()
+	{
+		using (var play = new Play(new Dictionary<string, string> { { "town_atelier_complete_api.json", "{ \"result\": false }" } }))
+		{
+			play.Run("load 1", "load 34", "click TouchArea/CharaAvatar/EventIcon", "click TouchArea/CharaAvatar/EventIcon");
+			Assert.Equal(2, Paths(play).Count(p => p.EndsWith("/town_atelier_complete_api")));
 		}
 	}
 

@@ -158,6 +158,12 @@ public abstract class BaseDataAccess : MonoBehaviour
                 dataTranceiverPrefClone = null;
 			}
 		}
+		// 失敗で終わった通信機も破棄し、次のApiBeginで送り直す
+		if (dataTranceiverPrefClone && dataTranceiver.isDone())
+		{
+			Destroy(dataTranceiverPrefClone);
+			dataTranceiverPrefClone = null;
+		}
 		// 一応一フレーム待機しておく
 		yield return null;
 	}
