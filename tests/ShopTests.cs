@@ -40,6 +40,10 @@ public class ShopTests
 			Assert.Contains("Anchor/ShopTop/uispriteBtnFashion: sprite IconShopFashonG", screen);
 			Assert.Contains("ShopAvatarList/ShopAvatarItemList_001/ItemLabel: label \"木のテーブル\"", screen);
 			Assert.DoesNotContain("リボンのワンピース", screen);
+
+			// ストーリーから他のカテゴリへ移ると、ストーリーのボタンはまた押せる
+			screen = play.Run("send ShopTop setShopTypeStory", "send ShopTop setShopTypeInterior");
+			Assert.Contains("Anchor/ShopTop/uibuttonBtnStory: button\n", screen);
 		}
 	}
 

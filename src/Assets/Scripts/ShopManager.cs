@@ -300,6 +300,7 @@ public class ShopManager : MonoBehaviour {
         noAvatarLabel.SetActive(false);
 
         offShopCategoryButton();
+        uispriteBtnStory.spriteName = "IconShopStory";
         objectShopStory.SendMessage("SetActiveTab", true);
 
         //連打防止
