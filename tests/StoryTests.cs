@@ -172,6 +172,21 @@ public class StoryTests
 	}
 
 	[Fact]
+	public void AnEventWithOneRouteListsItAndSelectsIt()
+	{
+		var list = (System.Collections.IDictionary)MiniJSON.Json.Deserialize(File.ReadAllText(Example("dalsanix_route_list_api.json")));
+		list["route_list"] = new List<object> { ((System.Collections.IList)list["route_list"])[0] };
+		using (var play = new Play(new Dictionary<string, string> { { "dalsanix_route_list_api.json", MiniJSON.Json.Serialize(list) } }))
+		{
+			play.Run("load 46");
+			Assert.DoesNotContain("Exception", play.Log.ToString());
+			play.Run("send StoryCharaListController OnClickCharaDitailButton", "send StoryCharaListController RootSelectButton");
+			Assert.StartsWith("scene 44", play.Run("send StoryCharaListController RootSelectYes"));
+			Assert.Equal(new[] { "m_route_id=101" }, Sent(play, "dalsanix_route_select_api"));
+		}
+	}
+
+	[Fact]
 	public void EventStoryFromTheEventMypagePlaysAndEndsOnTheResult()
 	{
 		using (var play = new Play(null, Device("\"reg_step\":10,\"m_dalsanix_chara_id\":1", Named)))

@@ -260,6 +260,11 @@ namespace Dalsanix.Story
 
             switch (routeCount)
             {
+                case 1:
+                    movePosition[0] = new Vector3(165, CHARA_MINPOS_Y, 00);
+
+                    heightScale[0] = CHARA_IMG_W;
+                    break;
                 case 2:
                     movePosition[0] = new Vector3(165, CHARA_MINPOS_Y, 00);
                     movePosition[1] = new Vector3(000, -30, 09);
