@@ -94,7 +94,7 @@ public class TopPopupManager : MonoBehaviour {
 		if( dir_main_story.Exists ) {
 			dir_main_story.Delete( true );
 		}
-		DirectoryInfo dir_interior = new DirectoryInfo( temp_save_path +"/MainStory");
+		DirectoryInfo dir_interior = new DirectoryInfo( temp_save_path +"/Interior");
 		if( dir_interior.Exists ) {
 			dir_interior.Delete( true );
 		}
