@@ -207,7 +207,7 @@ public class WebviewMain : MonoBehaviour {
 			SetCallbackMessageForInit ();
 			var regecs = new Regex("^http");
 			if (!regecs.IsMatch(Url)) {
-                Url = "http://game-host.example/" + Url;
+                Url = "https://game-host.example/" + Url;
 			}
 			TimeSpan timeSpan = DateTime.UtcNow - new DateTime(1970, 1, 1);
 			var timeStamp = String.Format("{0:D}", Convert.ToInt32(timeSpan.TotalSeconds));
