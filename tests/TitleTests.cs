@@ -47,6 +47,10 @@ public class TitleTests
 		using (var play = Later(new Dictionary<string, string> { { "top_api.json", TopApi("is_stop_account", "true") } }))
 		{
 			Assert.Contains("PULabel(Clone): label \"資金決済法に基づき", play.Run("load 1"));
+			// OKで端末のデータを全て消す: インテリアのフォルダも
+			Directory.CreateDirectory(Path.Combine(play.Device, "Interior"));
+			play.Run("click Anchor/PopUpWindowDNGUI(Clone)/PUOkButton(Clone)");
+			Assert.False(Directory.Exists(Path.Combine(play.Device, "Interior")));
 		}
 		using (var play = Later(new Dictionary<string, string> { { "top_api.json", TopApi("is_appli_update_opt", "true") } }))
 		{
